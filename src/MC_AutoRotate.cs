@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MC_AutoRotate : MonoBehaviour {
+
+	public Vector3 rotation;
+
+	// Update is called once per frame
+	void Update () {
+        // Scaling by deltaTime makes the rotation per second rather than per frame.
+        transform.Rotate(rotation * Time.deltaTime);
+	}
+}
