@@ -19,7 +19,7 @@ public class NorvoTorCache : MonoBehaviour
     public List<GameObject> objectsToExcludeNotify;
     public GameObject[]objectsToNotifyBadges;
 
-    public void SendBrodcastMessage (string methodName,object parameters)
+    public void SendBrodcastMessage (string methodName,object parameters = null)
     {
         // Only the SendBrodcastAllMessage overloads skip objectsToExcludeNotify. This one reaches
         // every object.
@@ -28,7 +28,7 @@ public class NorvoTorCache : MonoBehaviour
         }
     }
 
-    public void SendBrodcastAllMessage (string methodName, object parameters)
+    public void SendBrodcastAllMessage (string methodName, object parameters = null)
     {
         SendBrodcastAllMessage (objectsToNotify,methodName,parameters);
     }

@@ -299,7 +299,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         // tour shows only the summary.
         if (NorvoTorCache.instance.UserTour.completed)
         {
-            PanelSummaryScript panelSummaryScript = PopUpManagerScript.instance.panelSummaryScript;
+            PanelSummaryQuestionsScript panelSummaryScript = PopUpManagerScript.instance.panelSummaryScript;
             panelSummaryScript.TogglePanel();
 			NorvoTorCache.instance.LenghtUserTour++;
             PopUpManagerScript.instance.popUpSkipMiniGameScript.DoClosePopUpEndTour();            

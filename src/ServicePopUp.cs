@@ -27,7 +27,7 @@ public class ServicePopUp {
         wordSelector.ChangeField(atlasName, spriteName);
     }
 
-    public static void ShowPopUpError(ServicePopUp.ErrorMessageType errorType, int errorMessageCode, bool showReloadButton) {
+    public static void ShowPopUpError(ServicePopUp.ErrorMessageType errorType, int errorMessageCode, bool showReloadButton = false) {
         // The message is set before the pop-up is shown, so it never opens with stale text.
         ServicePopUp.SetErrorMessage(PopUpManagerScript.instance.popupError.lblErrorMessage, errorType, errorMessageCode);
 

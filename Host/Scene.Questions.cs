@@ -1,0 +1,119 @@
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Tours and questions (jobs 15-27): the pop-ups around a tour, the question panel templates that
+/// TourItemPanelTypes clones onto HomeStack, and the summary.
+/// </summary>
+public partial class Scene
+{
+	public GameObject PanelSummaryQuestions;
+	public PanelSummaryQuestionsScript Summary;
+	public PanelQuestionTextMultipleAnswerScript QuestionTextMultipleAnswer;
+	public PanelQuestionImageMultipleTextScript QuestionImageMultipleText;
+	public PanelQuestionTextMultipleImageScript QuestionTextMultipleImage;
+	public GameObject QuestionAds;
+
+	void BuildQuestions()
+	{
+		PopupIntroScript intro = Popup<PopupIntroScript>("PopupIntro");
+		intro.lblNumerOfQuestion = Label(intro.gameObject, "NumberOfQuestion");
+		intro.lblBeginWordSelector = Button(intro.gameObject, "ButtonBegin", intro, "OnBeginClick", "popup_intro", "begin").GetComponentInChildren<WordSelector>();
+		Button(intro.gameObject, "ButtonClose", intro, "DoClosePopUp", "popup", "close");
+		PopUps.popupIntro = intro;
+
+		PopupBeginTourScript begin = Popup<PopupBeginTourScript>("PopupBeginTour");
+		begin.lblMessageYouSpend = Label(begin.gameObject, "Message");
+		Button(begin.gameObject, "ButtonConfirm", begin, "OnClickConfirm", "popup_begin_play", "confirm");
+		begin.btSkipTour = Button(begin.gameObject, "ButtonSkip", begin, "OnClickSkip", "popup_begin_play", "skip").gameObject;
+		Button(begin.gameObject, "ButtonClose", begin, "DoClosePopUp", "popup", "close");
+		PopUps.popupBeginTourScript = begin;
+
+		PopUpSkipTourScript skip = Popup<PopUpSkipTourScript>("PopupSkipTour");
+		skip.lblMessage = Label(skip.gameObject, "Message");
+		skip.panelHome = Home;
+		Button(skip.gameObject, "ButtonSkip", skip, "OnClickSkipTour", "popup", "yes");
+		Button(skip.gameObject, "ButtonClose", skip, "DoClosePopUp", "popup", "no");
+		PopUps.popUpSkipTourScript = skip;
+
+		PopupLockScript locked = Popup<PopupLockScript>("PopupLockedTour");
+		Word(Label(locked.gameObject, "Message"), "errors", "error_112");
+		Button(locked.gameObject, "ButtonClose", locked, "DoClosePopUp", "popup", "close");
+		PopUps.popupLockedTour = locked;
+
+		PopupAnswerCorrectScript correct = Popup<PopupAnswerCorrectScript>("PopupAnswerCorrect");
+		correct.popupAnswerCorrectUIPanel = Add<UIPanel>(correct.gameObject);
+		correct.lblInfo = Label(correct.gameObject, "Info");
+		Word(Label(correct.gameObject, "Title"), "pagePopUp", "answerCorrect");
+		Button(correct.gameObject, "ButtonNext", correct, "OnNextClick", "popup", "next");
+		PopUps.popupAnswerCorrect = correct;
+
+		PopUps.popupAnswerWrong = AnswerWrong<PopupAnswerWrongScript>("PopupAnswerWrong", "answerWrong");
+		PopUps.popupAnswerTimeout = AnswerWrong<PopupAnswerTimeoutScript>("PopupAnswerTimeout", "answerTimeout");
+
+		// The summary is switched on and off by its own TogglePanel. Its script is not added yet:
+		// it requires itself ([RequireComponent(typeof(PanelSummaryQuestionsScript))]) and the
+		// engine stand-in's AddComponent recurses on that (stubs/UnityEngine/GameObject.cs:58).
+		PanelSummaryQuestions = Go(UIRoot, "PanelSummaryQuestions");
+		Add<UIWidget>(PanelSummaryQuestions);
+		PanelSummaryQuestions.SetActive(false);
+
+		QuestionTextMultipleAnswer = QuestionPanel<PanelQuestionTextMultipleAnswerScript>("PanelQuestionTextMultipleAnswer");
+		QuestionImageMultipleText = QuestionPanel<PanelQuestionImageMultipleTextScript>("PanelQuestionImageMultipleText");
+		QuestionTextMultipleImage = QuestionPanel<PanelQuestionTextMultipleImageScript>("PanelQuestionTextMultipleImage");
+		TourItemPanels.QuestionTextMultipleAnswer = QuestionTextMultipleAnswer.gameObject;
+		TourItemPanels.QuestionImageMultipleText = QuestionImageMultipleText.gameObject;
+		TourItemPanels.QuestionTextMultipleImage = QuestionTextMultipleImage.gameObject;
+		// Ad and sponsor items are not stacked: the ads object is sent ShowAdsInterstitial.
+		QuestionAds = AdsEngine.gameObject;
+		TourItemPanels.QuestionAds = QuestionAds;
+	}
+
+	T AnswerWrong<T>(string name, string field) where T : PopupAnswerWrongScript
+	{
+		T wrong = Popup<T>(name);
+		Word(Label(wrong.gameObject, "Title"), "pagePopUp", field);
+		wrong.gridLifes = Child<UIGrid>(wrong.gameObject, "Lives");
+		Add<UIWidget>(wrong.gridLifes.gameObject);
+		wrong.planeLife = Go(wrong.gameObject, "Life");
+		Child<UISprite>(wrong.planeLife, "Sprite");
+		wrong.btRetry = Button(wrong.gameObject, "ButtonRetry", wrong, "OnRetryClick", "popup", "retry");
+		wrong.btEarnLives = Button(wrong.gameObject, "ButtonEarnLives", wrong, "OnEarnLivesClick", "popup", "earn_lives");
+		wrong.lblNoEarnLives = Label(wrong.gameObject, "NoEarnLives");
+		Button(wrong.gameObject, "ButtonClose", wrong, "DoClosePopUp", "popup", "close");
+		Later.Add(() => wrong.popupEarnLife = PopUps.popupEarnsLife);
+		return wrong;
+	}
+
+	/// <summary>
+	/// A question or mini-game panel template on HomeStack (switched off: it is cloned per tour item),
+	/// with the parts every AbstractPanelQuestion uses; the panel's OnPanelAnimationInComplete, if it
+	/// has one, is called when its animIn ends.
+	/// </summary>
+	public T QuestionPanel<T>(string name) where T : AbstractPanelQuestion
+	{
+		GameObject panel = StackPanel(HomeStack.gameObject, name, false);
+		Add<UIPanel>(panel);
+		T q = Add<T>(panel);
+		q.isPrefab = true;
+		q.panelHomeScript = Home;
+		q.adsEngineHelper = AdsEngine;
+		q.tourTitle = Label(panel, "TourTitle");
+		q.lblQuestion = Label(panel, "Question");
+		q.lblNumber = Label(panel, "Number");
+		q.RobotTime = Go(panel, "RobotTime");
+		q.watchGameObject = Go(panel, "Watch");
+		q.timeScript = Child<TimeScript>(panel, "Time");
+		q.timeScript.timeBar = Child<UISlider>(q.timeScript.gameObject, "Bar");
+		q.gridLifes = Child<UIGrid>(panel, "Lives");
+		Add<UIWidget>(q.gridLifes.gameObject);
+		q.planeLife = Go(panel, "Life");
+		Child<UISprite>(q.planeLife, "Sprite");
+		if (typeof(T).GetMethod("OnPanelAnimationInComplete", BindingFlags.Instance | BindingFlags.Public) != null)
+		{
+			Listen(PanelAnchor.FindByName(panel, "animIn").animationComplete, q, "OnPanelAnimationInComplete");
+		}
+		panel.SetActive(false);
+		return q;
+	}
+}

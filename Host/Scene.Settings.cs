@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Settings (jobs 3, 10, 56): sound and music switches, review the tutorial and
+/// log out.
+/// </summary>
+public partial class Scene
+{
+	public PanelSettingScript Setting;
+	public BtLogOutScript LogOut;
+
+	void BuildSettings()
+	{
+		PanelAnchor anchor = TogglePanel(PanelDashboard, "PanelSetting");
+		Setting = Add<PanelSettingScript>(anchor.gameObject);
+		Add<PanelAnchorButtonScript>(anchor.gameObject).panelAnchorPopup = anchor;
+		Setting.panelCloud = Clouds.gameObject;
+		Setting.panelPopUpOverlay = Overlay;
+		GameObject panel = anchor.gameObject;
+		Word(Label(panel, "Title"), "pageDashboard", "settings");
+		AudioSwitch<MusicChechmarkScript>(panel, "ButtonMusic", "music");
+		AudioSwitch<SoundChechmarkScript>(panel, "ButtonSound", "sound");
+
+		ReturnToPanelScript returnTo = Add<ReturnToPanelScript>(panel);
+		returnTo.panelStack = MainStack;
+		returnTo.panel = PanelLogin;
+		UIButton logout = Button(panel, "ButtonLogout", null, null, "pageDashboard", "logout");
+		LogOut = Add<BtLogOutScript>(logout.gameObject);
+		OnClick(logout, LogOut, "Logout");
+		LogOut.panelHome = Home;
+		LogOut.cloudOrchestrator = Clouds;
+		LogOut.returnToPanel = returnTo;
+		LogOut.panelSetting = Setting;
+		LogOut.panelDashBoard = Dashboard;
+
+		ReturnToPanelScript toTutorial = Add<ReturnToPanelScript>(Go(panel, "ReturnToTutorial"));
+		toTutorial.panelStack = MainStack;
+		toTutorial.panel = PanelTutorial;
+		UIButton review = Button(panel, "ButtonReviewTutorial", null, null, "pageDashboard", "tutorial");
+		BtReviewTutorialScript reviewScript = Add<BtReviewTutorialScript>(review.gameObject);
+		OnClick(review, reviewScript, "ReViewTutorial");
+		reviewScript.cloudOrchestrator = Clouds;
+		reviewScript.panelProfile = Profile;
+		reviewScript.panelDashboard = Dashboard;
+		reviewScript.returnToPanel = toTutorial;
+		reviewScript.panelHome = Home;
+		reviewScript.adsEngineHelper = AdsEngine;
+		Button(panel, "ButtonBack", Setting, "TogglePopUp", "login", "back");
+	}
+
+	/// <summary>A sound or music switch: a button with the on and off sprites its checkmark script shows.</summary>
+	static void AudioSwitch<T>(GameObject parent, string name, string field) where T : AbstractAudioCheckmark
+	{
+		UIButton button = Button(parent, name, null, null, "pageDashboard", field);
+		T check = Add<T>(button.gameObject);
+		OnClick(button, check, "DoToggle");
+		check.spriteOn = Child<UISprite>(button.gameObject, "On").gameObject;
+		check.spriteOff = Child<UISprite>(button.gameObject, "Off").gameObject;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the items shown in the notification pop-up.
+/// </summary>
+public interface INotificationItem
+{
+}
