@@ -1,19 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Mini-games (jobs 27-35): one question panel template per game with its game manager, whose
+/// Mini-games (jobs 27-31; the others in Scene.Arcade.cs): one question panel template per game with its game manager, whose
 /// win and loss events the inspector wires to the panel's GameComplete / GameIncomplete.
 /// </summary>
 public partial class Scene
 {
 	public PanelQuestionGameMemoScript GameMemo;
 	public PanelQuestionGamePuzzleScript GamePuzzle;
-	public PanelQuestionGameAvoidObstacolesScript GameAvoidObstacoles;
-	public PanelQuestionGameCrashScript GameCrash;
 	public PanelQuestionGameSimonScript GameSimon;
 	public PanelQuestionGameSudokuScript GameSudoku;
-	public PanelQuestionGameFruitNinjaScript GameFruit;
-	public PanelQuestionGameFrogScript GameFrog;
 
 	void BuildGames()
 	{
@@ -34,20 +30,6 @@ public partial class Scene
 		Listen(GamePuzzle.gameControllerPuzzleScript.onCompletePuzzle = new OnCompletePuzzle(), GamePuzzle, "GameComplete");
 		TourItemPanels.QuestionGamePuzzle = GamePuzzle.gameObject;
 
-		GameAvoidObstacoles = QuestionPanel<PanelQuestionGameAvoidObstacolesScript>("PanelQuestionGameAvoidObstacoles");
-		Add<TutorialDataScript>(GameAvoidObstacoles.gameObject);
-		GameControllerAvoidObstacolesScript avoid = Child<GameControllerAvoidObstacolesScript>(GameAvoidObstacoles.gameObject, "GameController");
-		GameAvoidObstacoles.gameControllerAvoidScript = avoid;
-		Listen(avoid.onCompleteAvoidObstacoles = new OnCompleteAvoidObstacoles(), GameAvoidObstacoles, "GameComplete");
-		Listen(avoid.onIncompleteAvoidObstacoles = new OnIncompleteAvoidObstacoles(), GameAvoidObstacoles, "GameIncomplete");
-		TourItemPanels.QuestionGameAvoidObstacoles = GameAvoidObstacoles.gameObject;
-
-		GameCrash = QuestionPanel<PanelQuestionGameCrashScript>("PanelQuestionGameCrash");
-		GameCrash.handlerController = Child<HandlerController>(GameCrash.gameObject, "HandlerController");
-		Listen(GameCrash.handlerController.completeGame = new OnCompleteGameCrash(), GameCrash, "GameComplete");
-		Listen(GameCrash.handlerController.incompleteGame = new OnIncompleteGameCrash(), GameCrash, "GameIncomplete");
-		TourItemPanels.QuestionGameCrash = GameCrash.gameObject;
-
 		GameSimon = QuestionPanel<PanelQuestionGameSimonScript>("PanelQuestionGameSimon");
 		GameSimon.simonManager = Child<SimonManagerScript>(GameSimon.gameObject, "SimonManager");
 		Listen(GameSimon.simonManager.onGameComplete = new OnGameComplete(), GameSimon, "GameComplete");
@@ -61,16 +43,6 @@ public partial class Scene
 		Listen(GameSudoku.sudokuManager.onErrorSudokuGame = new OnErrorSudokuGame(), GameSudoku, "GameIncomplete");
 		TourItemPanels.QuestionGameSudoku = GameSudoku.gameObject;
 
-		GameFruit = QuestionPanel<PanelQuestionGameFruitNinjaScript>("PanelQuestionGameFruitNinja");
-		GameFruit.fruitNinjaManager = Child<FruitNinjaManager>(GameFruit.gameObject, "FruitNinjaManager");
-		Listen(GameFruit.fruitNinjaManager.onCompleteFruitGame = new OnCompleteFruitGame(), GameFruit, "GameComplete");
-		Listen(GameFruit.fruitNinjaManager.onErrorFruitGame = new OnErrorFruitGame(), GameFruit, "GameIncomplete");
-		TourItemPanels.QuestionGameFruit = GameFruit.gameObject;
-
-		GameFrog = QuestionPanel<PanelQuestionGameFrogScript>("PanelQuestionGameFrog");
-		GameFrog.frogController = Child<FrogController>(GameFrog.gameObject, "FrogController");
-		Listen(GameFrog.frogController.winEvent = new WinEvent(), GameFrog, "GameComplete");
-		Listen(GameFrog.frogController.gameOverEvent = new GameOverEvent(), GameFrog, "GameIncomplete");
-		TourItemPanels.QuestionGameFrog = GameFrog.gameObject;
+		BuildArcadeGames();
 	}
 }
