@@ -40,6 +40,14 @@ public class Commands
 			{
 				case "click": Click(rest); return "";
 				case "type":
+					// An IMGUI menu's text field is named by the menu's path and the field's label, e.g. "Pay/Product:".
+					int slash = words[1].LastIndexOf('/');
+					GameObject owner = slash > 0 ? TryFind(words[1].Substring(0, slash)) : null;
+					if (owner != null && owner.GetComponent<Facebook.Unity.Example.MenuBase>() != null)
+					{
+						Facebook.Unity.Example.MenuBase.Type(words[1].Substring(slash + 1), rest.Substring(words[1].Length).Trim());
+						return "";
+					}
 					// The longest leading part of the line that names an input is the path; the rest is the text.
 					for (int k = words.Length - 1; k >= 1; k--)
 					{
@@ -130,6 +138,15 @@ public class Commands
 
 	public void Click(string path)
 	{
+		// An IMGUI menu's button is named by the menu's path and the button's label, e.g. "Pay/Call Pay".
+		int slash = path.LastIndexOf('/');
+		GameObject menu = slash > 0 ? TryFind(path.Substring(0, slash)) : null;
+		if (menu != null && menu.GetComponent<Facebook.Unity.Example.MenuBase>() != null)
+		{
+			Facebook.Unity.Example.MenuBase.Press(path.Substring(slash + 1));
+			Wait(0.1f);
+			return;
+		}
 		GameObject go = Find(path);
 		Vector3 at = ScreenPoint(go);
 		bool touched = UICamera.Click(go);
@@ -397,6 +414,16 @@ public class Commands
 		if (texture != null && texture.mainTexture != null)
 		{
 			parts.Add("image " + texture.mainTexture.width + "x" + texture.mainTexture.height);
+		}
+		Facebook.Unity.Example.MenuBase menu = go.GetComponent<Facebook.Unity.Example.MenuBase>();
+		if (menu != null)
+		{
+			parts.Add("menu \"" + menu.LastResponse + "\"");
+		}
+		// The example scene's plain objects show where they are.
+		if (parts.Count == 0 && go.GetComponent<UIRect>() == null && go.transform.parent != null && go.transform.root.name == "Examples")
+		{
+			parts.Add("at (" + go.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + go.transform.position.y.ToString("0.#", CultureInfo.InvariantCulture) + ")");
 		}
 		return parts.Count > 0 ? string.Join(" ", parts) : null;
 	}

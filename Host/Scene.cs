@@ -64,6 +64,10 @@ public partial class Scene
 
 	public static Scene Build(Settings settings)
 	{
+		if (settings.SceneName == "examples")
+		{
+			return BuildExamples(settings);
+		}
 		Scene s = new Scene();
 		s.Settings = settings;
 		Application.SetDataFolder(settings.DataFolder);

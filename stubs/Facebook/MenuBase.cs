@@ -15,13 +15,13 @@ namespace Facebook.Unity.Example
 		/// <summary>Makes Button(label) return true once, in the next GUI pass.</summary>
 		public static void Press(string label)
 		{
-			pressed.Add(label);
+			pressed.Add(label.Trim());
 		}
 
 		/// <summary>Puts text into the field shown as LabelAndTextField(label, ...) in the next GUI pass.</summary>
 		public static void Type(string label, string text)
 		{
-			typed[label] = text;
+			typed[label.Trim()] = text;
 		}
 
 		protected abstract void GetGui();
@@ -33,16 +33,16 @@ namespace Facebook.Unity.Example
 
 		protected bool Button(string label)
 		{
-			return pressed.Remove(label);
+			return pressed.Remove(label.Trim());
 		}
 
 		protected void LabelAndTextField(string label, ref string text)
 		{
 			string value;
-			if (typed.TryGetValue(label, out value))
+			if (typed.TryGetValue(label.Trim(), out value))
 			{
 				text = value;
-				typed.Remove(label);
+				typed.Remove(label.Trim());
 			}
 		}
 

@@ -8,6 +8,8 @@ public abstract class UIItemSlot : MonoBehaviour
 {
 	static InvGameItem mHeld;
 
+	public UILabel label;
+
 	protected abstract InvGameItem observedItem { get; }
 	// Puts the item in the slot and returns what was there (or the item itself when it doesn't fit).
 	protected abstract InvGameItem Replace(InvGameItem item);
@@ -16,6 +18,13 @@ public abstract class UIItemSlot : MonoBehaviour
 	{
 		if (mHeld == null && observedItem == null) return;
 		mHeld = Replace(mHeld);
+	}
+
+	// Shows the observed item's name.
+	void Update()
+	{
+		InvGameItem item = observedItem;
+		if (label != null) label.text = item != null && item.baseItem != null ? item.baseItem.name : "";
 	}
 }
 
