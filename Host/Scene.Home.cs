@@ -72,6 +72,27 @@ public partial class Scene
 		CategoryTemplate = CategoryPanel("PanelCategory", false);
 		CategoryTemplate.gameObject.SetActive(false);
 		BtBack.categoryPanel = CategoryRoot;
+		// The platform radio buttons on the root: the chosen id is kept for the next start (one is checked at load).
+		GameObject choice = Go(CategoryRoot.gameObject, "PlatformChoice");
+		Word(Label(choice, "Title"), "home", "platform");
+		RadioButtonScript radio = Add<RadioButtonScript>(choice);
+		UIButton[] radios = new UIButton[3];
+		GameObject[] checks = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			radios[i] = Button(choice, "Radio" + (i + 1), radio, "OnClickRadioButton" + (i + 1));
+			Label(radios[i].gameObject, "Label", (i + 1).ToString());
+			UISprite check = Child<UISprite>(radios[i].gameObject, "Check");
+			check.spriteName = "check";
+			checks[i] = check.gameObject;
+			checks[i].SetActive(i == 0);
+		}
+		radio.radioButton1 = radios[0];
+		radio.radioButton2 = radios[1];
+		radio.radioButton3 = radios[2];
+		radio.checkRadioButton1 = checks[0];
+		radio.checkRadioButton2 = checks[1];
+		radio.checkRadioButton3 = checks[2];
 		foreach (CategoryPanelScript c in new[] { CategoryRoot, CategoryTemplate })
 		{
 			c.lblCategory = lblCategory;
@@ -167,6 +188,13 @@ public partial class Scene
 			TourTemplate.popUpEarnsTDollarsScript = PopUps.popupEarnsTdollars;
 			AdsEngine.panelHomeScript = Home;
 			AdsSponsor.panelHome = PanelHome;
+			// The screens with the server's banners and interstitials, first match first: the slot (over home), a question, the tour list.
+			AdsPanels.panelDashboard = Dashboard;
+			AdsPanels.panelsWithBanner.Add(new AdsActivePanelsManager.BannerViewType(AdsActivePanelsManager.VIEW_INSTANT_WIN_BANNER, PanelInstantWin, null, false));
+			AdsPanels.panelsWithBanner.Add(new AdsActivePanelsManager.BannerViewType(AdsActivePanelsManager.VIEW_QUESTION_BANNER, HomeStack.gameObject, "panelquestion", true));
+			AdsPanels.panelsWithBanner.Add(new AdsActivePanelsManager.BannerViewType(AdsActivePanelsManager.VIEW_HOME_BANNER, PanelTours, null, false));
+			AdsPanels.panelsWithInterstitial.Add(new AdsActivePanelsManager.BannerViewType(AdsActivePanelsManager.VIEW_INSTANT_WIN_INTERSTITIAL, PanelInstantWin, null, false));
+			AdsPanels.panelsWithInterstitial.Add(new AdsActivePanelsManager.BannerViewType(AdsActivePanelsManager.VIEW_HOME_INTERSTITIAL, PanelTours, null, false));
 		});
 	}
 

@@ -60,6 +60,7 @@ public class RadioButtonScript : MonoBehaviour
 
 	public void SetPlatformId(int platformId)
 	{
-		
+		NorvoTorService.instance.PLATFORM_ID = platformId;
+		PlayerPrefUtil.Merge(ServiceInput.PlayerPrefSetting.PLATFORM_ID, platformId.ToString());
 	}
 }
