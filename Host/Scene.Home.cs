@@ -20,6 +20,9 @@ public partial class Scene
 
 	void BuildHome()
 	{
+		// The mascot bundle a platform starts from until its own parameters name another.
+		Service.PLATFORM_ASSETBUNDLE_URL = Service.serverDevelopmentlURL + "/bundles";
+		Service.PLATFORM_ASSETBUNDLE_MASCOTTE = "mascotte_default";
 		// The home pushed on the main stack after login; it holds its own stack for questions.
 		PanelHome = StackPanel(MainStack.gameObject, "PanelHome");
 		HomeStack = Child<PanelStack>(PanelHome, "HomeStack");
