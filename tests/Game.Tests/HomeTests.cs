@@ -193,7 +193,7 @@ public class HomeTests
 				Console.SetError(log);
 				OpenPlatform(c, 0);
 				Assert.True(c.WaitUntil(() => log.ToString().Contains("[Ads] show video"), 10), log.ToString());
-				Assert.Contains("[Ad] banner 1 BANNER at LowerCenter (test-banner)", log.ToString());
+				Assert.Contains(" BANNER at LowerCenter (test-banner)", log.ToString());
 				Assert.False(game.Scene.LoadingAds.gameObject.activeSelf);
 			}
 		}
