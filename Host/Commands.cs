@@ -72,7 +72,8 @@ public class Commands
 					return "";
 				case "wait": Wait(Number(rest)); return "";
 				case "show": return Show();
-				default: return "unknown command: " + words[0] + " (click, type, key, drag, wait, show, quit)";
+				case "push": Push(rest); return "";
+				default: return "unknown command: " + words[0] + " (click, type, key, drag, wait, push, show, quit)";
 			}
 		}
 		catch (ArgumentException e)
@@ -141,6 +142,12 @@ public class Commands
 		{
 			throw new ArgumentException(path + " does not take touches now (inactive, or its collider is off)");
 		}
+	}
+
+	/// <summary>A push message reaches the device (the cloud message service keeps it until the game loads it).</summary>
+	public void Push(string message)
+	{
+		SA.Common.Pattern.Singleton<GoogleCloudMessageService>.Instance.lastMessage = message.Length > 0 ? message : "push";
 	}
 
 	public void Type(string path, string text)

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Settings (jobs 3, 10, 56): sound and music switches, review the tutorial and
-/// log out.
+/// Settings (jobs 3, 10, 56, 57): sound and music switches, language, review the tutorial and
+/// log out; and the error pop-up's way back home (job 65).
 /// </summary>
 public partial class Scene
 {
@@ -17,6 +17,8 @@ public partial class Scene
 		Setting.panelCloud = Clouds.gameObject;
 		Setting.panelPopUpOverlay = Overlay;
 		GameObject panel = anchor.gameObject;
+		// Opening it turned the dashboard's buttons off, its own among them: on again once it is in.
+		Listen(anchor.animationComplete, Dashboard, "TurnOnButton");
 		Word(Label(panel, "Title"), "pageDashboard", "settings");
 		AudioSwitch<MusicChechmarkScript>(panel, "ButtonMusic", "music");
 		AudioSwitch<SoundChechmarkScript>(panel, "ButtonSound", "sound");
@@ -46,6 +48,29 @@ public partial class Scene
 		reviewScript.panelHome = Home;
 		reviewScript.adsEngineHelper = AdsEngine;
 		Button(panel, "ButtonBack", Setting, "TogglePopUp", "login", "back");
+
+		// The language buttons call SetPrefLanguage with the inspector's argument, then refresh BtLanguage.
+		// LanguageLoader tells the labels under its own root, so it sits under UI Root, waking first.
+		Language.transform.SetParent(UIRoot.transform, false);
+		Language.transform.SetAsFirstSibling();
+		BtLanguage current = Add<BtLanguage>(Go(panel, "LanguageCurrent"));
+		current.label = Add<UnityEngine.UI.Text>(current.gameObject);
+		foreach (string code in new[] { "EN", "PT" })
+		{
+			UIButton language = Button(panel, "ButtonLanguage" + code, null, null, "login", "language_" + code.ToLower());
+			language.onClick.Add(new EventDelegate(() => Language.SetPrefLanguage(code)));
+			OnClick(language, current, "SetCurrentLanguageLabel");
+		}
+
+		// The pop-up's line for new push notifications (job 63).
+		PushNotificationScript item = Child<PushNotificationScript>(Prefabs, "ItemListPushNotification");
+		Add<UIWidget>(item.gameObject);
+		item.lblMessage = Label(item.gameObject, "Message");
+		item.panelPopUpNotification = Notifications;
+		Notifications.itemListPushNotification = item.gameObject;
+
+		// Back home from an error also takes the home stack back to its root.
+		OnClick(PopupError.btBackHome, Home, "BackToHome");
 	}
 
 	/// <summary>A sound or music switch: a button with the on and off sprites its checkmark script shows.</summary>
@@ -54,7 +79,10 @@ public partial class Scene
 		UIButton button = Button(parent, name, null, null, "pageDashboard", field);
 		T check = Add<T>(button.gameObject);
 		OnClick(button, check, "DoToggle");
-		check.spriteOn = Child<UISprite>(button.gameObject, "On").gameObject;
-		check.spriteOff = Child<UISprite>(button.gameObject, "Off").gameObject;
+		UISprite on = Child<UISprite>(button.gameObject, "On"), off = Child<UISprite>(button.gameObject, "Off");
+		on.spriteName = "checkbox_on";
+		off.spriteName = "checkbox_off";
+		check.spriteOn = on.gameObject;
+		check.spriteOff = off.gameObject;
 	}
 }

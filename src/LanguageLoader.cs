@@ -29,9 +29,9 @@ public class LanguageLoader : MonoBehaviour
     public void SendLanguageChangeNotification()
     {
         GameObject root = transform.root.gameObject;
-        // Calls SetTextToGameObject on every object under this object's root. Objects without that
+        // Calls ApplyTextToGameObject (WordSelector) on every object under this object's root. Objects without that
         // method are skipped.
-        root.BroadcastMessage("SetTextToGameObject", SendMessageOptions.DontRequireReceiver);
+        root.BroadcastMessage("ApplyTextToGameObject", SendMessageOptions.DontRequireReceiver);
     }
 
     public void SetPrefLanguage(string lang)
