@@ -1,0 +1,189 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 16: settings (sound, music, language), push notifications, the error pop-up's reload, the back key and quit.</summary>
+public class SystemTests
+{
+	const string Login = "UI Root/PanelStack/PanelLogin/";
+	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/";
+	const string Dashboard = "UI Root/PanelStack/PanelHome/PanelDashboard/";
+	const string Setting = Dashboard + "PanelSetting/";
+
+	static void LogIn(Commands c)
+	{
+		c.Type(Login + "Form/InputUsername", "mario");
+		c.Type(Login + "Form/InputPassword", "mario123");
+		c.Click(Login + "ButtonLogin");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategoryRoot/Grid/BtCategory"), 20), c.Show());
+		c.Wait(1f);
+	}
+
+	static void OpenSettings(Commands c)
+	{
+		c.Click(Categories + "Header/ButtonDashboard");
+		c.Wait(1f);
+		c.Click(Dashboard + "DashboardStack/DashboardMenu/ButtonSettings");
+		c.Wait(1f);
+	}
+
+	[Fact]
+	public void SwitchingMusicAndSoundOffSilencesThemAcrossARestart()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			LogIn(c);
+			Assert.True(game.Scene.Music.music.isPlaying);
+			OpenSettings(c);
+			c.Click(Setting + "ButtonMusic");
+			c.Click(Setting + "ButtonSound");
+			Assert.False(game.Scene.Music.music.isPlaying);
+			Assert.Contains(Setting + "ButtonMusic/Off  sprite checkbox_off", c.Show());
+			Assert.Contains(Setting + "ButtonSound/Off  sprite checkbox_off", c.Show());
+
+			// The program starts again on the same data folder.
+			EngineLoop.Reset();
+			Settings settings = new Settings();
+			settings.ServerUrl = "http://127.0.0.1:" + game.Port;
+			settings.DataFolder = game.DataFolder;
+			Scene scene = Scene.Build(settings);
+			Commands again = new Commands(scene);
+			again.Wait(2f);
+			Assert.False(scene.Music.music.isPlaying);
+			Assert.False(scene.Music.IsSoundOn());
+			Assert.True(again.Find(Setting + "ButtonMusic/Off").activeSelf);
+			Assert.False(again.Find(Setting + "ButtonSound/On").activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ChoosingPortugueseRelabelsWhatIsOnScreen()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			LogIn(c);
+			OpenSettings(c);
+			Assert.Contains(Setting + "Title  \"Settings\"", c.Show());
+			c.Click(Setting + "ButtonLanguagePT");
+			string shown = c.Show();
+			Assert.Contains(Setting + "Title  \"Definições\"", shown);
+			Assert.Contains(Setting + "ButtonLogout  button \"Sair\"", shown);
+			Assert.Contains("DashboardMenu/ButtonProfile  button \"Perfil\"", shown);
+			Assert.Equal("PT", PlayerPrefs.GetString(LanguageLoader.LANGUAGE_KEY));
+		}
+	}
+
+	[Fact]
+	public void APushAfterLoginLoadsTheNewNotificationsIntoCockadeAndPopUp()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			LogIn(c);
+			GameServer.UserAccount user = game.Server.FindUser("mario");
+			Assert.True(c.WaitUntil(() => user.deviceToken.Length > 0, 5));
+			Assert.Equal(0, game.Scene.Cache.GetPushNotification().Count);
+
+			c.Run("push New tours");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("\"You have 2 new notifications\""), 10), c.Show());
+			Assert.Equal(game.Server.State.notifications.Length, game.Scene.Cache.GetPushNotification().Count);
+			c.Click(Categories + "Header/ButtonDashboard");
+			c.Wait(1f);
+			Assert.Contains("ButtonNotifications/Cockade/Label  \"2\"", c.Show());
+		}
+	}
+
+	[Fact]
+	public void ReloadRepeatsTheHomeListOnceTheServerIsBackAndBackHomeLeavesAnUnpublishedTour()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			LogIn(c);
+			game.Server.Stop();
+			c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
+			c.Wait(1f);
+			c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonReload  button \"Try again\""), 10), c.Show());
+			Assert.DoesNotContain("GridTours/TourItem", c.Show());
+
+			game.Server.Start(game.Port);
+			c.Click("UI Root/PopUps/PopupError/ButtonReload");
+			string tour = Categories + "CategoryStack/PanelTours/ScrollView/GridTours/TourItem(Clone)[1]";
+			Assert.True(c.WaitUntil(() => c.TryFind(tour) != null, 10), c.Show());
+			Assert.DoesNotContain("PopupError", c.Show());
+
+			// The tour is withdrawn meanwhile: the error offers only the way back home.
+			c.Wait(1f);
+			int id = c.Find(tour).GetComponent<TourPopulate>().Tour.id;
+			game.Server.State.tours.First(t => t.id == id).published = false;
+			c.Click(tour);
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonBackHome"), 10), c.Show());
+			Assert.DoesNotContain("PopupError/ButtonReload", c.Show());
+			c.Wait(1f);
+			c.Click("UI Root/PopUps/PopupError/ButtonBackHome");
+			Assert.True(c.WaitUntil(() => !game.Scene.UIRoot.GetComponentsInChildren<TourPopulate>().Any(t => t.Tour != null && t.Tour.id == id), 5), c.Show());
+			Assert.DoesNotContain("PopupError", c.Show());
+			Assert.Contains("# " + Categories + "CategoryStack/PanelTours", c.Show());
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyClosesTheTopPanelAndOnTheRootAsksToQuit()
+	{
+		using (GameFixture game = new GameFixture(firstAccess: true))
+		{
+			Commands c = game.Commands;
+			c.Key(KeyCode.Escape);
+			c.Wait(1f);
+			Assert.Contains("# UI Root/PanelStack/PanelTutorial", c.Show());
+			Assert.DoesNotContain("PopupExit", c.Show());
+			c.Click("UI Root/PanelStack/PanelTutorial/ButtonStart");
+			c.Wait(1f);
+			LogIn(c);
+			c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
+			c.Wait(1f);
+			c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("GridTours/TourItem"), 10), c.Show());
+			c.Click(Categories + "Header/ButtonDashboard");
+			c.Wait(1f);
+
+			// Dashboard, tours, platforms: one layer a press.
+			string[] tops = { "PanelHome/PanelDashboard", "CategoryStack/PanelTours", "CategoryStack/PanelCategory(Clone)", "CategoryStack/PanelCategoryRoot" };
+			for (int i = 0; i < tops.Length - 1; i++)
+			{
+				Assert.Contains(tops[i], c.Show());
+				c.Key(KeyCode.Escape);
+				c.Wait(1f);
+				Assert.DoesNotContain(tops[i], c.Show());
+				Assert.Contains("# UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/" + tops[i + 1], c.Show());
+				Assert.DoesNotContain("PopupExit", c.Show());
+			}
+			c.Key(KeyCode.Escape);
+			c.Wait(1f);
+			Assert.Contains("PopupExit/ButtonQuit", c.Show());
+			Assert.False(EngineLoop.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void ConfirmingTheExitPopUpQuits()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			LogIn(c);
+			c.Key(KeyCode.Escape);
+			c.Wait(1f);
+			c.Click("UI Root/PopUps/PopupExit/ButtonCancel");
+			c.Wait(1f);
+			Assert.DoesNotContain("PopupExit", c.Show());
+			c.Key(KeyCode.Escape);
+			c.Wait(1f);
+			c.Click("UI Root/PopUps/PopupExit/ButtonQuit");
+			Assert.True(EngineLoop.QuitRequested);
+		}
+	}
+}
