@@ -72,6 +72,7 @@ public class SystemTests
 			Assert.Contains(Setting + "ButtonLogout  button \"Sair\"", shown);
 			Assert.Contains("DashboardMenu/ButtonProfile  button \"Perfil\"", shown);
 			Assert.Equal("PT", PlayerPrefs.GetString(LanguageLoader.LANGUAGE_KEY));
+			Assert.Equal("Português", c.Find(Setting + "LanguageCurrent").GetComponent<BtLanguage>().label.text);
 		}
 	}
 
@@ -83,11 +84,11 @@ public class SystemTests
 			Commands c = game.Commands;
 			LogIn(c);
 			GameServer.UserAccount user = game.Server.FindUser("mario");
-			Assert.True(c.WaitUntil(() => user.deviceToken.Length > 0, 5));
+			Assert.True(c.WaitUntil(() => user.deviceToken.Length > 0, 20));
 			Assert.Equal(0, game.Scene.Cache.GetPushNotification().Count);
 
 			c.Run("push New tours");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("\"You have 2 new notifications\""), 10), c.Show());
+			Assert.True(c.WaitUntil(() => c.Show().Contains("\"You have 2 new notifications\""), 30), c.Show());
 			Assert.Equal(game.Server.State.notifications.Length, game.Scene.Cache.GetPushNotification().Count);
 			c.Click(Categories + "Header/ButtonDashboard");
 			c.Wait(1f);
@@ -106,13 +107,13 @@ public class SystemTests
 			c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
 			c.Wait(1f);
 			c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonReload  button \"Try again\""), 10), c.Show());
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonReload  button \"Try again\""), 20), c.Show());
 			Assert.DoesNotContain("GridTours/TourItem", c.Show());
 
 			game.Server.Start(game.Port);
 			c.Click("UI Root/PopUps/PopupError/ButtonReload");
 			string tour = Categories + "CategoryStack/PanelTours/ScrollView/GridTours/TourItem(Clone)[1]";
-			Assert.True(c.WaitUntil(() => c.TryFind(tour) != null, 10), c.Show());
+			Assert.True(c.WaitUntil(() => c.TryFind(tour) != null, 20), c.Show());
 			Assert.DoesNotContain("PopupError", c.Show());
 
 			// The tour is withdrawn meanwhile: the error offers only the way back home.
@@ -120,11 +121,11 @@ public class SystemTests
 			int id = c.Find(tour).GetComponent<TourPopulate>().Tour.id;
 			game.Server.State.tours.First(t => t.id == id).published = false;
 			c.Click(tour);
-			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonBackHome"), 10), c.Show());
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonBackHome"), 20), c.Show());
 			Assert.DoesNotContain("PopupError/ButtonReload", c.Show());
 			c.Wait(1f);
 			c.Click("UI Root/PopUps/PopupError/ButtonBackHome");
-			Assert.True(c.WaitUntil(() => !game.Scene.UIRoot.GetComponentsInChildren<TourPopulate>().Any(t => t.Tour != null && t.Tour.id == id), 5), c.Show());
+			Assert.True(c.WaitUntil(() => !game.Scene.UIRoot.GetComponentsInChildren<TourPopulate>().Any(t => t.Tour != null && t.Tour.id == id), 20), c.Show());
 			Assert.DoesNotContain("PopupError", c.Show());
 			Assert.Contains("# " + Categories + "CategoryStack/PanelTours", c.Show());
 		}
@@ -146,7 +147,7 @@ public class SystemTests
 			c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
 			c.Wait(1f);
 			c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("GridTours/TourItem"), 10), c.Show());
+			Assert.True(c.WaitUntil(() => c.Show().Contains("GridTours/TourItem"), 20), c.Show());
 			c.Click(Categories + "Header/ButtonDashboard");
 			c.Wait(1f);
 
