@@ -1,9 +1,9 @@
 using UnityEngine;
 
-/// <summary>Entry and account: tutorial, login, recover password, initial survey and registration (jobs 1-9).</summary>
+/// <summary>Entry and account: intro, tutorial, login, recover password, initial survey and registration (jobs 1-10).</summary>
 public partial class Scene
 {
-	public GameObject PanelTutorial, PanelLogin, PanelRecoverPassword, PanelBeginRegister, PanelRegister;
+	public GameObject PanelIntro, PanelTutorial, PanelLogin, PanelRecoverPassword, PanelBeginRegister, PanelRegister;
 	public BtLoginScript Login;
 	public FacebookLogin FacebookLogin;
 	public BtBeginRegister BeginRegister;
@@ -16,9 +16,21 @@ public partial class Scene
 	{
 		GameObject main = MainStack.gameObject;
 
-		// The stack's own root; SetRootGame swaps in the tutorial or the login panel at Start.
-		PanelTutorial = StackPanel(main, "PanelTutorial", false);
-		MainStack.rootGameObject = MainStack.rootGameObjectTablet = PanelTutorial;
+		// The intro "play" screen: the stack's own root, kept by SetRootGame on a first run. Play goes
+		// on to the login panel for a saved login, else to the tutorial.
+		PanelIntro = StackPanel(main, "PanelIntro", false);
+		MainStack.rootGameObject = MainStack.rootGameObjectTablet = PanelIntro;
+		Word(Label(PanelIntro, "Title"), "common", "app_title");
+		UIButton play = Button(PanelIntro, "ButtonPlay", null, null, "tutorial", "play");
+		BtPlayIntroScript intro = Add<BtPlayIntroScript>(play.gameObject);
+		OnClick(play, intro, "IsLogged");
+		intro.cloudOrchestrator = Clouds;
+		intro.panelTutorial = Child<PanelStackButtonScript>(PanelIntro, "ToTutorial");
+		intro.panelLogin = Child<PanelStackButtonScript>(PanelIntro, "ToLogin");
+		intro.panelTutorial.panelStack = intro.panelLogin.panelStack = MainStack;
+
+		PanelTutorial = StackPanel(main, "PanelTutorial");
+		intro.panelTutorial.gameObjectToAdd = PanelTutorial;
 		BackAndroid.panelTutorial = PanelTutorial;
 		Word(Label(PanelTutorial, "Title"), "tutorial", "title");
 		for (int i = 1; i <= 3; i++)
@@ -28,12 +40,15 @@ public partial class Scene
 		GoToPanelLoginScript toLogin = Add<GoToPanelLoginScript>(PanelTutorial);
 		toLogin.panelStack = MainStack;
 		Button(PanelTutorial, "ButtonStart", toLogin, "AddToStack", "tutorial", "start");
+		// Back leaves a tutorial reviewed over the login panel (Android back is ignored on the tutorial).
+		Button(PanelTutorial, "ButtonBack", MainStack, "RemoveFromStack", "login", "back");
 
 		PanelLogin = StackPanel(main, "PanelLogin", false);
-		toLogin.loginPanel = PanelLogin;
+		toLogin.loginPanel = intro.panelLogin.gameObjectToAdd = PanelLogin;
 		Word(Label(PanelLogin, "Title"), "common", "app_title");
 		Service.labelVersion = Label(PanelLogin, "LabelVersion");
 		GameObject form = Go(PanelLogin, "Form");
+		Add<UIWidget>(form);
 		LoginInvalid = Add<InvalidInput>(form);
 		Shake(form);
 		UIInput username = Input(form, "InputUsername", "login", "username");
@@ -52,8 +67,17 @@ public partial class Scene
 		GameObject block = Go(PanelLogin, "BlockPanel");
 		Add<UIWidget>(block);
 		Login.colliderBlockPanel = Add<BoxCollider2D>(block);
-		// The saved credentials are tried as soon as the login panel sets its anchors.
-		Listen(PanelAnchor.FindByName(PanelLogin, "animIn").startupAnchorSetting, Login, "AutoLogin");
+		// The saved credentials are tried when the login panel has come in over the intro or the tutorial
+		// (a first run), or, when it is the root, once as its form first sets its anchors (the panel's own
+		// anchors are reset whenever the stack goes back to it, e.g. at log out, before the keys are cleared).
+		if (Settings.FirstAccess)
+		{
+			Listen(PanelAnchor.FindByName(PanelLogin, "animIn").animationComplete, Login, "AutoLogin");
+		}
+		else
+		{
+			Listen(Anchor(form, "form").startupAnchorSetting, Login, "AutoLogin");
+		}
 
 		UIButton facebook = Button(PanelLogin, "ButtonFacebook", null, null, "login", "facebook");
 		FacebookLogin = Add<FacebookLogin>(facebook.gameObject);

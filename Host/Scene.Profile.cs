@@ -186,6 +186,8 @@ public partial class Scene
 		PanelStackButtonScript push = Add<PanelStackButtonScript>(panel);
 		push.panelStack = DashboardStack;
 		push.gameObjectToAdd = panel;
+		// The menu turns every dashboard button off on a click; they come back once the panel is in.
+		Listen(PanelAnchor.FindByName(panel, "animIn").animationComplete, Dashboard, "TurnOnButton");
 		return panel;
 	}
 

@@ -17,6 +17,8 @@ public partial class Scene
 		Setting.panelCloud = Clouds.gameObject;
 		Setting.panelPopUpOverlay = Overlay;
 		GameObject panel = anchor.gameObject;
+		// Opening it turned the dashboard's buttons off, its own among them: on again once it is in.
+		Listen(anchor.animationComplete, Dashboard, "TurnOnButton");
 		Word(Label(panel, "Title"), "pageDashboard", "settings");
 		AudioSwitch<MusicChechmarkScript>(panel, "ButtonMusic", "music");
 		AudioSwitch<SoundChechmarkScript>(panel, "ButtonSound", "sound");
@@ -32,11 +34,13 @@ public partial class Scene
 		LogOut.returnToPanel = returnTo;
 		LogOut.panelSetting = Setting;
 		LogOut.panelDashBoard = Dashboard;
+		LogOut.facebookLogin = FacebookLogin;
 
 		ReturnToPanelScript toTutorial = Add<ReturnToPanelScript>(Go(panel, "ReturnToTutorial"));
 		toTutorial.panelStack = MainStack;
 		toTutorial.panel = PanelTutorial;
-		UIButton review = Button(panel, "ButtonReviewTutorial", null, null, "pageDashboard", "tutorial");
+		// On the profile, which BtReviewTutorialScript closes (with the dashboard) before the tutorial comes.
+		UIButton review = Button(Profile.gameObject, "ButtonReviewTutorial", null, null, "pageDashboard", "tutorial");
 		BtReviewTutorialScript reviewScript = Add<BtReviewTutorialScript>(review.gameObject);
 		OnClick(review, reviewScript, "ReViewTutorial");
 		reviewScript.cloudOrchestrator = Clouds;

@@ -68,6 +68,8 @@ public partial class Scene
 		s.Settings = settings;
 		Application.SetDataFolder(settings.DataFolder);
 		Facebook.Unity.FB.Account = settings.FbAccount;
+		// A new game starts with no Facebook session.
+		Facebook.Unity.FB.LogOut();
 		s.BuildManagers();
 		s.BuildUIRoot();
 		s.BuildLogin();
@@ -242,7 +244,7 @@ public partial class Scene
 		// Created last so it runs Start after the panels' own anchors are set.
 		SetRoot = Child<SetRootGame>(UIRoot, "SetRootGame");
 		SetRoot.panelStack = MainStack;
-		SetRoot.rootGameObjectTutorial = PanelTutorial;
+		SetRoot.rootGameObjectTutorial = PanelIntro;
 		SetRoot.rootGameObjectLogin = PanelLogin;
 		SetRoot.isFirstAccess = Settings.FirstAccess;
 	}

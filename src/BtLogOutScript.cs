@@ -8,6 +8,7 @@ public class BtLogOutScript : MonoBehaviour
 	public PanelSettingScript panelSetting;
 	public PanelDashBoardScript panelDashBoard;
 	public float logoutDelayedSec = 0.8f;
+	public FacebookLogin facebookLogin;
 
 	// Use this for initialization
 	void Start () {
@@ -46,5 +47,6 @@ public class BtLogOutScript : MonoBehaviour
 		PlayerPrefUtil.Delete ("isLogged");
 		PlayerPrefUtil.Delete ("username");
 		PlayerPrefUtil.Delete ("password");
+		facebookLogin.Logout ();
 	}
 }

@@ -114,7 +114,7 @@ public class BtLoginScript : MonoBehaviour
 	}
 	public void SendInitialSurvey(UserSurveyRequest initialSurvey)
 	{
-		var sended = false;
+		PlayerPrefUtil.Merge("initialSurveySendError", "1");
 		var isConnected = ServiceInput.IsInternetReachability();
 		if(isConnected)
 		{
@@ -125,7 +125,6 @@ public class BtLoginScript : MonoBehaviour
 				var isResponseValid = response.IsResponseValid();
 				if(isResponseValid)
 				{
-					sended = true;
 					foreach(var item in initialSurvey.userSurveyAnswerValues)
 					{
 						PlayerPrefUtil.Delete(string.Format("initialSurvey_{0}", item.surveyId));
@@ -133,11 +132,6 @@ public class BtLoginScript : MonoBehaviour
 					PlayerPrefUtil.Delete("initialSurveySendError");
 				}
 			});
-		}
-
-		if(!sended)
-		{
-			PlayerPrefUtil.Merge("initialSurveySendError", "1");
 		}
 	}
 	public void SaveIsLogged(LoginRequest request)

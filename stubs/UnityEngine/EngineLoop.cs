@@ -97,6 +97,7 @@ namespace UnityEngine
             Screen.SetResolution(1080, 1920);
             Handheld.VibrateCount = 0;
             Application.LastOpenedURL = null;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Advertisements.Advertisement.Reset();
             PlayerPrefs.Load();
             Physics2D.Reset();
@@ -160,7 +161,8 @@ namespace UnityEngine
         }
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>The network as the game sees it; a test sets NotReachable to take the game offline (EngineLoop.Reset restores it).</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string LastOpenedURL { get; internal set; }
 
         public static void OpenURL(string url)
