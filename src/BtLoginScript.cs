@@ -114,7 +114,6 @@ public class BtLoginScript : MonoBehaviour
 	}
 	public void SendInitialSurvey(UserSurveyRequest initialSurvey)
 	{
-		PlayerPrefUtil.Merge("initialSurveySendError", "1");
 		var isConnected = ServiceInput.IsInternetReachability();
 		if(isConnected)
 		{
@@ -131,7 +130,15 @@ public class BtLoginScript : MonoBehaviour
 					}
 					PlayerPrefUtil.Delete("initialSurveySendError");
 				}
+				else
+				{
+					PlayerPrefUtil.Merge("initialSurveySendError", "1");
+				}
 			});
+		}
+		else
+		{
+			PlayerPrefUtil.Merge("initialSurveySendError", "1");
 		}
 	}
 	public void SaveIsLogged(LoginRequest request)

@@ -17,13 +17,16 @@ public sealed class GameFixture : IDisposable
 	public readonly string DataFolder;
 	public readonly Scene Scene;
 	public readonly Commands Commands;
+	readonly bool ownFolder;
 
-	public GameFixture(bool firstAccess = false, string fbAccount = null)
+	/// <summary>With a dataFolder, a later start of the same game on that folder (the first game's fixture removes it).</summary>
+	public GameFixture(bool firstAccess = false, string fbAccount = null, string dataFolder = null)
 	{
 		EngineLoop.Reset();
 		Server = new GameServer.Server(SeedPath());
 		Port = Server.Start(0);
-		DataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		ownFolder = dataFolder == null;
+		DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataFolder);
 		Settings settings = new Settings();
 		settings.ServerUrl = "http://127.0.0.1:" + Port;
@@ -58,6 +61,10 @@ public sealed class GameFixture : IDisposable
 	{
 		EngineLoop.Reset();
 		Server.Stop();
+		if (!ownFolder)
+		{
+			return;
+		}
 		try
 		{
 			Directory.Delete(DataFolder, true);
