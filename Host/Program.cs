@@ -12,7 +12,7 @@ public class Settings
 	public string DataFolder = Path.Combine(Path.GetTempPath(), "game-data");
 	/// <summary>The Facebook stand-in's account, "id,email,first,last" (null: sign-in is cancelled).</summary>
 	public string FbAccount;
-	/// <summary>SetRootGame.isFirstAccess: the tutorial is the first screen instead of the login.</summary>
+	/// <summary>SetRootGame.isFirstAccess: the intro (then the tutorial) is the first screen instead of the login.</summary>
 	public bool FirstAccess;
 	public string SceneName = "main";
 
@@ -36,7 +36,7 @@ public class Settings
 				default: throw new ArgumentException("unknown option " + args[i] + " (use --server URL, --data FOLDER, --fb id,email,first,last, --first-access, --scene NAME)");
 			}
 		}
-		// A fresh data folder means the app has never run: the tutorial comes first.
+		// A fresh data folder means the app has never run: the intro and the tutorial come first.
 		s.FirstAccess = first ?? !File.Exists(Path.Combine(s.DataFolder, "playerprefs.json"));
 		return s;
 	}
