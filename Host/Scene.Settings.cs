@@ -34,11 +34,13 @@ public partial class Scene
 		LogOut.returnToPanel = returnTo;
 		LogOut.panelSetting = Setting;
 		LogOut.panelDashBoard = Dashboard;
+		LogOut.facebookLogin = FacebookLogin;
 
 		ReturnToPanelScript toTutorial = Add<ReturnToPanelScript>(Go(panel, "ReturnToTutorial"));
 		toTutorial.panelStack = MainStack;
 		toTutorial.panel = PanelTutorial;
-		UIButton review = Button(panel, "ButtonReviewTutorial", null, null, "pageDashboard", "tutorial");
+		// On the profile, which BtReviewTutorialScript closes (with the dashboard) before the tutorial comes.
+		UIButton review = Button(Profile.gameObject, "ButtonReviewTutorial", null, null, "pageDashboard", "tutorial");
 		BtReviewTutorialScript reviewScript = Add<BtReviewTutorialScript>(review.gameObject);
 		OnClick(review, reviewScript, "ReViewTutorial");
 		reviewScript.cloudOrchestrator = Clouds;
