@@ -110,6 +110,11 @@ public class Commands
 		{
 			Thread.Sleep(SleepMs);
 		}
+		// Tests step faster than real time: the answers of requests in flight arrive before the next frame (2 s at most).
+		for (int i = 0; EngineLoop.PendingRequests > 0 && i < 2000; i++)
+		{
+			Thread.Sleep(1);
+		}
 	}
 
 	/// <summary>Lets the game run for this much game time, frame by frame.</summary>

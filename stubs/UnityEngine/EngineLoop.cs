@@ -18,6 +18,8 @@ namespace UnityEngine
         internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
 
         public static bool QuitRequested { get; internal set; }
+        /// <summary>HTTP requests (WWW, UnityWebRequest) sent and not yet answered: tests let them land before the next frame.</summary>
+        public static int PendingRequests => Http.Pending;
         public static IEnumerable<GameObject> RootObjects => roots.ToArray();
 
         internal static IEnumerable<GameObject> AllObjects()

@@ -33,6 +33,7 @@ namespace UnityEngine
             this.url = url;
             if (Http.IsLocal(url)) { Finish(Http.ReadLocal(url, out err, out var status), status, null); return; }
             var req = Http.Request(url, postData != null ? HttpMethod.Post : HttpMethod.Get, postData, headers);
+            Interlocked.Increment(ref Http.Pending);
             Task.Run(async () =>
             {
                 try
@@ -46,6 +47,7 @@ namespace UnityEngine
                     Finish(await resp.Content.ReadAsByteArrayAsync(), $"HTTP/{resp.Version.Major}.{resp.Version.Minor} {Http.Reason(resp.StatusCode)}", null);
                 }
                 catch (Exception e) { Finish(null, null, e.InnerException?.Message ?? e.Message); }
+                finally { Interlocked.Decrement(ref Http.Pending); }
             });
         }
 
@@ -74,6 +76,8 @@ namespace UnityEngine
     static class Http
     {
         internal static readonly HttpClient Client = new HttpClient();
+        // Requests sent and not yet answered (EngineLoop.PendingRequests).
+        internal static int Pending;
 
         internal static bool IsLocal(string url) => url.StartsWith("file:") || url.StartsWith("jar:file:");
 
@@ -174,6 +178,7 @@ namespace UnityEngine.Networking
                 return op;
             }
             var req = Http.Request(url, new HttpMethod(method), null, headers);
+            Interlocked.Increment(ref Http.Pending);
             Task.Run(async () =>
             {
                 try
@@ -192,6 +197,7 @@ namespace UnityEngine.Networking
                 }
                 catch (Exception e) { err = e.InnerException?.Message ?? e.Message; }
                 done = true;
+                Interlocked.Decrement(ref Http.Pending);
             });
             return op;
         }

@@ -137,6 +137,8 @@ public class SystemTests
 		using (GameFixture game = new GameFixture(firstAccess: true))
 		{
 			Commands c = game.Commands;
+			c.Click("UI Root/PanelStack/PanelIntro/ButtonPlay");
+			c.Wait(1.5f);
 			c.Key(KeyCode.Escape);
 			c.Wait(1f);
 			Assert.Contains("# UI Root/PanelStack/PanelTutorial", c.Show());
