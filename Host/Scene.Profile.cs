@@ -70,6 +70,8 @@ public partial class Scene
 		password.oldPassword = Input(password.gameObject, "InputOldPassword", "pageProfile", "old_password");
 		password.newPassword = Input(password.gameObject, "InputNewPassword", "pageProfile", "new_password");
 		password.repeatNewPassword = Input(password.gameObject, "InputRepeatPassword", "pageProfile", "repeat_password");
+		Listen(password.invalidInputModifyPassword, Add<InvalidInput>(password.gameObject), "PlayAnimationInvalid");
+		Shake(password.gameObject);
 		Button(password.gameObject, "ButtonSave", password, "DoClickModifyPassword", "pageProfile", "save");
 		password.buttonBackModifyPassword = Button(password.gameObject, "ButtonBack", password, "TogglePopUp", "login", "back");
 		Profile.panelChangePassword = password.gameObject;
@@ -85,6 +87,8 @@ public partial class Scene
 		info.email = Input(info.gameObject, "InputEmail", "pageRegistration", "email");
 		info.spSelectedMan = Button(info.gameObject, "ButtonMan", info, "SetGenderMan", "pageProfile", "man").GetComponent<UISprite>();
 		info.spSelectedWoman = Button(info.gameObject, "ButtonWoman", info, "SetGenderWoman", "pageProfile", "woman").GetComponent<UISprite>();
+		Listen(info.invalidInputModifyProfile, Add<InvalidInput>(info.gameObject), "PlayAnimationInvalid");
+		Shake(info.gameObject);
 		Button(info.gameObject, "ButtonSave", info, "DoClickChangePersonalInfo", "pageProfile", "save");
 		info.buttonBackChangePersonalInfo = Button(info.gameObject, "ButtonBack", info, "TogglePopUp", "login", "back");
 		Listen(info.GetComponent<PanelAnchor>().animationStart, info, "PopulatePanelChangePersonalInfo");
@@ -103,6 +107,9 @@ public partial class Scene
 		Ranking.labelRankingMonthly = Word(Label(Ranking.buttonRankingMonthly.gameObject, "Label"), "pageRanking", "monthly").GetComponent<UILabel>();
 		Ranking.itemRankingDaily = Ranking.itemRankingWeekly = Ranking.itemRankingMonthly = RankingRow();
 		Button(Ranking.gameObject, "ButtonBack", Ranking, "TogglePanel", "login", "back");
+		// The daily tab opens with the panel; leaving it forgets the tab so the next visit rebuilds.
+		Listen(PanelAnchor.FindByName(Ranking.gameObject, "animIn").animationStart, Ranking, "SetRankingDaily");
+		Listen(PanelAnchor.FindByName(Ranking.gameObject, "animIn").animationReverseComplete, Ranking, "CleanMemory");
 		Dashboard.panelRankingScript = Ranking;
 
 		Badges = Add<PanelBadgesScript>(DashboardPanel("PanelBadges"));
@@ -117,6 +124,7 @@ public partial class Scene
 		Badges.labelBadgesCup = Word(Label(Badges.buttonBadgeCup.gameObject, "Label"), "pageBadge", "cup").GetComponent<UILabel>();
 		Badges.badgeTour = Badges.badgeExperience = Badges.badgeCupGold = Badges.badgeCupSilver = Badges.badgeCupBronze = BadgeItem();
 		Button(Badges.gameObject, "ButtonBack", Badges, "TogglePanel", "login", "back");
+		Listen(PanelAnchor.FindByName(Badges.gameObject, "animIn").animationReverseComplete, Badges, "ClearMemory");
 		Dashboard.panelBadgeScript = Badges;
 
 		PushNotifications = Add<PanelPushNotificationScript>(DashboardPanel("PanelPushNotification"));
@@ -142,6 +150,13 @@ public partial class Scene
 		Add<UICenterOnChild>(RequestVoucher.grid.gameObject);
 		RequestVoucher.btSend = Button(PanelRequestVoucher, "ButtonSend", RequestVoucher, "OnClickSendRequest", "login", "send");
 		Button(PanelRequestVoucher, "ButtonBack", RequestVoucher, "TogglePoUp", "login", "back");
+		CoverListeners(anchor, RequestVoucher);
+		ItemVoucherScript voucher = Child<ItemVoucherScript>(Prefabs, "ItemVoucher");
+		Add<UIWidget>(voucher.gameObject);
+		voucher.lblCountVoucher = Label(voucher.gameObject, "Value");
+		Word(Label(voucher.gameObject, "Currency"), "pageDashboard", "cash");
+		RequestVoucher.itemVoucherPrefab = voucher.gameObject;
+		RequestVoucher.itemNoVoucherPrefab = Word(Label(Prefabs, "ItemNoVoucher"), "pageDashboard", "no_voucher").gameObject;
 		Dashboard.panelRequestVoucher = RequestVoucher;
 
 		anchor = TogglePanel(UIRoot, "PanelPromoCode");
@@ -157,6 +172,9 @@ public partial class Scene
 		Shake(PromoCode.inputPromoCode.gameObject);
 		Button(PanelPromoCode, "ButtonSend", PromoCode, "SendRedeemCode", "login", "send");
 		Button(PanelPromoCode, "ButtonBack", PromoCode, "TogglePopUp", "login", "back");
+		CoverListeners(anchor, PromoCode);
+		PromoCode.defaultColor = PromoCode.inputPromoCode.defaultColor;
+		PromoCode.inputPromoCode.onChange.Add(new EventDelegate(PromoCode, "SetDefaultColor"));
 		Dashboard.panelPromoCode = PromoCode;
 
 		anchor = TogglePanel(UIRoot, "PanelNotifications");
@@ -168,7 +186,14 @@ public partial class Scene
 		Notifications.panelTutorial = PanelTutorial;
 		Notifications.scrollView = Child<UIScrollView>(anchor.gameObject, "ScrollView");
 		Notifications.grid = Child<UIGrid>(Notifications.scrollView.gameObject, "Grid");
-		Button(anchor.gameObject, "ButtonOpen", Notifications, "OpenPanelNotifications");
+		Notifications.itemLevel = NotificationItem("ItemLevel");
+		Word(Label(Notifications.itemLevel, "Title"), "push_notification", "level");
+		Notifications.itemBadgeExperience = NotificationItem("ItemBadgeExperience");
+		// A tap on the new-notifications item opens the dashboard's list.
+		Notifications.itemListPushNotification = NotificationItem("ItemListPushNotification");
+		OnClick(Add<UIButton>(Notifications.itemListPushNotification), Notifications, "OpenPanelNotifications");
+		Add<BoxCollider2D>(Notifications.itemListPushNotification);
+		Notifications.itemPushNotification = Notifications.itemListPushNotification;
 
 		Later.Add(() =>
 		{
@@ -186,6 +211,8 @@ public partial class Scene
 		PanelStackButtonScript push = Add<PanelStackButtonScript>(panel);
 		push.panelStack = DashboardStack;
 		push.gameObjectToAdd = panel;
+		// The menu turns every dashboard button off on a click; they come back once the panel is in.
+		Listen(PanelAnchor.FindByName(panel, "animIn").animationComplete, Dashboard, "TurnOnButton");
 		return panel;
 	}
 
@@ -197,6 +224,28 @@ public partial class Scene
 		return anchor.gameObject;
 	}
 
+	/// <summary>The anchor events of a panel that covers the dashboard or home (voucher, promo code).</summary>
+	static void CoverListeners(PanelAnchor anchor, MonoBehaviour panel)
+	{
+		Listen(anchor.animationStart, panel, "AnimationStart");
+		Listen(anchor.animationStartReverse, panel, "AnimationStart");
+		Listen(anchor.animationComplete, panel, "AnimationComplete");
+		Listen(anchor.animationReverseComplete, panel, "AnimationReverseComplete");
+	}
+
+	/// <summary>An item of the achievement pop-up: level, badge or new notifications.</summary>
+	GameObject NotificationItem(string name)
+	{
+		PushNotificationScript item = Child<PushNotificationScript>(Prefabs, name);
+		Add<UIWidget>(item.gameObject);
+		item.panelPopUpNotification = Notifications;
+		item.lblMessage = Label(item.gameObject, "Message");
+		item.lblNumberLevel = Label(item.gameObject, "Level");
+		item.imageLoadingTextureBadge = Icon(item.gameObject, "Icon");
+		item.lblBadgePointsCredits = Label(item.gameObject, "Bonus");
+		return item.gameObject;
+	}
+
 	GameObject RankingRow()
 	{
 		PopulateBoxRankingScript row = Child<PopulateBoxRankingScript>(Prefabs, "ItemRanking");
@@ -206,6 +255,10 @@ public partial class Scene
 		row.lblPoint = Label(row.gameObject, "Points");
 		row.lblCupPosition = Label(row.gameObject, "CupPosition");
 		row.lblPosition = Label(row.gameObject, "Position");
+		row.spCup = Child<UISprite>(row.gameObject, "Cup").gameObject;
+		row.spCup.GetComponent<UISprite>().spriteName = "cup";
+		row.boxMyPosition = Child<UISprite>(row.gameObject, "MyPosition").gameObject;
+		row.boxMyPosition.GetComponent<UISprite>().spriteName = "my_position";
 		return row.gameObject;
 	}
 
@@ -226,7 +279,11 @@ public partial class Scene
 		Add<UIWidget>(item.gameObject);
 		item.lblTitle = Label(item.gameObject, "Title");
 		item.lblMessage = Label(item.gameObject, "Message");
-		item.toggle = Toggle(item.gameObject, "Toggle");
+		item.toggle = Toggle(item.gameObject, "Toggle", item, "SetIsSelect");
+		item.cockadeNew = Child<UISprite>(item.gameObject, "New").gameObject;
+		item.cockadeNew.GetComponent<UISprite>().spriteName = "new";
+		// NGUI's toggle reports its starting state (unchecked) through onChange at Start; the stand-in does not.
+		item.isSelect = false;
 		return item.gameObject;
 	}
 }
