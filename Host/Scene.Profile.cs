@@ -85,8 +85,9 @@ public partial class Scene
 		info.city = Input(info.gameObject, "InputCity", "pageRegistration", "city");
 		info.username = Input(info.gameObject, "InputUsername", "pageRegistration", "username");
 		info.email = Input(info.gameObject, "InputEmail", "pageRegistration", "email");
-		info.spSelectedMan = Button(info.gameObject, "ButtonMan", info, "SetGenderMan", "pageProfile", "man").GetComponent<UISprite>();
-		info.spSelectedWoman = Button(info.gameObject, "ButtonWoman", info, "SetGenderWoman", "pageProfile", "woman").GetComponent<UISprite>();
+		info.spSelectedMan = Child<UISprite>(Button(info.gameObject, "ButtonMan", info, "SetGenderMan", "pageProfile", "man").gameObject, "Selected");
+		info.spSelectedWoman = Child<UISprite>(Button(info.gameObject, "ButtonWoman", info, "SetGenderWoman", "pageProfile", "woman").gameObject, "Selected");
+		info.spSelectedMan.spriteName = info.spSelectedWoman.spriteName = "selected";
 		Listen(info.invalidInputModifyProfile, Add<InvalidInput>(info.gameObject), "PlayAnimationInvalid");
 		Shake(info.gameObject);
 		Button(info.gameObject, "ButtonSave", info, "DoClickChangePersonalInfo", "pageProfile", "save");
@@ -211,8 +212,8 @@ public partial class Scene
 		PanelStackButtonScript push = Add<PanelStackButtonScript>(panel);
 		push.panelStack = DashboardStack;
 		push.gameObjectToAdd = panel;
-		// The menu turns every dashboard button off on a click; they come back once the panel is in.
-		Listen(PanelAnchor.FindByName(panel, "animIn").animationComplete, Dashboard, "TurnOnButton");
+		// The menu turns every dashboard button off on a click; they come back as the panel comes in.
+		Listen(PanelAnchor.FindByName(panel, "animIn").animationStart, Dashboard, "TurnOnButton");
 		return panel;
 	}
 
