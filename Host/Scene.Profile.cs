@@ -152,8 +152,12 @@ public partial class Scene
 		RequestVoucher.btSend = Button(PanelRequestVoucher, "ButtonSend", RequestVoucher, "OnClickSendRequest", "login", "send");
 		Button(PanelRequestVoucher, "ButtonBack", RequestVoucher, "TogglePoUp", "login", "back");
 		CoverListeners(anchor, RequestVoucher);
+		// A carousel: a drag moves the vouchers and the nearest one comes to the centre.
+		RequestVoucher.grid.cellWidth = 300;
 		ItemVoucherScript voucher = Child<ItemVoucherScript>(Prefabs, "ItemVoucher");
-		Add<UIWidget>(voucher.gameObject);
+		Add<UIWidget>(voucher.gameObject).width = 300;
+		Add<BoxCollider2D>(voucher.gameObject);
+		Add<UIDragScrollView>(voucher.gameObject);
 		voucher.lblCountVoucher = Label(voucher.gameObject, "Value");
 		Word(Label(voucher.gameObject, "Currency"), "pageDashboard", "cash");
 		RequestVoucher.itemVoucherPrefab = voucher.gameObject;

@@ -217,7 +217,7 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void RequestingTheCentredVoucherSpendsTheMoney()
+	public void DraggingToAVoucherAndSendingRequestsItAndSpendsTheMoney()
 	{
 		using (GameFixture game = new GameFixture())
 		{
@@ -228,12 +228,14 @@ public class ProfileTests
 			Has("ItemVoucher(Clone)[1]/Value  \"10\"", panel);
 			Assert.DoesNotContain("\"20\"", panel);
 
+			c.Drag("UI Root/PanelRequestVoucher/ScrollView/Grid/ItemVoucher(Clone)[1]", -250, 0);
+			c.Wait(1f);
 			c.Click("UI Root/PanelRequestVoucher/ButtonSend");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupInfo"), 10), c.Show());
 			Has("We sent you an email", c.Show());
-			Assert.Equal(10, game.Server.FindUser("giulia").money);
+			Assert.Equal(5, game.Server.FindUser("giulia").money);
 			c.Click("UI Root/PopUps/PopupInfo/ButtonClose");
-			Assert.True(c.WaitUntil(() => !game.Scene.PanelRequestVoucher.activeSelf && c.Show().Contains(Menu + "LabelCash  \"10 euro\""), 5), c.Show());
+			Assert.True(c.WaitUntil(() => !game.Scene.PanelRequestVoucher.activeSelf && c.Show().Contains(Menu + "LabelCash  \"5 euro\""), 5), c.Show());
 		}
 	}
 
@@ -318,6 +320,9 @@ public class ProfileTests
 			PushArrives(c);
 			c.Wait(0.5f);
 			Has("UI Root/PanelNotifications/ScrollView/Grid/ItemListPushNotification(Clone)/Message  \"You have 2 new notifications\"", c.Show());
+			// A tap on it opens the dashboard's list; the pop-up still goes away on its own.
+			c.Click("UI Root/PanelNotifications/ScrollView/Grid/ItemListPushNotification(Clone)");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Stack + "PanelPushNotification/ScrollView/Grid/ItemPushNotification(Clone)/Title  \"Welcome\""), 5), c.Show());
 			Assert.True(c.WaitUntil(() => !game.Scene.Notifications.gameObject.activeSelf, 6), c.Show());
 			Assert.Equal(0, game.Scene.Notifications.grid.transform.childCount);
 		}
