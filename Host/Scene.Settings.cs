@@ -64,13 +64,6 @@ public partial class Scene
 			OnClick(language, current, "SetCurrentLanguageLabel");
 		}
 
-		// The pop-up's line for new push notifications (job 63).
-		PushNotificationScript item = Child<PushNotificationScript>(Prefabs, "ItemListPushNotification");
-		Add<UIWidget>(item.gameObject);
-		item.lblMessage = Label(item.gameObject, "Message");
-		item.panelPopUpNotification = Notifications;
-		Notifications.itemListPushNotification = item.gameObject;
-
 		// Back home from an error also takes the home stack back to its root.
 		OnClick(PopupError.btBackHome, Home, "BackToHome");
 	}
