@@ -124,8 +124,8 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 				}
 				dictFormsInput.Add(contestFormField2.formFieldId, component2);
 			}
-			// The caption goes to the first UILabel found under the row.
-			UILabel componentInChildren = gameObject.GetComponentInChildren<UILabel>();
+			// The caption goes to the first UILabel found under the row (the panel is still closed here).
+			UILabel componentInChildren = gameObject.GetComponentInChildren<UILabel>(true);
 			componentInChildren.text = ServiceInput.GetWordByDescriptions(contestFormField2.formFieldId.descriptionsMap);
 			gameObject.SetActive(true);
 			if (contestFormField2.Equals(contestFormField))

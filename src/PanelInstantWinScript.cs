@@ -341,13 +341,14 @@ public class PanelInstantWinScript:MonoBehaviour {
     }
 
     private void SetLblError(int errorMessageCode) {
+        // Builds a localisation key from the code, e.g. 133 gives "error_133". Each code that can
+        // reach here needs a matching entry. The field is set before the label is turned on, and
+        // applied at once for a label already on (CanPlaySlot opens the panel before this).
+        string field = string.Format("error_{0}", errorMessageCode);
+        lblError.ChangeField(lblError.page, field);
         lblError.gameObject.SetActive(true);
         spPoints.SetActive(false);
         lblEachGame.gameObject.SetActive(false);
-        // Builds a localisation key from the code, e.g. 133 gives "error_133". Each code that can
-        // reach here needs a matching entry.
-        string field = string.Format("error_{0}", errorMessageCode);
-        lblError.field = field;
     }
 
     public void WinningEventPopup() {

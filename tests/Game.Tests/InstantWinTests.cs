@@ -1,0 +1,152 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Instant win (issue 17, jobs 58-61): the slot machine and its contest, from the dashboard.</summary>
+public class InstantWinTests
+{
+	const string Slot = "UI Root/PanelInstantWin/";
+	const string Form = "UI Root/PanelInfoInstantWin/FormGrid/";
+
+	/// <summary>Logs in, opens the dashboard and taps "Instant win"; returns the screen once the slot or the form is in.</summary>
+	static string OpenInstantWin(GameFixture game, string user)
+	{
+		Commands c = game.Commands;
+		c.Type("UI Root/PanelStack/PanelLogin/Form/InputUsername", user);
+		c.Type("UI Root/PanelStack/PanelLogin/Form/InputPassword", user + "123");
+		c.Click("UI Root/PanelStack/PanelLogin/ButtonLogin");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategoryRoot/Grid/BtCategory"), 20), c.Show());
+		c.Click("UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/Header/ButtonDashboard");
+		c.Wait(1f);
+		c.Click("UI Root/PanelStack/PanelHome/PanelDashboard/DashboardStack/DashboardMenu/ButtonInstantWin");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PanelInstantWin") || c.Show().Contains(Form + "BoolField"), 10), c.Show());
+		c.Wait(1f);
+		return c.Show();
+	}
+
+	[Fact]
+	public void AUserWhoAcceptedTheTermsGetsTheSlotWithItsCost()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			string screen = OpenInstantWin(game, "giulia");
+			Assert.Contains(Slot + "EachGame/Cost  \"10\"", screen);
+			Assert.Contains(Slot + "SlotMoney  button sprite coin", screen);
+			Assert.DoesNotContain(Slot + "Error", screen);
+			Assert.DoesNotContain("# UI Root/PanelInfoInstantWin", screen);
+		}
+	}
+
+	[Fact]
+	public void ADisabledUserGetsTheSlotInItsErrorStateWithTheTextForTheCode()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			string screen = OpenInstantWin(game, "anna");
+			// 131: the label shows this code's text, not the one it had before.
+			Assert.Contains(Slot + "Error  \"Your account cannot play the instant win.\"", screen);
+			Assert.Contains(Slot + "SlotMoney  button (off)", screen);
+			Assert.DoesNotContain(Slot + "EachGame", screen);
+		}
+	}
+
+	[Fact]
+	public void TheContestFormIsCheckedThenConfirmedAndOpensTheSlot()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			string screen = OpenInstantWin(game, "mario");
+			Assert.Contains(Form + "FormField(Clone)  input \"\" (Email)", screen);
+			Assert.Contains(Form + "BoolField(Clone)  toggle [ ] \"I accept the privacy policy\"", screen);
+
+			int vibrations = Handheld.VibrateCount;
+			c.Type(Form + "FormField(Clone)", "mario@example");
+			c.Type(Form + "FormField(Clone)[1]", "12-05-1990");
+			c.Type(Form + "FormField(Clone)[2]", "x");
+			c.Type(Form + "FormField(Clone)[3]", "zz");
+			c.Click(Form + "ParentBtConfirm(Clone)/ButtonConfirm");
+			c.Wait(1f);
+			Assert.Equal(vibrations + 1, Handheld.VibrateCount);
+			Assert.Contains(Form + "FormField(Clone)[2]  input \"X\" red", c.Show());
+			Assert.DoesNotContain("PopupConfirmInstantWin", c.Show());
+
+			c.Type(Form + "FormField(Clone)", "mario@example.com");
+			c.Type(Form + "FormField(Clone)[2]", "m");
+			c.Type(Form + "FormField(Clone)[3]", "rm");
+			c.Click(Form + "BoolField(Clone)");
+			c.Click(Form + "ParentBtConfirm(Clone)/ButtonConfirm");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupConfirmInstantWin/Message  \"I have read and accept the rules\""), 5), c.Show());
+			c.Click("UI Root/PopUps/PopupConfirmInstantWin/ButtonConfirm");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Slot + "SlotMoney  button sprite coin"), 10), c.Show());
+			Assert.DoesNotContain("# UI Root/PanelInfoInstantWin", c.Show());
+
+			GameServer.UserAccount user = game.Server.FindUser("mario");
+			Assert.True(user.contestAccepted);
+			Assert.Equal("mario@example.com", user.contestForm["email"]);
+			Assert.Equal("M", user.contestForm["gender"]);
+			Assert.Equal("RM", user.contestForm["district"]);
+			Assert.Equal("1", user.contestForm["privacy"]);
+		}
+	}
+
+	[Fact]
+	public void TheSlotSpinsByTapOrSwipeAndStopsOnTheServersLossOrWin()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			OpenInstantWin(game, "giulia");
+			GameServer.UserAccount user = game.Server.FindUser("giulia");
+			float money = user.money;
+
+			// The server's contest wins every third play: two losses (tap, then swipes), then a win.
+			for (int play = 1; play <= 3; play++)
+			{
+				if (play == 2)
+				{
+					c.Drag(Slot + "SlotMoney", 0, 200);
+					c.Wait(1f);
+					c.Drag(Slot + "SlotHandle", 0, -200);
+				}
+				else
+				{
+					c.Click(Slot + "SlotMoney");
+					c.Wait(1f);
+					c.Click(Slot + "SlotHandle");
+				}
+				string popup = play < 3 ? "PopupLoseInstantWin" : "PopupWinInstantWin";
+				Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/" + popup), 10), c.Show());
+				Assert.Contains(Slot + "Points/Value  \"" + (420 - 10 * play) + "\"", c.Show());
+				Assert.Equal(420 - 10 * play, user.points);
+				if (play < 3)
+				{
+					c.Click("UI Root/PopUps/PopupLoseInstantWin/ButtonClose");
+					c.Wait(1f);
+				}
+			}
+			Assert.Contains("PopupWinInstantWin/Message  \"You won: a 5 euro voucher!\"", c.Show());
+			Assert.Equal(money + 5, user.money);
+			c.Click("UI Root/PopUps/PopupWinInstantWin/ButtonVoucher");
+			c.Wait(1f);
+			Assert.DoesNotContain("# UI Root/PopUps/PopupWinInstantWin", c.Show());
+		}
+	}
+
+	[Fact]
+	public void ContestInfoShowsTheContestTextWithoutTheForm()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			OpenInstantWin(game, "giulia");
+			c.Click(Slot + "ButtonInfo");
+			c.Wait(1f);
+			string screen = c.Show();
+			Assert.Contains("UI Root/PanelInfoInstantWin/Info  \"Play the slot machine and win shopping vouchers!\"", screen);
+			Assert.DoesNotContain(Form, screen);
+			c.Click("UI Root/PanelInfoInstantWin/ButtonBack");
+			c.Wait(1f);
+			Assert.DoesNotContain("# UI Root/PanelInfoInstantWin", c.Show());
+		}
+	}
+}
