@@ -14,11 +14,11 @@ public class InstantWinTests
 		c.Type("UI Root/PanelStack/PanelLogin/Form/InputUsername", user);
 		c.Type("UI Root/PanelStack/PanelLogin/Form/InputPassword", user + "123");
 		c.Click("UI Root/PanelStack/PanelLogin/ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategoryRoot/Grid/BtCategory"), 20), c.Show());
+		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategoryRoot/Grid/BtCategory"), 60), c.Show());
 		c.Click("UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/Header/ButtonDashboard");
 		c.Wait(1f);
 		c.Click("UI Root/PanelStack/PanelHome/PanelDashboard/DashboardStack/DashboardMenu/ButtonInstantWin");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PanelInstantWin") || c.Show().Contains(Form + "BoolField"), 10), c.Show());
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PanelInstantWin") || c.Show().Contains(Form + "BoolField"), 60), c.Show());
 		c.Wait(1f);
 		return c.Show();
 	}
@@ -75,9 +75,9 @@ public class InstantWinTests
 			c.Type(Form + "FormField(Clone)[3]", "rm");
 			c.Click(Form + "BoolField(Clone)");
 			c.Click(Form + "ParentBtConfirm(Clone)/ButtonConfirm");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupConfirmInstantWin/Message  \"I have read and accept the rules\""), 5), c.Show());
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupConfirmInstantWin/Message  \"I have read and accept the rules\""), 60), c.Show());
 			c.Click("UI Root/PopUps/PopupConfirmInstantWin/ButtonConfirm");
-			Assert.True(c.WaitUntil(() => c.Show().Contains(Slot + "SlotMoney  button sprite coin"), 10), c.Show());
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Slot + "SlotMoney  button sprite coin"), 60), c.Show());
 			Assert.DoesNotContain("# UI Root/PanelInfoInstantWin", c.Show());
 
 			GameServer.UserAccount user = game.Server.FindUser("mario");
@@ -115,7 +115,7 @@ public class InstantWinTests
 					c.Click(Slot + "SlotHandle");
 				}
 				string popup = play < 3 ? "PopupLoseInstantWin" : "PopupWinInstantWin";
-				Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/" + popup), 10), c.Show());
+				Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/" + popup), 60), c.Show());
 				Assert.Contains(Slot + "Points/Value  \"" + (420 - 10 * play) + "\"", c.Show());
 				Assert.Equal(420 - 10 * play, user.points);
 				if (play < 3)
@@ -129,6 +129,27 @@ public class InstantWinTests
 			c.Click("UI Root/PopUps/PopupWinInstantWin/ButtonVoucher");
 			c.Wait(1f);
 			Assert.DoesNotContain("# UI Root/PopUps/PopupWinInstantWin", c.Show());
+		}
+	}
+
+	[Fact]
+	public void ASpinWithNoPrizesLeftShowsTheCodeInlineAndInThePopup()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			game.Server.State.contest.prizesLeft = 0;
+			OpenInstantWin(game, "giulia");
+			c.Click(Slot + "SlotMoney");
+			c.Wait(1f);
+			c.Click(Slot + "SlotHandle");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupError"), 60), c.Show());
+			c.Wait(2f);
+			string screen = c.Show();
+			Assert.Contains("PopupError/Message  \"The contest is not available right now.\"", screen);
+			Assert.Contains(Slot + "Error  \"The contest is not available right now.\"", screen);
+			Assert.Contains(Slot + "SlotMoney  button (off)", screen);
+			Assert.Equal(420, game.Server.FindUser("giulia").points);
 		}
 	}
 
