@@ -54,9 +54,16 @@ public class Commands
 					throw new ArgumentException("no input at " + rest);
 				case "key": Key(rest); return "";
 				case "drag":
+					int to = rest.IndexOf(" to ");
+					if (to > 0)
+					{
+						Vector3 d = ScreenPoint(Find(rest.Substring(to + 4))) - ScreenPoint(Find(rest.Substring(0, to)));
+						Drag(rest.Substring(0, to), d.x, d.y);
+						return "";
+					}
 					if (words.Length < 4)
 					{
-						throw new ArgumentException("drag <path|x y> <dx> <dy>");
+						throw new ArgumentException("drag <path|x y> <dx> <dy>, or drag <path> to <path>");
 					}
 					float dx = Number(words[words.Length - 2]), dy = Number(words[words.Length - 1]);
 					string target = string.Join(" ", words, 1, words.Length - 3);
@@ -391,7 +398,7 @@ public class Commands
 		UISprite sprite = go.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 		{
-			parts.Add("sprite " + sprite.spriteName);
+			parts.Add("sprite " + sprite.spriteName + (sprite.color != Color.white ? " " + ColorName(sprite.color) : ""));
 		}
 		UITexture texture = go.GetComponent<UITexture>();
 		if (texture != null && texture.mainTexture != null)
@@ -399,6 +406,19 @@ public class Commands
 			parts.Add("image " + texture.mainTexture.width + "x" + texture.mainTexture.height);
 		}
 		return parts.Count > 0 ? string.Join(" ", parts) : null;
+	}
+
+	/// <summary>A tinted sprite's colour (e.g. a lit pad), by name where it has one.</summary>
+	static string ColorName(Color c)
+	{
+		foreach (var (name, value) in new[] { ("green", Color.green), ("red", Color.red), ("yellow", Color.yellow), ("blue", Color.blue), ("cyan", Color.cyan), ("grey", new Color(0.5f, 0.5f, 0.5f)), ("black", Color.black) })
+		{
+			if (c == value)
+			{
+				return name;
+			}
+		}
+		return string.Format("#{0:x2}{1:x2}{2:x2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255));
 	}
 
 	static string Text(Transform t)

@@ -42,7 +42,8 @@ public partial class Scene
 		PopUps.popupLockedTour = locked;
 
 		PopupAnswerCorrectScript correct = Popup<PopupAnswerCorrectScript>("PopupAnswerCorrect");
-		correct.popupAnswerCorrectUIPanel = Add<UIPanel>(correct.gameObject);
+		// Its own panel (hidden while an interstitial shows): Visible(true) on the pop-up itself would reopen it after Next.
+		correct.popupAnswerCorrectUIPanel = Child<UIPanel>(correct.gameObject, "Panel");
 		correct.lblInfo = Label(correct.gameObject, "Info");
 		Word(Label(correct.gameObject, "Title"), "pagePopUp", "answerCorrect");
 		Button(correct.gameObject, "ButtonNext", correct, "OnNextClick", "popup", "next");

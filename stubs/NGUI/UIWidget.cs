@@ -26,7 +26,15 @@ public class UIWidget : UIRect
 		get { return mHeight; }
 		set { SetDimensions(keepAspectRatio == AspectRatioSource.BasedOnHeight ? Mathf.RoundToInt(value * (float)mWidth / mHeight) : mWidth, value); }
 	}
-	public void SetDimensions(int w, int h) { mWidth = Math.Max(2, w); mHeight = Math.Max(2, h); }
+	// A box collider on the widget takes the widget's size.
+	public bool autoResizeBoxCollider;
+
+	public void SetDimensions(int w, int h)
+	{
+		mWidth = Math.Max(2, w); mHeight = Math.Max(2, h);
+		BoxCollider2D box = autoResizeBoxCollider ? GetComponent<BoxCollider2D>() : null;
+		if (box != null) box.size = new Vector2(mWidth, mHeight);
+	}
 	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
 	// Shown: active, enabled, not faded out and its centre inside its panel.

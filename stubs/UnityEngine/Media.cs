@@ -119,7 +119,26 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state = "";
-        public void SetTrigger(string name) => parameters[name] = true;
+        // The states of the scene's controller that a trigger enters: the clip switches child objects on and off,
+        // and after its length its end event is sent to the object (an animation event).
+        readonly Dictionary<string, (float length, string endEvent, string[] on, string[] off)> clips = new Dictionary<string, (float, string, string[], string[])>();
+        public void AddClip(string trigger, float length, string endEvent, string[] on, string[] off) => clips[trigger] = (length, endEvent, on, off);
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            if (!clips.TryGetValue(name, out var c) || !isActiveAndEnabled) return;
+            parameters[name] = false;
+            state = name;
+            foreach (var child in c.on) transform.Find(child).gameObject.SetActive(true);
+            foreach (var child in c.off) transform.Find(child).gameObject.SetActive(false);
+            var runner = GetComponent<MonoBehaviour>();
+            if (c.endEvent != null && runner != null) runner.StartCoroutine(End(name, c.length, c.endEvent));
+        }
+        System.Collections.IEnumerator End(string clip, float length, string endEvent)
+        {
+            yield return new WaitForSeconds(length);
+            if (state == clip) gameObject.SendMessage(endEvent, SendMessageOptions.DontRequireReceiver);
+        }
         public void ResetTrigger(string name) => parameters[name] = false;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
