@@ -240,6 +240,15 @@ public class GameTests
 			Assert.False(c.Find(puzzle.TrimEnd('/')).GetComponent<GameControllerPuzzleScript>().IsEnabled);
 			Assert.Equal(2, game.Server.FindUser("giulia").life);
 			Assert.Equal(202, Progress(game).lastTourItemId);
+
+			// A retry cuts the picture again and restarts the clock.
+			c.Click("UI Root/PopUps/PopupAnswerTimeout/ButtonRetry");
+			Shows(c, puzzle + "Grid/Piece4/Image  image");
+			for (int i = 1; i <= 4; i++)
+			{
+				Assert.Equal("", c.Run("drag " + puzzle + "Grid/Piece" + i + " to " + puzzle + "Board/Puzzle4(Clone)/Slot" + i));
+			}
+			Shows(c, Correct + "Info  \"Game passed!\"");
 		}
 	}
 }
