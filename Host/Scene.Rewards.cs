@@ -25,6 +25,7 @@ public partial class Scene
 		BannerImage.panelHomeScript = Home;
 		BannerImage.doGainUserScore = GainUserScore;
 		BannerImage.bannerImageLoading = Icon(BannerImage.gameObject, "BannerImage");
+		Listen(BannerImage.bannerImageLoading.imageLoadingRetrieveSuccessEvent, BannerImage, "ShowBtCloseWithDelay");
 		Listen(BannerImage.bannerImageLoading.imageLoadingRetrieveInvalidEvent, BannerImage, "BannerFailed");
 		BannerImage.spBackgroundClose = Button(BannerImage.gameObject, "ButtonClose", BannerImage, "BannerSeenComplete", "popup", "close").gameObject;
 		BannerImage.lblCountDown = Label(BannerImage.gameObject, "CountDown");
@@ -68,6 +69,11 @@ public partial class Scene
 		Button(EarnsTDollars.gameObject, "ButtonInvite", EarnsTDollars, "DoClickInviteFriend", "facebook", "invite");
 		Button(EarnsTDollars.gameObject, "ButtonClose", EarnsTDollars, "DoClosePopUp", "popup", "close");
 		PopUps.popupEarnsTdollars = EarnsTDollars;
+		// The daily refill countdown starts when the pop-up has come in; at its end the T-dollars are given.
+		CountDownScript countDown = Child<CountDownScript>(EarnsTDollars.gameObject, "CountDown");
+		countDown.lblsTime = new UILabel[] { Label(countDown.gameObject, "H0"), Label(countDown.gameObject, "H1"), Label(countDown.gameObject, "M0"), Label(countDown.gameObject, "M1"), Label(countDown.gameObject, "S0"), Label(countDown.gameObject, "S1") };
+		Listen(EarnsTDollars.GetComponent<PanelAnchor>().animationComplete, countDown, "SetCountDown");
+		Listen(countDown.onCountDownEnd, EarnsTDollars, "OnEndCountDown");
 
 		PopupEarnedLivesScript earnedLives = Popup<PopupEarnedLivesScript>("PopupEarnedLives");
 		earnedLives.lblInfoEarnLives = Label(earnedLives.gameObject, "Info");

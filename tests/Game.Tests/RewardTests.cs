@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using Xunit;
+
+/// <summary>Earning lives and T-dollars, and in-tour ads and sponsor items (issue 13, jobs 26 and 36-43).</summary>
+public class RewardTests
+{
+	const string Login = "UI Root/PanelStack/PanelLogin/";
+	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
+	const string Tours = Categories + "PanelTours/ScrollView/GridTours/TourItem(Clone) - ";
+	const string EarnsT = "UI Root/PopUps/PopupEarnsTDollars/";
+	const string EarnedT = "UI Root/PopUps/PopupEarnedTDollars/";
+
+	/// <summary>Logs in and opens the tours of the first platform.</summary>
+	static void ToTours(Commands c, string user, string password)
+	{
+		c.Type(Login + "Form/InputUsername", user);
+		c.Type(Login + "Form/InputPassword", password);
+		c.Click(Login + "ButtonLogin");
+		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategoryRoot/Grid/BtCategory") != null, 20), c.Show());
+		c.Wait(1f);
+		c.Click(Categories + "PanelCategoryRoot/Grid/BtCategory");
+		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategory(Clone)/Grid/BtPlatform") != null, 10), c.Show());
+		c.Wait(1f);
+		c.Click(Categories + "PanelCategory(Clone)/Grid/BtPlatform");
+		Assert.True(c.WaitUntil(() => c.Show().Contains(Tours + "Mini-games tour  button"), 20), c.Show());
+		c.Wait(1f);
+	}
+
+	/// <summary>luca (10 T-dollars) asks for the 30 T-dollar tour: error 3 opens the earn pop-up.</summary>
+	static GameFixture ShortOfTDollars(string fbAccount = null)
+	{
+		GameFixture game = new GameFixture(false, fbAccount);
+		ToTours(game.Commands, "luca", "luca123");
+		game.Commands.Click(Tours + "Mini-games tour");
+		Assert.True(game.Commands.WaitUntil(() => game.Commands.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), game.Commands.Show());
+		game.Commands.Wait(1f);
+		return game;
+	}
+
+	/// <summary>A reward button of the earn pop-up gives luca the server's 20 T-dollars.</summary>
+	static void EarnsTDollarsWith(GameFixture game, string button)
+	{
+		Commands c = game.Commands;
+		c.Click(button);
+		Assert.True(c.WaitUntil(() => c.Show().Contains(EarnedT + "Info  \"You now have 30 T-dollars.\""), 10), c.Show());
+		Assert.Equal(30, game.Server.FindUser("luca").tdollars);
+	}
+
+	[Fact]
+	public void Job37_ShortOfTDollarsEarnsThemThenBuysTheTour()
+	{
+		using (GameFixture game = ShortOfTDollars())
+		{
+			Commands c = game.Commands;
+			// The daily countdown runs to 23:59:59.
+			DateTime now = DateTime.Now;
+			string shown = string.Concat(new[] { "H0", "H1", "M0", "M1" }.Select(n => game.Scene.EarnsTDollars.transform.Find("CountDown/" + n).GetComponent<UILabel>().text));
+			Assert.True(shown == (23 - now.Hour).ToString("00") + (59 - now.Minute).ToString("00") || now.Second == 59, shown);
+			EarnsTDollarsWith(game, EarnsT + "ButtonAdvertising");
+			c.Click(EarnedT + "ButtonRetry");
+			c.Wait(1f);
+			c.Click(Tours + "Mini-games tour");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupBeginTour/Message  \"This tour costs 30 T-dollars."), 10), c.Show());
+		}
+	}
+
+	[Fact]
+	public void Job38_ARewardSurveyAnsweredGivesTDollars()
+	{
+		using (GameFixture game = ShortOfTDollars())
+		{
+			Commands c = game.Commands;
+			const string Answer = "UI Root/PanelSurveyGeneric/ScrollView/Grid/ButtonSurveyAnswer(Clone)[1]";
+			c.Click(EarnsT + "ButtonSurvey");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PanelSurveyGeneric/Title  \"How often do you play?\"") && c.TryFind(Answer) != null, 10), c.Show());
+			c.Wait(1f);
+			c.Click(Answer);
+			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnedT + "Info  \"You now have 30 T-dollars.\""), 10), c.Show());
+			GameServer.UserAccount luca = game.Server.FindUser("luca");
+			Assert.Equal(30, luca.tdollars);
+			Assert.Contains(20, luca.rewardSurveysDone);
+		}
+	}
+
+	[Fact]
+	public void Job39_SponsorContentSeenGivesTDollars()
+	{
+		using (GameFixture game = ShortOfTDollars())
+		{
+			Commands c = game.Commands;
+			c.Click(EarnsT + "ButtonSponsor");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PanelBannerImage/BannerImage"), 10), c.Show());
+			Assert.DoesNotContain("PanelBannerImage/ButtonClose", c.Show());
+			// The close button comes after the content's duration (5 s).
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PanelBannerImage/ButtonClose  button"), 8), c.Show());
+			EarnsTDollarsWith(game, "UI Root/PanelBannerImage/ButtonClose");
+			Assert.Equal(1, game.Server.FindUser("luca").sponsorViews[1]);
+		}
+	}
+
+	[Fact]
+	public void Job41_SharingOnFacebookGivesTDollars()
+	{
+		using (GameFixture game = ShortOfTDollars("99,fan@example.com,Fan,Tastic"))
+		{
+			EarnsTDollarsWith(game, EarnsT + "ButtonShare");
+		}
+	}
+
+	[Fact]
+	public void Job42_InvitingFriendsOnFacebookGivesTDollars()
+	{
+		using (GameFixture game = ShortOfTDollars())
+		{
+			EarnsTDollarsWith(game, EarnsT + "ButtonInvite");
+		}
+	}
+}
