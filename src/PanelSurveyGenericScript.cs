@@ -242,9 +242,9 @@ public class PanelSurveyGenericScript : MonoBehaviour
 					{
 						isPopupVisible = false;
 
-						// A survey with a null answer list means none is available: the error
+						// A survey with no answers means none is available: the error
 						// callback runs, with no popup, and the panel stays closed.
-						if (userSurveyResponse.data[0].surveyAnswerList != null) 
+						if (userSurveyResponse.data[0].surveyAnswerList.Length > 0) 
 						{
 							PopulatePanelGenericSurvey (userSurveyResponse.data [0]);
 							TogglePopup ();

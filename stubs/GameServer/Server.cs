@@ -66,7 +66,7 @@ namespace GameServer
                 ["/rest/user/doGetRewardsType"] = A(RewardsType),
                 ["/rest/user/doGetSponsorContent"] = A(GetSponsorContent),
                 ["/rest/user/doPostSponsorContent"] = A(PostSponsorContent),
-                ["/rest/survey/doGetSurvey"] = A((r, u) => NextRewardSurvey(u) == null ? Err(NoSurvey) : Ok(NextRewardSurvey(u))),
+                ["/rest/survey/doGetSurvey"] = A((r, u) => Ok(NextRewardSurvey(u) ?? (object)new { id = 0 })),   // none left: a survey with no answer list
                 ["/rest/survey/canPurchaseSurveyPack"] = A((r, u) => { SurveyPack p; int e = CheckPack(r, u, out p); return e == 0 ? Ok() : Err(e); }),
                 ["/rest/survey/doPurchaseSurveyPack"] = A(PurchasePack),
                 ["/rest/survey/doGetSurveyPackItem"] = A(GetPackItem),

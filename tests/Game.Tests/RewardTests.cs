@@ -84,6 +84,38 @@ public class RewardTests
 	}
 
 	[Fact]
+	public void Job38_40_WithNoSurveyOrNoAdTheEarnPopupSaysSo()
+	{
+		GameServer.State state = null;
+		GameServer.Banner reward = null;
+		using (GameFixture game = new GameFixture())
+		{
+			// The rewarded ad is not in the banners the game loads at home, but is added later.
+			state = game.Server.State;
+			reward = state.banners.First(b => b.view == "REWARD");
+			state.banners = state.banners.Where(b => b != reward).ToArray();
+			Commands c = game.Commands;
+			ToTours(c, "luca", "luca123");
+			state.banners = state.banners.Append(reward).ToArray();
+			c.Click(Tours + "Mini-games tour");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), c.Show());
+			c.Wait(1f);
+			// Meanwhile every reward survey got answered.
+			foreach (GameServer.Survey survey in state.rewardSurveys)
+			{
+				game.Server.FindUser("luca").rewardSurveysDone.Add(survey.id);
+			}
+			c.Click(EarnsT + "ButtonSurvey");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsT + "BoxErrorGain  \"No survey available right now.\""), 5), c.Show());
+			c.Wait(4f);
+			Assert.DoesNotContain("BoxErrorGain", c.Show());
+			c.Click(EarnsT + "ButtonAdvertising");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsT + "BoxErrorGain  \"No video available right now.\""), 5), c.Show());
+			Assert.Equal(10, game.Server.FindUser("luca").tdollars);
+		}
+	}
+
+	[Fact]
 	public void Job39_SponsorContentSeenGivesTDollars()
 	{
 		using (GameFixture game = ShortOfTDollars())
