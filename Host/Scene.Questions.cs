@@ -59,6 +59,17 @@ public partial class Scene
 		PanelSummaryQuestions.SetActive(false);
 
 		QuestionTextMultipleAnswer = QuestionPanel<PanelQuestionTextMultipleAnswerScript>("PanelQuestionTextMultipleAnswer");
+		PanelQuestionTextMultipleAnswerScript text = QuestionTextMultipleAnswer;
+		text.backgroundImage = Child<UITexture>(text.gameObject, "Background");
+		text.gridAnswers = Child<UIGrid>(text.gameObject, "Grid");
+		text.spHandScroll = Go(text.gameObject, "HandScroll");
+		text.btAnswerSingle = AnswerButton(text.gameObject, "BtAnswer", false).gameObject;
+		text.btAnswerCheck = AnswerButton(text.gameObject, "BtAnswerCheck", true).gameObject;
+		UIButton confirm = Button(text.gameObject, "ButtonConfirm", null, null, "popup_begin_play", "confirm");
+		OnClick(confirm, Add<BtConfirmAnswerScript>(confirm.gameObject), "OnClickConfirmAnswer");
+		Tween(confirm.gameObject, "press", 0.2f, null, null);
+		text.btConfirm = confirm.gameObject;
+
 		QuestionImageMultipleText = QuestionPanel<PanelQuestionImageMultipleTextScript>("PanelQuestionImageMultipleText");
 		QuestionTextMultipleImage = QuestionPanel<PanelQuestionTextMultipleImageScript>("PanelQuestionTextMultipleImage");
 		TourItemPanels.QuestionTextMultipleAnswer = QuestionTextMultipleAnswer.gameObject;
@@ -67,6 +78,26 @@ public partial class Scene
 		// Ad and sponsor items are not stacked: the ads object is sent ShowAdsInterstitial.
 		QuestionAds = AdsEngine.gameObject;
 		TourItemPanels.QuestionAds = QuestionAds;
+	}
+
+	/// <summary>
+	/// An answer button template: a tap answers (ClickAnswer), or with a check box flips it (Toggle);
+	/// its number and text labels, the answer label being a button too.
+	/// </summary>
+	static BtAnswerScript AnswerButton(GameObject panel, string name, bool check)
+	{
+		UIButton button = Button(panel, name, null, null);
+		BtAnswerScript bt = Add<BtAnswerScript>(button.gameObject);
+		string method = check ? "Toggle" : "ClickAnswer";
+		OnClick(button, bt, method);
+		bt.lblNumber = Label(button.gameObject, "Number");
+		bt.lblAnswer = Label(button.gameObject, "Label");
+		OnClick(Add<UIButton>(bt.lblAnswer.gameObject), bt, method);
+		bt.toggle = Child<UIToggle>(button.gameObject, "Check");
+		bt.toggle.activeSprite = Child<UISprite>(bt.toggle.gameObject, "Tick");
+		bt.toggle.activeSprite.alpha = 0f;
+		bt.toggle.gameObject.SetActive(check);
+		return bt;
 	}
 
 	T AnswerWrong<T>(string name, string field) where T : PopupAnswerWrongScript

@@ -53,6 +53,7 @@ public partial class Scene
 		OnClick(rate.GetComponent<UIButton>(), rate, "DoClick");
 		rate.popUpEarnsLife = EarnsLife;
 		rate.doGainUserScore = GainUserScore;
+		rate.appRating = Add<AppRating>(rate.gameObject);
 
 		EarnsTDollars = Popup<PopUpEarnsTDollarsScript>("PopupEarnsTDollars");
 		EarnsTDollars.doGainUserScore = GainUserScore;

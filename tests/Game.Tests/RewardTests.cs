@@ -10,6 +10,8 @@ public class RewardTests
 	const string Tours = Categories + "PanelTours/ScrollView/GridTours/TourItem(Clone) - ";
 	const string EarnsT = "UI Root/PopUps/PopupEarnsTDollars/";
 	const string EarnedT = "UI Root/PopUps/PopupEarnedTDollars/";
+	const string EarnsLife = "UI Root/PopUps/PopupEarnsLife/";
+	const string Question = "UI Root/PanelStack/PanelHome/HomeStack/PanelQuestionTextMultipleAnswer(Clone)/";
 
 	/// <summary>Logs in and opens the tours of the first platform.</summary>
 	static void ToTours(Commands c, string user, string password)
@@ -45,6 +47,75 @@ public class RewardTests
 		c.Click(button);
 		Assert.True(c.WaitUntil(() => c.Show().Contains(EarnedT + "Info  \"You now have 30 T-dollars.\""), 10), c.Show());
 		Assert.Equal(30, game.Server.FindUser("luca").tdollars);
+	}
+
+	/// <summary>Answers the question on screen with its n-th answer; waits for the pop-up that follows.</summary>
+	static void Answer(Commands c, int n, string popup)
+	{
+		Assert.True(c.WaitUntil(() => c.TryFind(Question + "Grid/BtAnswer(Clone)[" + n + "]") != null, 10), c.Show());
+		c.Wait(1f);
+		c.Click(Question + "Grid/BtAnswer(Clone)[" + n + "]");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/" + popup), 10), c.Show());
+		c.Wait(1f);
+	}
+
+	/// <summary>mario buys the Science tour (2 lives) and answers wrong twice, then asks to earn lives.</summary>
+	static GameFixture OutOfLives(bool sponsorContent = true)
+	{
+		GameFixture game = new GameFixture();
+		Commands c = game.Commands;
+		ToTours(c, "mario", "mario123");
+		c.Click(Tours + "Science tour");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupBeginTour"), 10), c.Show());
+		c.Wait(1f);
+		c.Click("UI Root/PopUps/PopupBeginTour/ButtonConfirm");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
+		c.Wait(1f);
+		c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
+		Answer(c, 1, "PopupAnswerWrong");
+		c.Click("UI Root/PopUps/PopupAnswerWrong/ButtonRetry");
+		Answer(c, 1, "PopupAnswerWrong");
+		Assert.DoesNotContain("PopupAnswerWrong/ButtonRetry", c.Show());
+		Assert.Equal(0, game.Server.FindUser("mario").life);
+		game.Server.State.rewards.hasSponsorContent = sponsorContent;
+		c.Click("UI Root/PopUps/PopupAnswerWrong/ButtonEarnLives");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# " + EarnsLife.TrimEnd('/')), 10), c.Show());
+		c.Wait(1f);
+		return game;
+	}
+
+	[Fact]
+	public void Job36_OutOfLivesEarnsALifeAndRetries()
+	{
+		using (GameFixture game = OutOfLives(false))
+		{
+			Commands c = game.Commands;
+			// The buttons follow the server's rewards type.
+			Assert.Contains(EarnsLife + "ButtonSponsor  button \"Watch sponsor content\" (off)", c.Show());
+			Assert.Contains(EarnsLife + "ButtonAdvertising  button \"Watch a video\"\n", c.Show());
+			c.Click(EarnsLife + "ButtonAdvertising");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PopUps/PopupEarnedLives/Info  \"You now have 1 life.\""), 10), c.Show());
+			Assert.Equal(1, game.Server.FindUser("mario").life);
+			c.Click("UI Root/PopUps/PopupEarnedLives/ButtonRetry");
+			Answer(c, 0, "PopupAnswerCorrect");
+		}
+	}
+
+	[Fact]
+	public void Job43_RatingTheAppGivesALifeOnce()
+	{
+		using (GameFixture game = OutOfLives())
+		{
+			Commands c = game.Commands;
+			c.Click(EarnsLife + "ButtonRateApp");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PopUps/PopupEarnedLives/Info  \"You now have 1 life.\""), 10), c.Show());
+			Assert.Equal("true", UnityEngine.PlayerPrefs.GetString("voteAPP"));
+			Assert.Equal("http://127.0.0.1:" + game.Port + "/app/android", UnityEngine.Application.LastOpenedURL);
+			c.Click("UI Root/PopUps/PopupEarnedLives/ButtonRetry");
+			Answer(c, 1, "PopupAnswerWrong");
+			c.Click("UI Root/PopUps/PopupAnswerWrong/ButtonEarnLives");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsLife + "ButtonRateApp  button \"Rate the app\" (off)"), 10), c.Show());
+		}
 	}
 
 	[Fact]
