@@ -31,8 +31,12 @@ public partial class Scene
 		BannerImage.lblCountDown = Label(BannerImage.gameObject, "CountDown");
 		AdsEngine.panelBannerImageScript = BannerImage;
 
+		// A sponsor video of a tour item posts its answer when it ends; a reward video has its own
+		// player, as nothing tells it which reward to give.
+		Listen(Video.videoComplete, AdsSponsor, "VideoComplete");
+		Listen(Video.videoError, AdsSponsor, "VideoError");
 		SponsorContent = Child<SponsorContentScript>(Popups, "SponsorContent");
-		SponsorContent.videoManager = Video;
+		SponsorContent.videoManager = Add<VideoManager>(SponsorContent.gameObject);
 		SponsorContent.panelBannerImageScript = BannerImage;
 
 		EarnsLife = Popup<PopUpEarnsLifeScript>("PopupEarnsLife");
@@ -90,6 +94,7 @@ public partial class Scene
 		AdsUnity.popUpEarnsTDollarsScript = AdsAdmob.popUpEarnsTDollarsScript = AdsPanels.popUpEarnsTDollarsScript = EarnsTDollars;
 		Later.Add(() =>
 		{
+			AdsSponsor.panelHomeScript = AdsUnity.panelHomeScript = AdsAdmob.panelHomeScript = Home;
 			EarnsLife.panelSurveyGeneric = SurveyGeneric;
 			EarnsTDollars.panelSurveyGeneric = SurveyGeneric;
 		});

@@ -148,6 +148,11 @@ namespace GameServer
                     type = "image/png";
                     if (body == null) { status = 404; type = "text/plain"; body = Encoding.UTF8.GetBytes("no image"); }
                 }
+                else if (path.StartsWith("/video/"))
+                {
+                    body = Encoding.UTF8.GetBytes("placeholder video " + path);   // sponsor videos: only their bytes count
+                    type = "video/mp4";
+                }
                 else if (path.StartsWith("/bundles/") && path.EndsWith("/Versions.txt"))
                 {
                     body = Encoding.UTF8.GetBytes("{\"bundles\":[]}");   // no asset bundles are served

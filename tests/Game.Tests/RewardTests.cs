@@ -49,6 +49,32 @@ public class RewardTests
 		Assert.Equal(30, game.Server.FindUser("luca").tdollars);
 	}
 
+	[Fact]
+	public void Job26_TheTourSponsorVideoIsDownloadedPlayedAndAnsweredThenTheAdItem()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			// anna is at the sponsor video of the starter tour (then an ad, then a question).
+			GameServer.UserAccount anna = game.Server.FindUser("anna");
+			anna.tours.Add(new GameServer.UserTour { idTour = 1, lastTourItemId = 105 });
+			anna.life = 3;
+			Commands c = game.Commands;
+			ToTours(c, "anna", "anna123");
+			c.Click(Tours + "Starter tour");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
+			c.Wait(1f);
+			c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PanelMessagePromo/Message  \"A word from our sponsor\""), 5), c.Show());
+			Assert.True(c.WaitUntil(() => !string.IsNullOrEmpty(game.Scene.Video.playingPath), 10), c.Show());
+			string file = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Video", "acme-spot.mp4");
+			Assert.Equal("file://" + file, game.Scene.Video.playingPath);
+			Assert.True(System.IO.File.Exists(file));
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Question + "Question  \"How many days are in a leap year?\""), 15), c.Show());
+			Assert.Equal(107, anna.Tour(1).lastTourItemId);
+			Assert.Equal(1, anna.sponsorViews[3]);
+		}
+	}
+
 	/// <summary>Answers the question on screen with its n-th answer; waits for the pop-up that follows.</summary>
 	static void Answer(Commands c, int n, string popup)
 	{
