@@ -66,7 +66,7 @@ namespace GameServer
                 ["/rest/user/doGetRewardsType"] = A(RewardsType),
                 ["/rest/user/doGetSponsorContent"] = A(GetSponsorContent),
                 ["/rest/user/doPostSponsorContent"] = A(PostSponsorContent),
-                ["/rest/survey/doGetSurvey"] = A((r, u) => NextRewardSurvey(u) == null ? Err(NoSurvey) : Ok(NextRewardSurvey(u))),
+                ["/rest/survey/doGetSurvey"] = A((r, u) => Ok(NextRewardSurvey(u) ?? (object)new { id = 0 })),   // none left: a survey with no answer list
                 ["/rest/survey/canPurchaseSurveyPack"] = A((r, u) => { SurveyPack p; int e = CheckPack(r, u, out p); return e == 0 ? Ok() : Err(e); }),
                 ["/rest/survey/doPurchaseSurveyPack"] = A(PurchasePack),
                 ["/rest/survey/doGetSurveyPackItem"] = A(GetPackItem),
@@ -147,6 +147,11 @@ namespace GameServer
                     body = Image(int.Parse(q.QueryString["id"]));
                     type = "image/png";
                     if (body == null) { status = 404; type = "text/plain"; body = Encoding.UTF8.GetBytes("no image"); }
+                }
+                else if (path.StartsWith("/video/"))
+                {
+                    body = Encoding.UTF8.GetBytes("placeholder video " + path);   // sponsor videos: only their bytes count
+                    type = "video/mp4";
                 }
                 else if (path.StartsWith("/bundles/") && path.EndsWith("/Versions.txt"))
                 {
