@@ -18,7 +18,7 @@ public partial class Scene
 	{
 		PopupIntroScript intro = Popup<PopupIntroScript>("PopupIntro");
 		intro.lblNumerOfQuestion = Label(intro.gameObject, "NumberOfQuestion");
-		intro.lblBeginWordSelector = Button(intro.gameObject, "ButtonBegin", intro, "OnBeginClick", "popup_intro", "begin").GetComponentInChildren<WordSelector>();
+		intro.lblBeginWordSelector = Button(intro.gameObject, "ButtonBegin", intro, "OnBeginClick", "popup_intro", "begin").transform.Find("Label").GetComponent<WordSelector>();
 		Button(intro.gameObject, "ButtonClose", intro, "DoClosePopUp", "popup", "close");
 		PopUps.popupIntro = intro;
 
@@ -42,31 +42,95 @@ public partial class Scene
 		PopUps.popupLockedTour = locked;
 
 		PopupAnswerCorrectScript correct = Popup<PopupAnswerCorrectScript>("PopupAnswerCorrect");
-		correct.popupAnswerCorrectUIPanel = Add<UIPanel>(correct.gameObject);
-		correct.lblInfo = Label(correct.gameObject, "Info");
-		Word(Label(correct.gameObject, "Title"), "pagePopUp", "answerCorrect");
-		Button(correct.gameObject, "ButtonNext", correct, "OnNextClick", "popup", "next");
+		// Its content panel, which Visible hides and shows.
+		correct.popupAnswerCorrectUIPanel = Child<UIPanel>(correct.gameObject, "Panel");
+		GameObject content = correct.popupAnswerCorrectUIPanel.gameObject;
+		correct.lblInfo = Label(content, "Info");
+		Button(content, "ButtonNext", correct, "OnNextClick", "popup", "next");
 		PopUps.popupAnswerCorrect = correct;
 
 		PopUps.popupAnswerWrong = AnswerWrong<PopupAnswerWrongScript>("PopupAnswerWrong", "answerWrong");
 		PopUps.popupAnswerTimeout = AnswerWrong<PopupAnswerTimeoutScript>("PopupAnswerTimeout", "answerTimeout");
 
-		// The summary is switched on and off by its own TogglePanel. Its script is not added yet:
-		// it requires itself ([RequireComponent(typeof(PanelSummaryQuestionsScript))]) and the
-		// engine stand-in's AddComponent recurses on that (stubs/UnityEngine/GameObject.cs:58).
+		// The summary, switched on and off by its own TogglePanel; a tap anywhere jumps the counters, the next goes home.
 		PanelSummaryQuestions = Go(UIRoot, "PanelSummaryQuestions");
 		Add<UIWidget>(PanelSummaryQuestions);
+		Summary = Add<PanelSummaryQuestionsScript>(PanelSummaryQuestions);
+		Summary.panelHome = Home;
+		Summary.placeholderBadgeTour = Blank("placeholderBadgeTour");
+		Word(Label(PanelSummaryQuestions, "TitleTDollars"), "common", "dollars");
+		Summary.lblTDollars = Label(PanelSummaryQuestions, "TDollars");
+		Word(Label(PanelSummaryQuestions, "TitlePoints"), "common", "points");
+		Summary.lblPoints = Label(PanelSummaryQuestions, "Points");
+		Summary.lblBadge = Label(PanelSummaryQuestions, "Badge");
+		Summary.lblBadgePointsCredits = Label(PanelSummaryQuestions, "BadgeBonus");
+		Summary.iconBadgeImageLoading = Icon(PanelSummaryQuestions, "BadgeIcon");
+		Button(PanelSummaryQuestions, "ButtonContinue", Summary, "StopUpdateCounter", "popup", "next");
 		PanelSummaryQuestions.SetActive(false);
+		PopUps.panelSummaryScript = Summary;
 
 		QuestionTextMultipleAnswer = QuestionPanel<PanelQuestionTextMultipleAnswerScript>("PanelQuestionTextMultipleAnswer");
+		PanelQuestionTextMultipleAnswerScript text = QuestionTextMultipleAnswer;
+		text.backgroundImage = Child<UITexture>(text.gameObject, "Background");
+		text.gridAnswers = Child<UIGrid>(text.gameObject, "Grid");
+		text.spHandScroll = Go(text.gameObject, "HandScroll");
+		text.btAnswerSingle = AnswerButton(text.gameObject, "BtAnswer", false).gameObject;
+		text.btAnswerCheck = AnswerButton(text.gameObject, "BtAnswerCheck", true).gameObject;
+		UIButton confirm = Button(text.gameObject, "ButtonConfirm", null, null, "popup", "confirm");
+		OnClick(confirm, Add<BtConfirmAnswerScript>(confirm.gameObject), "OnClickConfirmAnswer");
+		Tween(confirm.gameObject, "press", 0.2f, null, null);
+		text.btConfirm = confirm.gameObject;
+
 		QuestionImageMultipleText = QuestionPanel<PanelQuestionImageMultipleTextScript>("PanelQuestionImageMultipleText");
+		PanelQuestionImageMultipleTextScript image = QuestionImageMultipleText;
+		image.backgroundImage = Child<UITexture>(image.gameObject, "Background");
+		image.tourItemImage = Icon(image.gameObject, "Image");
+		Listen(image.tourItemImage.imageLoadingRetrieveSuccessEvent, image, "ImageLoaded");
+		Listen(image.tourItemImage.imageLoadingRetrieveInvalidEvent, image, "ImageNotLoaded");
+		image.lblAuthor = Label(image.gameObject, "Author");
+		image.gridAnswers = Child<UIGrid>(image.gameObject, "Grid");
+		image.spHandScroll = Go(image.gameObject, "HandScroll");
+		image.btAnswer = AnswerButton(image.gameObject, "BtAnswer", false).gameObject;
+
 		QuestionTextMultipleImage = QuestionPanel<PanelQuestionTextMultipleImageScript>("PanelQuestionTextMultipleImage");
+		PanelQuestionTextMultipleImageScript images = QuestionTextMultipleImage;
+		images.backgroundImage = Child<UITexture>(images.gameObject, "Background");
+		images.gridAnswers = Child<UIGrid>(images.gameObject, "Grid");
+		images.spHandScroll = Go(images.gameObject, "HandScroll");
+		UIButton answerImage = Button(images.gameObject, "BtAnswerImage", null, null);
+		OnClick(answerImage, Add<BtAnswerClickScript>(answerImage.gameObject), "ClickAnswer");
+		Add<UITexture>(answerImage.gameObject);
+		ImageLoading answerImageLoading = Add<ImageLoading>(answerImage.gameObject);
+		Listen(answerImageLoading.imageLoadingRetrieveSuccessEvent, images, "CompleteImageLoading");
+		Listen(answerImageLoading.imageLoadingRetrieveInvalidEvent, images, "NotCompleteImageLoading");
+		images.btAnswerImage = answerImage.gameObject;
+
 		TourItemPanels.QuestionTextMultipleAnswer = QuestionTextMultipleAnswer.gameObject;
 		TourItemPanels.QuestionImageMultipleText = QuestionImageMultipleText.gameObject;
 		TourItemPanels.QuestionTextMultipleImage = QuestionTextMultipleImage.gameObject;
 		// Ad and sponsor items are not stacked: the ads object is sent ShowAdsInterstitial.
 		QuestionAds = AdsEngine.gameObject;
 		TourItemPanels.QuestionAds = QuestionAds;
+	}
+
+	/// <summary>
+	/// An answer button template: a tap answers (ClickAnswer), or with a check box flips it (Toggle);
+	/// its number and text labels, the answer label being a button too.
+	/// </summary>
+	static BtAnswerScript AnswerButton(GameObject panel, string name, bool check)
+	{
+		UIButton button = Button(panel, name, null, null);
+		BtAnswerScript bt = Add<BtAnswerScript>(button.gameObject);
+		string method = check ? "Toggle" : "ClickAnswer";
+		OnClick(button, bt, method);
+		bt.lblNumber = Label(button.gameObject, "Number");
+		bt.lblAnswer = Label(button.gameObject, "Label");
+		OnClick(Add<UIButton>(bt.lblAnswer.gameObject), bt, method);
+		bt.toggle = Child<UIToggle>(button.gameObject, "Check");
+		bt.toggle.activeSprite = Child<UISprite>(bt.toggle.gameObject, "Tick");
+		bt.toggle.activeSprite.alpha = 0f;
+		bt.toggle.gameObject.SetActive(check);
+		return bt;
 	}
 
 	T AnswerWrong<T>(string name, string field) where T : PopupAnswerWrongScript

@@ -216,6 +216,7 @@ public class ImageLoading : MonoBehaviour {
 	/// </summary>
 	/// <param name="textureDefault">Texture default.</param>
 	public void SetDefaultTexture(Texture textureDefault) {
+		imageTexture = GetComponent<UITexture>();
 		SetTexture(textureDefault, Color.white);
 	}
 }

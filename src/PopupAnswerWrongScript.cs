@@ -89,7 +89,7 @@ public class PopupAnswerWrongScript : MonoBehaviour, PopUpInterface
 				// 1, one icon is lit and two are not.
 				if(i < userScore.life)
 				{
-					plane.GetComponentInChildren<UISprite>().spriteName = SPRITE_NAME_LIFE_ON;
+					plane.GetComponentsInChildren<UISprite>(true)[0].spriteName = SPRITE_NAME_LIFE_ON;
 				}
 			}
 
