@@ -52,7 +52,7 @@ public partial class Scene
 		PopUps.popupAnswerWrong = AnswerWrong<PopupAnswerWrongScript>("PopupAnswerWrong", "answerWrong");
 		PopUps.popupAnswerTimeout = AnswerWrong<PopupAnswerTimeoutScript>("PopupAnswerTimeout", "answerTimeout");
 
-		// The summary, switched on and off by its own TogglePanel; a tap anywhere jumps the counters, the next goes home.
+		// The summary, switched on and off by its own TogglePanel; a first tap jumps the counters, the second goes home.
 		PanelSummaryQuestions = Go(UIRoot, "PanelSummaryQuestions");
 		Add<UIWidget>(PanelSummaryQuestions);
 		Summary = Add<PanelSummaryQuestionsScript>(PanelSummaryQuestions);

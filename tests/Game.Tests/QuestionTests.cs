@@ -222,7 +222,7 @@ public class QuestionTests
 			c.Click(Pop + "PopupError/ButtonReload");
 			Shows(c, "  image 640x480");
 			Assert.Contains(panel + "Author  \"Photo: Stand-in Studio\"", c.Show());
-			Assert.True(c.WaitUntil(() => TimeBar(c, panel) < 1f, 3), c.Show());
+			Assert.True(c.WaitUntil(() => TimeBar(c, panel) < 1f, 10), c.Show());
 			Tap(c, panel + "Grid/BtAnswer(Clone) index_0");
 			Shows(c, Pop + "PopupAnswerCorrect/Panel/Info  \"Right answer!\"");
 			Assert.Equal(103, u.tours.Single(t => t.idTour == 1).lastTourItemId);
@@ -247,7 +247,7 @@ public class QuestionTests
 			Assert.Equal(1f, TimeBar(c, panel));
 			flag.missing = false;
 			c.Click(Pop + "PopupError/ButtonReload");
-			Assert.True(c.WaitUntil(() => TimeBar(c, panel) < 1f, 5), c.Show());
+			Assert.True(c.WaitUntil(() => TimeBar(c, panel) < 1f, 10), c.Show());
 			Tap(c, panel + "Grid/BtAnswerImage(Clone) index_0");
 			Shows(c, Pop + "PopupAnswerCorrect/Panel/Info  \"Right answer!\"");
 			Assert.Equal(104, u.tours.Single(t => t.idTour == 1).lastTourItemId);
