@@ -10,7 +10,7 @@ public class GameTests
 	const string Login = "UI Root/PanelStack/PanelLogin/";
 	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
 	const string Stack = "UI Root/PanelStack/PanelHome/HomeStack/";
-	const string Correct = "UI Root/PopUps/PopupAnswerCorrect/";
+	const string Correct = "UI Root/PopUps/PopupAnswerCorrect/Panel/";
 	const string Wrong = "UI Root/PopUps/PopupAnswerWrong/";
 
 	/// <summary>Giulia opens the tour of mini-games at the given item (buying the tour, or going on where the server has her) and begins it; returns the game panel's path.</summary>
