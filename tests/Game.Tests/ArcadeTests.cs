@@ -110,4 +110,62 @@ public class ArcadeTests
 			AssertLost(game, 15);
 		}
 	}
+
+	// ---------------------------------------------------------------- Avoid Obstacles (job 32)
+
+	/// <summary>Steers the bird by the arrow keys: away from what falls in its lane, else back to the centre lane where the goal falls.</summary>
+	static void Dodge(Commands c, string p, Func<bool> over)
+	{
+		Transform bird = c.Find(p + "GameController/Player").transform;
+		GameObject game = c.Find(p + "GameController");
+		Func<int, float, bool> threat = (lane, ahead) => game.GetComponentsInChildren<ObstacolesControllerScript>().Any(o => !o.isCorrect
+			&& Math.Abs(o.transform.position.x - (lane - 1) * 300) < 10 && o.transform.position.y - bird.position.y > -140 && o.transform.position.y - bird.position.y < ahead);
+		int at = 1;
+		Assert.True(c.WaitUntil(() =>
+		{
+			if (Math.Abs(bird.position.x - (at - 1) * 300) < 5)
+			{
+				int to = threat(at, 420) ? (at != 1 ? 1 : threat(0, 260) ? 2 : 0) : at;
+				to = to == at && at != 1 && !threat(1, 420) ? 1 : to;
+				if (to != at && !threat(to, 260))
+				{
+					c.Key(to < at ? KeyCode.LeftArrow : KeyCode.RightArrow);
+					at = to;
+				}
+			}
+			return over();
+		}, 40), c.Show());
+	}
+
+	[Fact]
+	public void AvoidObstaclesRunsTheTutorialThenTheBirdDodgesAndCatchesThePicture()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			int points = game.Server.FindUser("mario").points;
+			string p = Open(game, "Obstacle run", "PanelQuestionGameAvoidObstacoles");
+			Assert.Contains(p + "Tutorial/Step1  \"Tap the arrows to change lane.\"", c.Show());
+			Assert.False(PlayerPrefs.HasKey("tutorialAvoidObstacoles"));
+			Assert.Empty(c.Find(p + "GameController").GetComponentsInChildren<ObstacolesControllerScript>());
+			Assert.True(c.WaitUntil(() => PlayerPrefs.HasKey("tutorialAvoidObstacoles"), 10));
+			Dodge(c, p, () => game.Server.FindUser("mario").Tour(12).completed);
+			AssertWon(game, 12, points);
+		}
+	}
+
+	[Fact]
+	public void AvoidObstaclesEndsWhenTheBirdFliesIntoAnObstacle()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			string p = Open(game, "Obstacle run", "PanelQuestionGameAvoidObstacoles");
+			GameObject controller = c.Find(p + "GameController");
+			ObstacolesControllerScript o = null;
+			Assert.True(c.WaitUntil(() => (o = controller.GetComponentsInChildren<ObstacolesControllerScript>().FirstOrDefault(x => x.transform.position.x != 0)) != null, 20));
+			c.Key(o.transform.position.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+			AssertLost(game, 12);
+		}
+	}
 }
