@@ -168,4 +168,46 @@ public class ArcadeTests
 			AssertLost(game, 12);
 		}
 	}
+
+	// ---------------------------------------------------------------- Fruit Ninja (job 34)
+
+	/// <summary>Swipes across the first whole piece (fruit or bomb) at the top of its throw, on the screen and away from the other kind.</summary>
+	static bool Slice(Commands c, string p, bool fruit)
+	{
+		Fruit[] all = c.Find(p + "FruitNinjaManager").GetComponentsInChildren<Fruit>().Where(f => !f.isTween && f.GetComponent<CircleCollider2D>().enabled).ToArray();
+		Fruit target = all.FirstOrDefault(f => f.isFruit == fruit && Math.Abs(f.GetComponent<Rigidbody2D>().velocity.y) < 800 && Math.Abs(f.transform.position.y) < 800
+			&& all.All(o => o.isFruit == fruit || Vector3.Distance(o.transform.position, f.transform.position) > 300));
+		if (target != null)
+		{
+			c.Drag((Vector2)Commands.ScreenPoint(target.gameObject), 40, 0);
+		}
+		return target != null;
+	}
+
+	[Fact]
+	public void FruitNinjaIsWonByCuttingTenFruit()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			int points = game.Server.FindUser("mario").points;
+			string p = Open(game, "Fruit slicer", "PanelQuestionGameFruitNinja");
+			Assert.Contains(p + "FruitsToCut  \"Fruits to cut: 10\"", c.Show());
+			Assert.True(c.WaitUntil(() => Slice(c, p, true) && c.Show().Contains("Fruits to cut: 9\""), 10), c.Show());
+			Assert.True(c.WaitUntil(() => Slice(c, p, true) && game.Server.FindUser("mario").Tour(14).completed, 60), c.Show());
+			AssertWon(game, 14, points);
+		}
+	}
+
+	[Fact]
+	public void FruitNinjaIsLostByCuttingABomb()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			string p = Open(game, "Fruit slicer", "PanelQuestionGameFruitNinja");
+			Assert.True(c.WaitUntil(() => Slice(c, p, false), 30), c.Show());
+			AssertLost(game, 14);
+		}
+	}
 }
