@@ -173,7 +173,8 @@ public partial class Scene
 		GameObject prefabs = Go(panel, "Prefabs");
 		prefabs.SetActive(false);
 		GameObject item = view.itemUIPrefab = Go(prefabs, "Item");
-		Add<ItemCandyScript>(item);
+		// The item's only child is its piece (the views swap pieces by child 0); its particles sit on the item.
+		Add<ItemCandyScript>(item).particles = Add<ParticleSystem>(item);
 		UISprite candy = Sprite(item, "Candy", null, (int)CrashCell - 10);
 		candy.gameObject.tag = "Candy";
 		Box(candy.gameObject, CrashCell - 10, false);

@@ -210,4 +210,104 @@ public class ArcadeTests
 			AssertLost(game, 14);
 		}
 	}
+
+	// ---------------------------------------------------------------- Crash (job 33)
+
+	/// <summary>The sprite shown in each cell of the 6x6 grid ("Item row,col").</summary>
+	static string[,] Cells(Commands c, string p)
+	{
+		string[,] cells = new string[6, 6];
+		for (int r = 0; r < 6; r++)
+		{
+			for (int k = 0; k < 6; k++)
+			{
+				cells[r, k] = c.Find(p + "Grid/Item " + r + "," + k).GetComponentInChildren<UISprite>().spriteName;
+			}
+		}
+		return cells;
+	}
+
+	static int Line(string[,] g, int r, int k)
+	{
+		int best = 0;
+		foreach (int[] d in new[] { new[] { 0, 1 }, new[] { 1, 0 } })
+		{
+			int n = 1;
+			for (int i = 1; r + d[0] * i < 6 && k + d[1] * i < 6 && g[r + d[0] * i, k + d[1] * i] == g[r, k]; i++) n++;
+			for (int i = 1; r - d[0] * i >= 0 && k - d[1] * i >= 0 && g[r - d[0] * i, k - d[1] * i] == g[r, k]; i++) n++;
+			best = Math.Max(best, n >= 3 ? n : 0);
+		}
+		return best;
+	}
+
+	/// <summary>Swipes the move that lines up the most pieces of a target still open (as a player reading the grid would).</summary>
+	static void Move(Commands c, string p, Func<string, int> left)
+	{
+		string[,] g = Cells(c, p);
+		int bestScore = -1, br = 0, bk = 0, dr = 0, dk = 0;
+		for (int r = 0; r < 6; r++)
+		{
+			for (int k = 0; k < 6; k++)
+			{
+				foreach (int[] d in new[] { new[] { 0, 1 }, new[] { 1, 0 } })
+				{
+					int r2 = r + d[0], k2 = k + d[1];
+					if (r2 > 5 || k2 > 5) continue;
+					string t = g[r, k];
+					g[r, k] = g[r2, k2];
+					g[r2, k2] = t;
+					int a = Line(g, r, k), b = Line(g, r2, k2);
+					int score = (a > 0 ? a * (left(g[r, k]) > 0 ? 10 : 1) : 0) + (b > 0 ? b * (left(g[r2, k2]) > 0 ? 10 : 1) : 0);
+					g[r2, k2] = g[r, k];
+					g[r, k] = t;
+					if (score > bestScore)
+					{
+						bestScore = score;
+						br = r; bk = k; dr = d[0]; dk = d[1];
+					}
+				}
+			}
+		}
+		Assert.True(bestScore > 0);
+		c.Drag((Vector2)Commands.ScreenPoint(c.Find(p + "Grid/Item " + br + "," + bk)), dk * Scene.CrashCell, -dr * Scene.CrashCell + dk * 10);
+	}
+
+	[Fact]
+	public void CrashIsPlayedBySwipesUntilTheTargetsOrTheMovesRunOut()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			int points = game.Server.FindUser("mario").points;
+			string p = Open(game, "Match three", "PanelQuestionGameCrash");
+			GameObject swipe = c.Find(p + "Swipe");
+			Assert.True(c.WaitUntil(() => swipe.activeSelf, 10), c.Show());
+			c.Wait(1.5f);
+			// The easy difficulty: 6 of each of the four pieces in 10 moves; the hint pulses the pieces of a move.
+			string screen = c.Show();
+			Assert.Contains(p + "Moves  \"Moves: 10\"", screen);
+			Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("/Score  \"6\"")));
+			Assert.Equal(3, c.Find(p + "Grid").GetComponentsInChildren<iTween>().Length);
+			string[] names = { "Ampoule", "Helmet", "Sun", "Atom" };
+			Func<string, int> left = sprite => names.Select(n => c.Find(p + "Targets/Target" + n)).Where(t => t.GetComponent<UISprite>().spriteName == sprite)
+				.Select(t => int.Parse(t.GetComponentInChildren<UILabel>().text)).First();
+			Func<bool> over = () => game.Server.FindUser("mario").Tour(13).completed || c.Show().Contains("# UI Root/PopUps/PopupAnswerWrong");
+			for (int moves = 10; moves > 0 && !over(); moves--)
+			{
+				Move(c, p, left);
+				Assert.True(c.WaitUntil(() => swipe.activeSelf || over(), 20), c.Show());
+				Assert.Contains(p + "Moves  \"Moves: " + (moves - 1) + "\"", c.Show());
+			}
+			Assert.True(c.WaitUntil(over, 10));
+			if (names.All(n => c.Find(p + "Targets/Target" + n + "/Score").GetComponent<UILabel>().text == "0"))
+			{
+				AssertWon(game, 13, points);
+			}
+			else
+			{
+				Assert.Contains(p + "Moves  \"Moves: 0\"", c.Show());
+				AssertLost(game, 13);
+			}
+		}
+	}
 }
