@@ -41,9 +41,10 @@ public class ArcadeTests
 		Commands c = game.Commands;
 		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupAnswerWrong"), 10), c.Show());
 		Assert.False(game.Server.FindUser("mario").Tour(tourId).completed);
+		Assert.Equal(2, game.Server.FindUser("mario").life);
 	}
 
-	/// <summary>The won answer completes the tour on the server and opens the summary.</summary>
+	/// <summary>The won answer completes the tour on the server, with its points.</summary>
 	static void AssertWon(GameFixture game, int tourId, int points)
 	{
 		Commands c = game.Commands;
@@ -53,7 +54,7 @@ public class ArcadeTests
 
 	// ---------------------------------------------------------------- Frog (job 35)
 
-	/// <summary>World centre of the cell (layer sprites are placed by their top-left corner).</summary>
+	/// <summary>Whether a piece of the layer covers the point, within margin across (a cell's sprite is placed by its top-left corner).</summary>
 	static bool Covered(GameObject board, string layer, Vector3 at, float margin)
 	{
 		Transform l = board.transform.Find(layer);
