@@ -1,4 +1,3 @@
-using Lean.Touch;
 using UnityEngine;
 
 /// <summary>
@@ -20,8 +19,6 @@ public partial class Scene
 	{
 		// Their null texture slot means "an ordinary obstacle".
 		NoFill.Add(typeof(ObstacolesControllerScript));
-		// Lean Touch's scene component turns touches into fingers (Fruit Ninja's swipes).
-		Child<LeanTouch>(Managers, "LeanTouch");
 		BuildAvoidObstacoles();
 		BuildCrash();
 		BuildFruitNinja();
