@@ -62,9 +62,16 @@ public class Commands
 					throw new ArgumentException("no input at " + rest);
 				case "key": Key(rest); return "";
 				case "drag":
+					int to = rest.IndexOf(" to ");
+					if (to > 0)
+					{
+						Vector3 d = ScreenPoint(Find(rest.Substring(to + 4))) - ScreenPoint(Find(rest.Substring(0, to)));
+						Drag(rest.Substring(0, to), d.x, d.y);
+						return "";
+					}
 					if (words.Length < 4)
 					{
-						throw new ArgumentException("drag <path|x y> <dx> <dy>");
+						throw new ArgumentException("drag <path|x y> <dx> <dy>, or drag <path> to <path>");
 					}
 					float dx = Number(words[words.Length - 2]), dy = Number(words[words.Length - 1]);
 					string target = string.Join(" ", words, 1, words.Length - 3);
@@ -80,7 +87,8 @@ public class Commands
 					return "";
 				case "wait": Wait(Number(rest)); return "";
 				case "show": return Show();
-				default: return "unknown command: " + words[0] + " (click, type, key, drag, wait, show, quit)";
+				case "push": Push(rest); return "";
+				default: return "unknown command: " + words[0] + " (click, type, key, drag, wait, push, show, quit)";
 			}
 		}
 		catch (ArgumentException e)
@@ -108,6 +116,11 @@ public class Commands
 		if (SleepMs > 0)
 		{
 			Thread.Sleep(SleepMs);
+		}
+		// Tests step faster than real time: the answers of requests in flight arrive before the next frame (2 s at most).
+		for (int i = 0; EngineLoop.PendingRequests > 0 && i < 2000; i++)
+		{
+			Thread.Sleep(1);
 		}
 	}
 
@@ -158,6 +171,12 @@ public class Commands
 		{
 			throw new ArgumentException(path + " does not take touches now (inactive, or its collider is off)");
 		}
+	}
+
+	/// <summary>A push message reaches the device (the cloud message service keeps it until the game loads it).</summary>
+	public void Push(string message)
+	{
+		SA.Common.Pattern.Singleton<GoogleCloudMessageService>.Instance.lastMessage = message.Length > 0 ? message : "push";
 	}
 
 	public void Type(string path, string text)
@@ -408,7 +427,7 @@ public class Commands
 		UISprite sprite = go.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 		{
-			parts.Add("sprite " + sprite.spriteName);
+			parts.Add("sprite " + sprite.spriteName + (sprite.color != Color.white ? " " + ColorName(sprite.color) : ""));
 		}
 		UITexture texture = go.GetComponent<UITexture>();
 		if (texture != null && texture.mainTexture != null)
@@ -426,6 +445,19 @@ public class Commands
 			parts.Add("at (" + go.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + go.transform.position.y.ToString("0.#", CultureInfo.InvariantCulture) + ")");
 		}
 		return parts.Count > 0 ? string.Join(" ", parts) : null;
+	}
+
+	/// <summary>A tinted sprite's colour (e.g. a lit pad), by name where it has one.</summary>
+	static string ColorName(Color c)
+	{
+		foreach (var (name, value) in new[] { ("green", Color.green), ("red", Color.red), ("yellow", Color.yellow), ("blue", Color.blue), ("cyan", Color.cyan), ("grey", new Color(0.5f, 0.5f, 0.5f)), ("black", Color.black) })
+		{
+			if (c == value)
+			{
+				return name;
+			}
+		}
+		return string.Format("#{0:x2}{1:x2}{2:x2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255));
 	}
 
 	static string Text(Transform t)

@@ -25,13 +25,18 @@ public partial class Scene
 		BannerImage.panelHomeScript = Home;
 		BannerImage.doGainUserScore = GainUserScore;
 		BannerImage.bannerImageLoading = Icon(BannerImage.gameObject, "BannerImage");
+		Listen(BannerImage.bannerImageLoading.imageLoadingRetrieveSuccessEvent, BannerImage, "ShowBtCloseWithDelay");
 		Listen(BannerImage.bannerImageLoading.imageLoadingRetrieveInvalidEvent, BannerImage, "BannerFailed");
 		BannerImage.spBackgroundClose = Button(BannerImage.gameObject, "ButtonClose", BannerImage, "BannerSeenComplete", "popup", "close").gameObject;
 		BannerImage.lblCountDown = Label(BannerImage.gameObject, "CountDown");
 		AdsEngine.panelBannerImageScript = BannerImage;
 
+		// A sponsor video of a tour item posts its answer when it ends; a reward video has its own
+		// player, as nothing tells it which reward to give.
+		Listen(Video.videoComplete, AdsSponsor, "VideoComplete");
+		Listen(Video.videoError, AdsSponsor, "VideoError");
 		SponsorContent = Child<SponsorContentScript>(Popups, "SponsorContent");
-		SponsorContent.videoManager = Video;
+		SponsorContent.videoManager = Add<VideoManager>(SponsorContent.gameObject);
 		SponsorContent.panelBannerImageScript = BannerImage;
 
 		EarnsLife = Popup<PopUpEarnsLifeScript>("PopupEarnsLife");
@@ -52,6 +57,7 @@ public partial class Scene
 		OnClick(rate.GetComponent<UIButton>(), rate, "DoClick");
 		rate.popUpEarnsLife = EarnsLife;
 		rate.doGainUserScore = GainUserScore;
+		rate.appRating = Add<AppRating>(rate.gameObject);
 
 		EarnsTDollars = Popup<PopUpEarnsTDollarsScript>("PopupEarnsTDollars");
 		EarnsTDollars.doGainUserScore = GainUserScore;
@@ -68,6 +74,11 @@ public partial class Scene
 		Button(EarnsTDollars.gameObject, "ButtonInvite", EarnsTDollars, "DoClickInviteFriend", "facebook", "invite");
 		Button(EarnsTDollars.gameObject, "ButtonClose", EarnsTDollars, "DoClosePopUp", "popup", "close");
 		PopUps.popupEarnsTdollars = EarnsTDollars;
+		// The daily refill countdown starts when the pop-up has come in; at its end the T-dollars are given.
+		CountDownScript countDown = Child<CountDownScript>(EarnsTDollars.gameObject, "CountDown");
+		countDown.lblsTime = new UILabel[] { Label(countDown.gameObject, "H0"), Label(countDown.gameObject, "H1"), Label(countDown.gameObject, "M0"), Label(countDown.gameObject, "M1"), Label(countDown.gameObject, "S0"), Label(countDown.gameObject, "S1") };
+		Listen(EarnsTDollars.GetComponent<PanelAnchor>().animationComplete, countDown, "SetCountDown");
+		Listen(countDown.onCountDownEnd, EarnsTDollars, "OnEndCountDown");
 
 		PopupEarnedLivesScript earnedLives = Popup<PopupEarnedLivesScript>("PopupEarnedLives");
 		earnedLives.lblInfoEarnLives = Label(earnedLives.gameObject, "Info");
@@ -83,6 +94,7 @@ public partial class Scene
 		AdsUnity.popUpEarnsTDollarsScript = AdsAdmob.popUpEarnsTDollarsScript = AdsPanels.popUpEarnsTDollarsScript = EarnsTDollars;
 		Later.Add(() =>
 		{
+			AdsSponsor.panelHomeScript = AdsUnity.panelHomeScript = AdsAdmob.panelHomeScript = Home;
 			EarnsLife.panelSurveyGeneric = SurveyGeneric;
 			EarnsTDollars.panelSurveyGeneric = SurveyGeneric;
 		});

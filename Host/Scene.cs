@@ -72,6 +72,8 @@ public partial class Scene
 		s.Settings = settings;
 		Application.SetDataFolder(settings.DataFolder);
 		Facebook.Unity.FB.Account = settings.FbAccount;
+		// A new game starts with no Facebook session.
+		Facebook.Unity.FB.LogOut();
 		s.BuildManagers();
 		s.BuildUIRoot();
 		s.BuildLogin();
@@ -187,6 +189,8 @@ public partial class Scene
 
 		PopupInfo = Popup<PopupInfoScript>("PopupInfo");
 		PopupInfo.wordSelector = Word(Label(PopupInfo.gameObject, "Message"), "common", "send_email");
+		// Its text is set by ChangeField (with arguments) before it opens: applied once, not again on enable.
+		PopupInfo.wordSelector.updateMethod = WordSelector.UpdateMethod.Awake;
 		PopupInfo.btBack = Button(PopupInfo.gameObject, "ButtonClose", PopupInfo, "DoClosePopUp", "popup", "close");
 		PopUps.popupInfo = PopupInfo;
 
@@ -246,7 +250,7 @@ public partial class Scene
 		// Created last so it runs Start after the panels' own anchors are set.
 		SetRoot = Child<SetRootGame>(UIRoot, "SetRootGame");
 		SetRoot.panelStack = MainStack;
-		SetRoot.rootGameObjectTutorial = PanelTutorial;
+		SetRoot.rootGameObjectTutorial = PanelIntro;
 		SetRoot.rootGameObjectLogin = PanelLogin;
 		SetRoot.isFirstAccess = Settings.FirstAccess;
 	}

@@ -114,7 +114,6 @@ public class BtLoginScript : MonoBehaviour
 	}
 	public void SendInitialSurvey(UserSurveyRequest initialSurvey)
 	{
-		var sended = false;
 		var isConnected = ServiceInput.IsInternetReachability();
 		if(isConnected)
 		{
@@ -125,17 +124,19 @@ public class BtLoginScript : MonoBehaviour
 				var isResponseValid = response.IsResponseValid();
 				if(isResponseValid)
 				{
-					sended = true;
 					foreach(var item in initialSurvey.userSurveyAnswerValues)
 					{
 						PlayerPrefUtil.Delete(string.Format("initialSurvey_{0}", item.surveyId));
 					}
 					PlayerPrefUtil.Delete("initialSurveySendError");
 				}
+				else
+				{
+					PlayerPrefUtil.Merge("initialSurveySendError", "1");
+				}
 			});
 		}
-
-		if(!sended)
+		else
 		{
 			PlayerPrefUtil.Merge("initialSurveySendError", "1");
 		}
