@@ -31,7 +31,7 @@ public partial class Scene
 
 		PopupSurveyPackIntroScript intro = Popup<PopupSurveyPackIntroScript>("PopupSurveyPackIntro");
 		intro.panelSurveyGenericScript = SurveyGeneric;
-		intro.lblBeginWordSelector = Button(intro.gameObject, "ButtonBegin", intro, "OnBeginClick", "popup_intro", "begin").GetComponentInChildren<WordSelector>();
+		intro.lblBeginWordSelector = Button(intro.gameObject, "ButtonBegin", intro, "OnBeginClick", "popup_intro", "begin").transform.Find("Label").GetComponent<WordSelector>();
 		Button(intro.gameObject, "ButtonClose", intro, "DoClosePopUp", "popup", "close");
 		PopUps.popupIntroSurveyPack = intro;
 

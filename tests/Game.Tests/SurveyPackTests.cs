@@ -66,7 +66,8 @@ public class SurveyPackTests
 			c.Click(Answer);
 			GameServer.UserAccount mario = game.Server.FindUser("mario");
 			Assert.True(c.WaitUntil(() => mario.Pack(1).completed, 10), c.Show());
-			Assert.True(c.WaitUntil(() => c.Show().Contains("\"" + mario.Pack(1).tdollars + "\"") && c.Show().Contains("\"" + mario.Pack(1).points + "\""), 20), c.Show());
+			const string Summary = "UI Root/PanelSummaryQuestions/";
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Summary + "TDollars  \"10\"") && c.Show().Contains(Summary + "Points  \"15\""), 20), c.Show());
 			Assert.Equal(15, mario.Pack(1).points);
 			Assert.DoesNotContain("# " + Survey.TrimEnd('/'), c.Show());
 		}
