@@ -112,7 +112,7 @@ public class SystemTests
 
 			game.Server.Start(game.Port);
 			c.Click("UI Root/PopUps/PopupError/ButtonReload");
-			string tour = Categories + "CategoryStack/PanelTours/ScrollView/GridTours/TourItem(Clone)[1]";
+			string tour = Categories + "CategoryStack/PanelTours/ScrollView/GridTours/TourItem(Clone) - Starter tour";
 			Assert.True(c.WaitUntil(() => c.TryFind(tour) != null, 20), c.Show());
 			Assert.DoesNotContain("PopupError", c.Show());
 
