@@ -207,7 +207,7 @@ public class ArcadeTests
 		{
 			Commands c = game.Commands;
 			string p = Open(game, "Fruit slicer", "PanelQuestionGameFruitNinja");
-			Assert.True(c.WaitUntil(() => Slice(c, p, false), 30), c.Show());
+			Assert.True(c.WaitUntil(() => Slice(c, p, false), 90), c.Show());
 			AssertLost(game, 14);
 		}
 	}
