@@ -163,8 +163,10 @@ public class ArcadeTests
 			Commands c = game.Commands;
 			string p = Open(game, "Obstacle run", "PanelQuestionGameAvoidObstacoles");
 			GameObject controller = c.Find(p + "GameController");
+			Transform bird = c.Find(p + "GameController/Player").transform;
 			ObstacolesControllerScript o = null;
-			Assert.True(c.WaitUntil(() => (o = controller.GetComponentsInChildren<ObstacolesControllerScript>().FirstOrDefault(x => x.transform.position.x != 0)) != null, 20));
+			Assert.True(c.WaitUntil(() => (o = controller.GetComponentsInChildren<ObstacolesControllerScript>().FirstOrDefault(x => x.transform.position.x != 0
+				&& x.transform.position.y - bird.position.y > 200 && x.transform.position.y - bird.position.y < 600)) != null, 20));
 			c.Key(o.transform.position.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
 			AssertLost(game, 12);
 		}

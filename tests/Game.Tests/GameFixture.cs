@@ -23,6 +23,8 @@ public sealed class GameFixture : IDisposable
 	public GameFixture(bool firstAccess = false, string fbAccount = null, string dataFolder = null)
 	{
 		EngineLoop.Reset();
+		// The mini-games draw from the engine's Random: one sequence for every run, so a test plays the same game each time.
+		UnityEngine.Random.InitState(7);
 		Server = new GameServer.Server(SeedPath());
 		Port = Server.Start(0);
 		ownFolder = dataFolder == null;
