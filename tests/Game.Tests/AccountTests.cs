@@ -21,13 +21,6 @@ public class AccountTests
 		return c.WaitUntil(() => c.Show().Contains("# " + Home.TrimEnd('/')) && !c.Show().Contains("# " + Login.TrimEnd('/')), 15);
 	}
 
-	static void LogIn(Commands c, string user, string password)
-	{
-		c.Type(Login + "Form/InputUsername", user);
-		c.Type(Login + "Form/InputPassword", password);
-		c.Click(Login + "ButtonLogin");
-	}
-
 	/// <summary>A first run: the intro's play, then the tutorial's start.</summary>
 	static void IntroToLogin(Commands c)
 	{
@@ -74,7 +67,7 @@ public class AccountTests
 	{
 		using (GameFixture first = new GameFixture())
 		{
-			LogIn(first.Commands, "mario", "mario123");
+			first.LogIn("mario", "mario123");
 			Assert.True(AtHome(first.Commands), first.Commands.Show());
 			// The next start, on the intro: play goes to the login panel, which logs in by itself.
 			using (GameFixture next = new GameFixture(true, null, first.DataFolder))
@@ -100,16 +93,10 @@ public class AccountTests
 		{
 			Commands c = game.Commands;
 			IntroToLogin(c);
-			LogIn(c, "mario", "mario123");
+			game.LogIn("mario", "mario123");
 			Assert.True(AtHome(c), c.Show());
 			// The profile counts the platform's tours: one is chosen first.
-			string categories = Home + "HomeStack/PanelCategories/CategoryStack/";
-			c.Wait(1f);
-			c.Click(categories + "PanelCategoryRoot/Grid/BtCategory");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategory(Clone)/Grid/BtPlatform"), 10), c.Show());
-			c.Wait(1f);
-			c.Click(categories + "PanelCategory(Clone)/Grid/BtPlatform");
-			c.Wait(3f);
+			game.OpenPlatform();
 			c.Click(Home + "HomeStack/PanelCategories/Header/ButtonDashboard");
 			c.Wait(1f);
 			c.Click(Home + "PanelDashboard/DashboardStack/DashboardMenu/ButtonProfile");
@@ -130,14 +117,14 @@ public class AccountTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			LogIn(c, "giulia", "wrong");
+			game.TypeLogin("giulia", "wrong");
 			c.Wait(2f);
 			Assert.Contains(Popup + "PopupError/Message  \"" + Word("errors", "error_" + GameServer.Server.WrongCredentials) + "\"", c.Show());
 			c.Click(Popup + "PopupError/ButtonClose");
 			c.Wait(1f);
 
 			Application.internetReachability = NetworkReachability.NotReachable;
-			LogIn(c, "giulia", "giulia123");
+			game.TypeLogin("giulia", "giulia123");
 			c.Wait(1f);
 			Assert.Contains(Popup + "PopupError/Message  \"" + Word("errors_http", "error_http_1000") + "\"", c.Show());
 			c.Click(Popup + "PopupError/ButtonClose");
@@ -287,7 +274,7 @@ public class AccountTests
 			c.Click(Stack + "PanelBeginRegister/ButtonBack");
 			c.Wait(1f);
 			// Back on the login panel, an ordinary login over the saved Facebook keys.
-			LogIn(c, "mario", "mario123");
+			game.LogIn("mario", "mario123");
 			Assert.True(AtHome(c), c.Show());
 			c.Click(Home + "HomeStack/PanelCategories/Header/ButtonDashboard");
 			c.Wait(1f);

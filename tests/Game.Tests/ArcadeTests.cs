@@ -7,17 +7,14 @@ using Xunit;
 public class ArcadeTests
 {
 	const string Stack = "UI Root/PanelStack/PanelHome/HomeStack/";
-	const string Tours = Stack + "PanelCategories/CategoryStack/PanelTours/ScrollView/GridTours/TourItem(Clone) - ";
+	const string Tours = GameFixture.Tours + "/ScrollView/GridTours/TourItem(Clone) - ";
 
 	/// <summary>Logs in as mario, opens the Games category, the Arcade platform and the tour, and begins its one mini-game.</summary>
 	static string Open(GameFixture game, string tour, string panel)
 	{
 		Commands c = game.Commands;
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputUsername", "mario");
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputPassword", "mario123");
-		c.Click("UI Root/PanelStack/PanelLogin/ButtonLogin");
-		Until(c, Stack + "PanelCategories/CategoryStack/PanelCategoryRoot/Grid/BtCategory(Clone)[1]");
-		Until(c, Stack + "PanelCategories/CategoryStack/PanelCategory(Clone)/Grid/BtPlatform(Clone)");
+		game.LogIn("mario");
+		game.OpenPlatform(1);
 		Until(c, Tours + tour);
 		Until(c, "UI Root/PopUps/PopupBeginTour/ButtonConfirm");
 		Until(c, "UI Root/PopUps/PopupIntro/ButtonBegin");

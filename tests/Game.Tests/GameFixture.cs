@@ -39,6 +39,64 @@ public sealed class GameFixture : IDisposable
 		Commands.Wait(1f);
 	}
 
+	// The shared steps from the login panel to a platform's tour list, each waiting until its screen shows.
+	public const string Login = "UI Root/PanelStack/PanelLogin/";
+	public const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
+	public const string Category = Categories + "PanelCategoryRoot/Grid/BtCategory(Clone)";
+	public const string Platform = Categories + "PanelCategory(Clone)/Grid/BtPlatform(Clone)";
+	public const string Tours = Categories + "PanelTours";
+
+	/// <summary>Types the user's name and password (a seeded user's is the name and "123") on the login panel and taps log in.</summary>
+	public void TypeLogin(string user, string password = null)
+	{
+		Commands.Type(Login + "Form/InputUsername", user);
+		Commands.Type(Login + "Form/InputPassword", password ?? user + "123");
+		Commands.Click(Login + "ButtonLogin");
+	}
+
+	/// <summary>Logs in and waits until the root category list shows.</summary>
+	public void LogIn(string user, string password = null)
+	{
+		TypeLogin(user, password);
+		AtCategories();
+	}
+
+	/// <summary>Waits until the root category list shows (after a login of any kind), then lets it come in.</summary>
+	public void AtCategories()
+	{
+		WaitFor(Category, 20);
+		Commands.Wait(1f);
+	}
+
+	/// <summary>Waits until the object at the path is on screen; fails with the screen.</summary>
+	public void WaitFor(string path, float seconds)
+	{
+		Assert.True(Commands.WaitUntil(() => Commands.Show().Contains(path) && Commands.TryFind(path) != null, seconds), path + "\n" + Commands.Show());
+	}
+
+	static string Nth(string path, int n)
+	{
+		return n > 0 ? path + "[" + n + "]" : path;
+	}
+
+	/// <summary>From the root category list, the n-th category (0: Quiz, 1: Games): waits until its platforms show.</summary>
+	public void OpenCategory(int category = 0)
+	{
+		WaitFor(Nth(Category, category), 10);
+		Commands.Click(Nth(Category, category));
+		WaitFor(Platform, 10);
+		Commands.Wait(1f);
+	}
+
+	/// <summary>From the root category list, the category's n-th platform: waits until its tour list shows.</summary>
+	public void OpenPlatform(int category = 0, int platform = 0)
+	{
+		OpenCategory(category);
+		Commands.Click(Nth(Platform, platform));
+		Assert.True(Commands.WaitUntil(() => Commands.Show().Contains("# " + Tours), 10), Commands.Show());
+		Commands.Wait(1f);
+	}
+
 	/// <summary>seed.json beside the test assembly (copied from the GameServer project), else in the source tree.</summary>
 	public static string SeedPath()
 	{

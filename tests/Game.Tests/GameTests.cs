@@ -7,8 +7,6 @@ using Xunit;
 /// <summary>The mini-games of issue 11 (jobs 27-31), each played from the tour of mini-games (tour 2) to the pop-up that follows.</summary>
 public class GameTests
 {
-	const string Login = "UI Root/PanelStack/PanelLogin/";
-	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
 	const string Stack = "UI Root/PanelStack/PanelHome/HomeStack/";
 	const string Correct = "UI Root/PopUps/PopupAnswerCorrect/Panel/";
 	const string Wrong = "UI Root/PopUps/PopupAnswerWrong/";
@@ -23,16 +21,9 @@ public class GameTests
 			giulia.tours.Add(new GameServer.UserTour { idTour = 2, lastTourItemId = itemId });
 			giulia.life = 3;
 		}
-		c.Type(Login + "Form/InputUsername", "giulia");
-		c.Type(Login + "Form/InputPassword", "giulia123");
-		c.Click(Login + "ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategoryRoot/Grid/BtCategory") != null, 20), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "PanelCategoryRoot/Grid/BtCategory");
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategory(Clone)/Grid/BtPlatform") != null, 10), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "PanelCategory(Clone)/Grid/BtPlatform");
-		string tour = Categories + "PanelTours/ScrollView/GridTours/TourItem(Clone) - Mini-games tour";
+		game.LogIn("giulia");
+		game.OpenPlatform();
+		string tour = GameFixture.Tours + "/ScrollView/GridTours/TourItem(Clone) - Mini-games tour";
 		Assert.True(c.WaitUntil(() => c.Show().Contains(tour), 20), c.Show());
 		c.Wait(1f);
 		c.Click(tour);

@@ -13,24 +13,11 @@ public class HomeTests
 	const string Category = Stack + "PanelCategory(Clone)/Grid/BtPlatform(Clone)";
 	const string Tours = Stack + "PanelTours/";
 
-	static void Login(Commands c, string user)
+	/// <summary>Category "Quiz", then its first platform (General Knowledge); a second more for the tour list to come in.</summary>
+	static void OpenPlatform(GameFixture game)
 	{
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputUsername", user);
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputPassword", user + "123");
-		c.Click("UI Root/PanelStack/PanelLogin/ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.Show().Contains(Root + "Grid/BtCategory"), 20), c.Show());
-		c.Wait(1f);
-	}
-
-	/// <summary>Category "Quiz", then its n-th platform (0: General Knowledge, 1: No tours yet).</summary>
-	static void OpenPlatform(Commands c, int n)
-	{
-		c.Click(Root + "Grid/BtCategory(Clone)");
-		Assert.True(c.WaitUntil(() => c.Show().Contains(Category), 10), c.Show());
-		c.Wait(1f);
-		c.Click(Category + "[" + n + "]");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("# " + Tours.TrimEnd('/')), 10), c.Show());
-		c.Wait(2f);
+		game.OpenPlatform();
+		game.Commands.Wait(1f);
 	}
 
 	/// <summary>The app started again on the same data folder (PlayerPrefs kept).</summary>
@@ -54,8 +41,8 @@ public class HomeTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			Login(c, "mario");
-			c.Click(Root + "Grid/BtCategory(Clone)");
+			game.LogIn("mario");
+			game.OpenCategory();
 			Assert.True(c.WaitUntil(() => c.Show().Contains(Category + "/Icon"), 10), c.Show());
 			GameServer.PlatformCategory quiz = game.Server.State.categories[0].platformCategories[0];
 			string shown = c.Show();
@@ -84,8 +71,8 @@ public class HomeTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			Login(c, "mario");
-			OpenPlatform(c, 0);
+			game.LogIn("mario");
+			OpenPlatform(game);
 			Assert.Equal(1, game.Scene.Service.PLATFORM_ID);
 			Assert.Equal("CATEGORY_ID:2;PLATFORM_ID:1;", PlayerPrefs.GetString(CategoryPanelScript.PP_CATEGORY_STACK));
 			Assert.Contains(Header + "HeaderPlatform/Title  \"Questions on everything\"", c.Show());
@@ -104,11 +91,11 @@ public class HomeTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			Login(c, "giulia");
+			game.LogIn("giulia");
 			// The password changes on the server meanwhile: the list is refused (not authorized).
 			GameServer.UserAccount user = game.Server.FindUser("giulia");
 			user.password = "changed";
-			OpenPlatform(c, 0);
+			OpenPlatform(game);
 			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/Message  \"You are not allowed to play this tour.\""), 10), c.Show());
 			Assert.DoesNotContain("GridTours/TourItem", c.Show());
 
@@ -143,8 +130,8 @@ public class HomeTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			Login(c, "mario");
-			OpenPlatform(c, 0);
+			game.LogIn("mario");
+			OpenPlatform(game);
 			c.Click(Header + "ButtonBack");
 			c.Wait(1f);
 			Assert.Equal(-1, game.Scene.Service.PLATFORM_ID);
@@ -168,7 +155,7 @@ public class HomeTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			Login(c, "mario");
+			game.LogIn("mario");
 			c.Click(Root + "PlatformChoice/Radio3");
 			Assert.Contains(Root + "PlatformChoice/Radio3/Check", c.Show());
 			Assert.DoesNotContain(Root + "PlatformChoice/Radio1/Check", c.Show());
@@ -189,9 +176,9 @@ public class HomeTests
 			using (GameFixture game = new GameFixture())
 			{
 				Commands c = game.Commands;
-				Login(c, "mario");
+				game.LogIn("mario");
 				Console.SetError(log);
-				OpenPlatform(c, 0);
+				OpenPlatform(game);
 				Assert.True(c.WaitUntil(() => log.ToString().Contains("[Ads] show video"), 10), log.ToString());
 				Assert.Contains(" BANNER at LowerCenter (test-banner)", log.ToString());
 				Assert.False(game.Scene.LoadingAds.gameObject.activeSelf);

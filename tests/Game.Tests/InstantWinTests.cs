@@ -11,10 +11,7 @@ public class InstantWinTests
 	static string OpenInstantWin(GameFixture game, string user)
 	{
 		Commands c = game.Commands;
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputUsername", user);
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputPassword", user + "123");
-		c.Click("UI Root/PanelStack/PanelLogin/ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategoryRoot/Grid/BtCategory"), 60), c.Show());
+		game.LogIn(user);
 		c.Click("UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/Header/ButtonDashboard");
 		c.Wait(1f);
 		c.Click("UI Root/PanelStack/PanelHome/PanelDashboard/DashboardStack/DashboardMenu/ButtonInstantWin");

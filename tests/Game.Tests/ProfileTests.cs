@@ -6,7 +6,6 @@ using Xunit;
 /// <summary>Dashboard and account (issue 15): jobs 47-55 and 64, each from a fresh start through the dashboard.</summary>
 public class ProfileTests
 {
-	const string Login = "UI Root/PanelStack/PanelLogin/";
 	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/";
 	const string Dash = "UI Root/PanelStack/PanelHome/PanelDashboard/";
 	const string Menu = Dash + "DashboardStack/DashboardMenu/";
@@ -18,16 +17,14 @@ public class ProfileTests
 		Commands c = game.Commands;
 		if (user != null)
 		{
-			c.Type(Login + "Form/InputUsername", user);
-			c.Type(Login + "Form/InputPassword", user + "123");
+			game.LogIn(user);
 		}
-		c.Click(Login + (user != null ? "ButtonLogin" : "ButtonFacebook"));
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory") != null, 20), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategory(Clone)/Grid/BtPlatform"), 10), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
+		else
+		{
+			c.Click(GameFixture.Login + "ButtonFacebook");
+			game.AtCategories();
+		}
+		game.OpenPlatform();
 		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelTours/Score/LabelTDollars"), 20), c.Show());
 		c.Click(Categories + "Header/ButtonDashboard");
 		c.Wait(1f);

@@ -5,8 +5,7 @@ using Xunit;
 /// <summary>Tours and questions (issue 10, jobs 15-25), played from the tour list as a user would.</summary>
 public class QuestionTests
 {
-	const string Cat = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
-	const string Tours = Cat + "PanelTours/ScrollView/GridTours/TourItem(Clone) - ";
+	const string Tours = GameFixture.Tours + "/ScrollView/GridTours/TourItem(Clone) - ";
 	const string Stack = "UI Root/PanelStack/PanelHome/HomeStack/";
 	const string Text = Stack + "PanelQuestionTextMultipleAnswer(Clone)/";
 	const string Pop = "UI Root/PopUps/";
@@ -16,11 +15,8 @@ public class QuestionTests
 	static Commands Open(GameFixture game, string user)
 	{
 		Commands c = game.Commands;
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputUsername", user);
-		c.Type("UI Root/PanelStack/PanelLogin/Form/InputPassword", user + "123");
-		c.Click("UI Root/PanelStack/PanelLogin/ButtonLogin");
-		Tap(c, Cat + "PanelCategoryRoot/Grid/BtCategory");
-		Tap(c, Cat + "PanelCategory(Clone)/Grid/BtPlatform");
+		game.LogIn(user);
+		game.OpenPlatform();
 		Assert.True(c.WaitUntil(() => c.Show().Contains(Tours), 20), c.Show());
 		c.Wait(1f);
 		return c;
@@ -316,7 +312,7 @@ public class QuestionTests
 			Assert.Contains(Summary + "TDollars  \"10\"", show);
 			Assert.Contains(Summary + "Points  \"20\"", show);
 			c.Click(Summary + "ButtonContinue");
-			Shows(c, Cat + "PanelTours/Score/LabelPoints  \"" + u.points);
+			Shows(c, GameFixture.Tours + "/Score/LabelPoints  \"" + u.points);
 			Assert.False(game.Scene.PanelSummaryQuestions.activeSelf);
 			Assert.True(u.tours[0].completed);
 		}

@@ -5,26 +5,18 @@ using Xunit;
 /// <summary>Earning lives and T-dollars, and in-tour ads and sponsor items (issue 13, jobs 26 and 36-43).</summary>
 public class RewardTests
 {
-	const string Login = "UI Root/PanelStack/PanelLogin/";
-	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
-	const string Tours = Categories + "PanelTours/ScrollView/GridTours/TourItem(Clone) - ";
+	const string Tours = GameFixture.Tours + "/ScrollView/GridTours/TourItem(Clone) - ";
 	const string EarnsT = "UI Root/PopUps/PopupEarnsTDollars/";
 	const string EarnedT = "UI Root/PopUps/PopupEarnedTDollars/";
 	const string EarnsLife = "UI Root/PopUps/PopupEarnsLife/";
 	const string Question = "UI Root/PanelStack/PanelHome/HomeStack/PanelQuestionTextMultipleAnswer(Clone)/";
 
 	/// <summary>Logs in and opens the tours of the first platform.</summary>
-	static void ToTours(Commands c, string user, string password)
+	static void ToTours(GameFixture game, string user)
 	{
-		c.Type(Login + "Form/InputUsername", user);
-		c.Type(Login + "Form/InputPassword", password);
-		c.Click(Login + "ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategoryRoot/Grid/BtCategory") != null, 20), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "PanelCategoryRoot/Grid/BtCategory");
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategory(Clone)/Grid/BtPlatform") != null, 10), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "PanelCategory(Clone)/Grid/BtPlatform");
+		Commands c = game.Commands;
+		game.LogIn(user);
+		game.OpenPlatform();
 		Assert.True(c.WaitUntil(() => c.Show().Contains(Tours + "Mini-games tour  button"), 20), c.Show());
 		c.Wait(1f);
 	}
@@ -33,7 +25,7 @@ public class RewardTests
 	static GameFixture ShortOfTDollars(string fbAccount = null)
 	{
 		GameFixture game = new GameFixture(false, fbAccount);
-		ToTours(game.Commands, "luca", "luca123");
+		ToTours(game, "luca");
 		game.Commands.Click(Tours + "Mini-games tour");
 		Assert.True(game.Commands.WaitUntil(() => game.Commands.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), game.Commands.Show());
 		game.Commands.Wait(1f);
@@ -59,7 +51,7 @@ public class RewardTests
 			anna.tours.Add(new GameServer.UserTour { idTour = 1, lastTourItemId = 105 });
 			anna.life = 3;
 			Commands c = game.Commands;
-			ToTours(c, "anna", "anna123");
+			ToTours(game, "anna");
 			c.Click(Tours + "Starter tour");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
 			c.Wait(1f);
@@ -90,7 +82,7 @@ public class RewardTests
 	{
 		GameFixture game = new GameFixture();
 		Commands c = game.Commands;
-		ToTours(c, "mario", "mario123");
+		ToTours(game, "mario");
 		c.Click(Tours + "Science tour");
 		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupBeginTour"), 10), c.Show());
 		c.Wait(1f);
@@ -192,7 +184,7 @@ public class RewardTests
 			reward = state.banners.First(b => b.view == "REWARD");
 			state.banners = state.banners.Where(b => b != reward).ToArray();
 			Commands c = game.Commands;
-			ToTours(c, "luca", "luca123");
+			ToTours(game, "luca");
 			state.banners = state.banners.Append(reward).ToArray();
 			c.Click(Tours + "Mini-games tour");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), c.Show());

@@ -5,8 +5,7 @@ using Xunit;
 /// <summary>The start (issue 7): the first screen, a login that reaches home, and the invalid-input path.</summary>
 public class StartTests
 {
-	const string Login = "UI Root/PanelStack/PanelLogin/";
-	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
+	const string Login = GameFixture.Login;
 
 	[Fact]
 	public void LoginReachesHomeWithTheUsersScoreAndTheServersCategories()
@@ -19,10 +18,7 @@ public class StartTests
 			Assert.Contains(Login + "ButtonLogin  button", first);
 			Assert.DoesNotContain("PanelHome", first);
 
-			c.Type(Login + "Form/InputUsername", "Mario");
-			c.Type(Login + "Form/InputPassword", "mario123");
-			c.Click(Login + "ButtonLogin");
-			Assert.True(c.WaitUntil(() => c.Show().Contains(Categories + "PanelCategoryRoot/Grid/BtCategory"), 20), c.Show());
+			game.LogIn("Mario", "mario123");
 			Assert.False(game.Scene.PanelLogin.activeSelf);
 
 			string home = c.Show();
@@ -32,12 +28,8 @@ public class StartTests
 				Assert.Contains("\"" + category.categoryNames.First(n => n.languagePK.code == "en").word + "\"", home);
 			}
 
-			// The score shows with the tours of a platform (a panel takes a moment to come in).
-			c.Wait(1f);
-			c.Click(Categories + "PanelCategoryRoot/Grid/BtCategory");
-			Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategory(Clone)/Grid/BtPlatform") != null && c.Show().Contains("PanelCategory(Clone)/Grid/BtPlatform"), 10), c.Show());
-			c.Wait(1f);
-			c.Click(Categories + "PanelCategory(Clone)/Grid/BtPlatform");
+			// The score shows with the tours of a platform.
+			game.OpenPlatform();
 			GameServer.UserAccount user = game.Server.FindUser("mario");
 			Assert.NotNull(user);
 			Assert.True(c.WaitUntil(() => c.Show().Contains("PanelTours/Score/LabelTDollars  \"" + user.tdollars), 20), c.Show());

@@ -3,9 +3,7 @@ using Xunit;
 /// <summary>Issue 14: survey packs from the home list (jobs 44-46).</summary>
 public class SurveyPackTests
 {
-	const string Login = "UI Root/PanelStack/PanelLogin/";
-	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/CategoryStack/";
-	const string Tours = Categories + "PanelTours/ScrollView/GridTours/";
+	const string Tours = GameFixture.Tours + "/ScrollView/GridTours/";
 	const string Pack = Tours + "TourItem(Clone) - Tell us about you";
 	const string Survey = "UI Root/PanelSurveyGeneric/";
 	const string Answer = Survey + "ScrollView/Grid/ButtonSurveyAnswer(Clone)";
@@ -14,15 +12,8 @@ public class SurveyPackTests
 	static Commands Home(GameFixture game, string user)
 	{
 		Commands c = game.Commands;
-		c.Type(Login + "Form/InputUsername", user);
-		c.Type(Login + "Form/InputPassword", user + "123");
-		c.Click(Login + "ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategoryRoot/Grid/BtCategory") != null, 20), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "PanelCategoryRoot/Grid/BtCategory");
-		Assert.True(c.WaitUntil(() => c.TryFind(Categories + "PanelCategory(Clone)/Grid/BtPlatform") != null, 10), c.Show());
-		c.Wait(1f);
-		c.Click(Categories + "PanelCategory(Clone)/Grid/BtPlatform");
+		game.LogIn(user);
+		game.OpenPlatform();
 		Assert.True(c.WaitUntil(() => c.TryFind(Pack) != null, 20), c.Show());
 		c.Wait(1f);
 		return c;

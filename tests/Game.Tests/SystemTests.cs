@@ -5,19 +5,9 @@ using Xunit;
 /// <summary>Issue 16: settings (sound, music, language), push notifications, the error pop-up's reload, the back key and quit.</summary>
 public class SystemTests
 {
-	const string Login = "UI Root/PanelStack/PanelLogin/";
 	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/";
 	const string Dashboard = "UI Root/PanelStack/PanelHome/PanelDashboard/";
 	const string Setting = Dashboard + "PanelSetting/";
-
-	static void LogIn(Commands c)
-	{
-		c.Type(Login + "Form/InputUsername", "mario");
-		c.Type(Login + "Form/InputPassword", "mario123");
-		c.Click(Login + "ButtonLogin");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelCategoryRoot/Grid/BtCategory"), 20), c.Show());
-		c.Wait(1f);
-	}
 
 	static void OpenSettings(Commands c)
 	{
@@ -33,7 +23,7 @@ public class SystemTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			LogIn(c);
+			game.LogIn("mario");
 			Assert.True(game.Scene.Music.music.isPlaying);
 			OpenSettings(c);
 			c.Click(Setting + "ButtonMusic");
@@ -63,7 +53,7 @@ public class SystemTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			LogIn(c);
+			game.LogIn("mario");
 			OpenSettings(c);
 			Assert.Contains(Setting + "Title  \"Settings\"", c.Show());
 			c.Click(Setting + "ButtonLanguagePT");
@@ -82,7 +72,7 @@ public class SystemTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			LogIn(c);
+			game.LogIn("mario");
 			GameServer.UserAccount user = game.Server.FindUser("mario");
 			Assert.True(c.WaitUntil(() => user.deviceToken.Length > 0, 20));
 			Assert.Equal(0, game.Scene.Cache.GetPushNotification().Count);
@@ -102,11 +92,10 @@ public class SystemTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			LogIn(c);
+			game.LogIn("mario");
 			game.Server.Stop();
-			c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
-			c.Wait(1f);
-			c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
+			game.OpenCategory();
+			c.Click(GameFixture.Platform);
 			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/ButtonReload  button \"Try again\""), 20), c.Show());
 			Assert.DoesNotContain("GridTours/TourItem", c.Show());
 
@@ -145,10 +134,8 @@ public class SystemTests
 			Assert.DoesNotContain("PopupExit", c.Show());
 			c.Click("UI Root/PanelStack/PanelTutorial/ButtonStart");
 			c.Wait(1f);
-			LogIn(c);
-			c.Click(Categories + "CategoryStack/PanelCategoryRoot/Grid/BtCategory");
-			c.Wait(1f);
-			c.Click(Categories + "CategoryStack/PanelCategory(Clone)/Grid/BtPlatform");
+			game.LogIn("mario");
+			game.OpenPlatform();
 			Assert.True(c.WaitUntil(() => c.Show().Contains("GridTours/TourItem"), 20), c.Show());
 			c.Click(Categories + "Header/ButtonDashboard");
 			c.Wait(1f);
@@ -177,7 +164,7 @@ public class SystemTests
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			LogIn(c);
+			game.LogIn("mario");
 			c.Key(KeyCode.Escape);
 			c.Wait(1f);
 			c.Click("UI Root/PopUps/PopupExit/ButtonCancel");
