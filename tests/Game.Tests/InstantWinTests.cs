@@ -124,7 +124,7 @@ public class InstantWinTests
 			Assert.Contains("PopupWinInstantWin/Message  \"You won: a 5 euro voucher!\"", c.Show());
 			Assert.Equal(money + 5, user.money);
 			c.Click("UI Root/PopUps/PopupWinInstantWin/ButtonVoucher");
-			c.Wait(1f);
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PanelRequestVoucher/ScrollView/Grid/ItemVoucher(Clone)/Value  \"5\""), 10), c.Show());
 			Assert.DoesNotContain("# UI Root/PopUps/PopupWinInstantWin", c.Show());
 		}
 	}
