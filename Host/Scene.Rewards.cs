@@ -9,7 +9,6 @@ public partial class Scene
 	public PopUpEarnsLifeScript EarnsLife;
 	public PopUpEarnsTDollarsScript EarnsTDollars;
 	public PanelBannerImageScript BannerImage;
-	public SponsorContentScript SponsorContent;
 	public FacebookInviteAndShare FacebookShare;
 
 	void BuildRewards()
@@ -31,23 +30,20 @@ public partial class Scene
 		BannerImage.lblCountDown = Label(BannerImage.gameObject, "CountDown");
 		AdsEngine.panelBannerImageScript = BannerImage;
 
-		// A sponsor video of a tour item posts its answer when it ends; a reward video has its own
-		// player, as nothing tells it which reward to give.
+		// A sponsor video of a tour item posts its answer when it ends; a reward video plays on the earn
+		// pop-up's own sponsor button, which gives that pop-up's reward.
 		Listen(Video.videoComplete, AdsSponsor, "VideoComplete");
 		Listen(Video.videoError, AdsSponsor, "VideoError");
-		SponsorContent = Child<SponsorContentScript>(Popups, "SponsorContent");
-		SponsorContent.videoManager = Add<VideoManager>(SponsorContent.gameObject);
-		SponsorContent.panelBannerImageScript = BannerImage;
 
 		EarnsLife = Popup<PopUpEarnsLifeScript>("PopupEarnsLife");
 		EarnsLife.doGainUserScore = GainUserScore;
 		EarnsLife.panelHome = Home;
-		EarnsLife.BtViewVideo = SponsorContent;
 		EarnsLife.facebookInviteAndShare = FacebookShare;
 		EarnsLife.adsActivePanelsManager = AdsPanels;
 		EarnsLife.boxErrorGain = ErrorGain(EarnsLife.gameObject);
 		EarnsLife.btQuestionary = Button(EarnsLife.gameObject, "ButtonSurvey", EarnsLife, "DoClickSurvey", "popup", "survey");
 		EarnsLife.btViewVideo = Button(EarnsLife.gameObject, "ButtonSponsor", EarnsLife, "DoClickSponsorContent", "popup", "sponsor");
+		EarnsLife.BtViewVideo = SponsorVideo(EarnsLife.btViewVideo, EarnsLife);
 		EarnsLife.btRewardedVideo = Button(EarnsLife.gameObject, "ButtonAdvertising", EarnsLife, "DoClickAdvertising", "popup", "video");
 		Button(EarnsLife.gameObject, "ButtonShare", EarnsLife, "DoClickFacebookShare", "facebook", "share");
 		Button(EarnsLife.gameObject, "ButtonInvite", EarnsLife, "DoClickInviteFriend", "facebook", "invite");
@@ -62,13 +58,13 @@ public partial class Scene
 		EarnsTDollars = Popup<PopUpEarnsTDollarsScript>("PopupEarnsTDollars");
 		EarnsTDollars.doGainUserScore = GainUserScore;
 		EarnsTDollars.panelHome = Home;
-		EarnsTDollars.BtViewVideo = SponsorContent;
 		EarnsTDollars.facebookInviteAndShare = FacebookShare;
 		EarnsTDollars.adsActivePanelsManager = AdsPanels;
 		EarnsTDollars.scrollViewTours = Home.scrollView;
 		EarnsTDollars.boxErrorGain = ErrorGain(EarnsTDollars.gameObject);
 		EarnsTDollars.btQuestionary = Button(EarnsTDollars.gameObject, "ButtonSurvey", EarnsTDollars, "DoClickSurvey", "popup", "survey");
 		EarnsTDollars.btViewVideo = Button(EarnsTDollars.gameObject, "ButtonSponsor", EarnsTDollars, "DoClickSponsorContent", "popup", "sponsor");
+		EarnsTDollars.BtViewVideo = SponsorVideo(EarnsTDollars.btViewVideo, EarnsTDollars);
 		EarnsTDollars.btRewardedVideo = Button(EarnsTDollars.gameObject, "ButtonAdvertising", EarnsTDollars, "DoClickAdvertising", "popup", "video");
 		Button(EarnsTDollars.gameObject, "ButtonShare", EarnsTDollars, "DoClickFacebookShare", "facebook", "share");
 		Button(EarnsTDollars.gameObject, "ButtonInvite", EarnsTDollars, "DoClickInviteFriend", "facebook", "invite");
@@ -98,6 +94,17 @@ public partial class Scene
 			EarnsLife.panelSurveyGeneric = SurveyGeneric;
 			EarnsTDollars.panelSurveyGeneric = SurveyGeneric;
 		});
+	}
+
+	/// <summary>An earn pop-up's sponsor button: its content, and a video player whose end gives the pop-up's reward.</summary>
+	SponsorContentScript SponsorVideo(UIButton button, MonoBehaviour popup)
+	{
+		SponsorContentScript content = Add<SponsorContentScript>(button.gameObject);
+		content.videoManager = Add<VideoManager>(button.gameObject);
+		content.panelBannerImageScript = BannerImage;
+		Listen(content.videoManager.videoComplete, popup, "OnVideoComplete");
+		Listen(content.videoManager.videoError, popup, "OnVideoError");
+		return content;
 	}
 
 	/// <summary>The inline message an earn pop-up shows when a reward cannot be had (it hides itself at Awake).</summary>

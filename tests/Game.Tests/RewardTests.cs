@@ -221,6 +221,19 @@ public class RewardTests
 	}
 
 	[Fact]
+	public void Job39_ASponsorVideoWatchedToItsEndGivesTDollars()
+	{
+		using (GameFixture game = ShortOfTDollars())
+		{
+			// luca has seen both sponsor images, so the server sends the video.
+			GameServer.UserAccount luca = game.Server.FindUser("luca");
+			luca.sponsorViews[1] = luca.sponsorViews[2] = 1;
+			EarnsTDollarsWith(game, EarnsT + "ButtonSponsor");
+			Assert.Equal(1, luca.sponsorViews[3]);
+		}
+	}
+
+	[Fact]
 	public void Job41_SharingOnFacebookGivesTDollars()
 	{
 		using (GameFixture game = ShortOfTDollars("99,fan@example.com,Fan,Tastic"))
