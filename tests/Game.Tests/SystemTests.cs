@@ -121,6 +121,35 @@ public class SystemTests
 	}
 
 	[Fact]
+	public void ReloadResendsAnAnswerThatFailedWhileTheServerWasDown()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			game.LogIn("mario");
+			game.OpenPlatform();
+			string answer = "UI Root/PanelStack/PanelHome/HomeStack/PanelQuestionTextMultipleAnswer(Clone)/Grid/BtAnswer(Clone) index_0/Label";
+			foreach (string step in new[] { GameFixture.Tours + "/ScrollView/GridTours/TourItem(Clone) - Science tour", "UI Root/PopUps/PopupBeginTour/ButtonConfirm", "UI Root/PopUps/PopupIntro/ButtonBegin", answer })
+			{
+				game.WaitFor(step, 20);
+				c.Wait(1f);
+				if (step == answer)
+				{
+					game.Server.Stop();
+				}
+				c.Click(step);
+			}
+			game.WaitFor("UI Root/PopUps/PopupError/ButtonReload", 20);
+			Assert.Equal(40, game.Server.FindUser("mario").points);
+
+			game.Server.Start(game.Port);
+			c.Click("UI Root/PopUps/PopupError/ButtonReload");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PopUps/PopupAnswerCorrect/Panel/Info  \"Right answer!\""), 20), c.Show());
+			Assert.Equal(50, game.Server.FindUser("mario").points);
+		}
+	}
+
+	[Fact]
 	public void TheBackKeyClosesTheTopPanelAndOnTheRootAsksToQuit()
 	{
 		using (GameFixture game = new GameFixture(firstAccess: true))
