@@ -22,6 +22,16 @@ public class QuestionTests
 		return c;
 	}
 
+	/// <summary>mario buys the Science tour and begins its first question.</summary>
+	static Commands BeginScienceTour(GameFixture game)
+	{
+		Commands c = Open(game, "mario");
+		Tap(c, Tours + "Science tour");
+		Tap(c, Pop + "PopupBeginTour/ButtonConfirm");
+		Tap(c, Pop + "PopupIntro/ButtonBegin");
+		return c;
+	}
+
 	/// <summary>Waits until the object is on screen and done coming in, then taps it.</summary>
 	static void Tap(Commands c, string path)
 	{
@@ -154,10 +164,7 @@ public class QuestionTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			Commands c = Open(game, "mario");
-			Tap(c, Tours + "Science tour");
-			Tap(c, Pop + "PopupBeginTour/ButtonConfirm");
-			Tap(c, Pop + "PopupIntro/ButtonBegin");
+			Commands c = BeginScienceTour(game);
 			Tap(c, Text + "Grid/BtAnswer(Clone) index_0/Label");
 			Shows(c, Pop + "PopupAnswerCorrect/Panel/Info  \"Right answer!\"");
 			GameServer.UserAccount u = game.Server.FindUser("mario");
@@ -255,10 +262,7 @@ public class QuestionTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			Commands c = Open(game, "mario");
-			Tap(c, Tours + "Science tour");
-			Tap(c, Pop + "PopupBeginTour/ButtonConfirm");
-			Tap(c, Pop + "PopupIntro/ButtonBegin");
+			Commands c = BeginScienceTour(game);
 			Shows(c, Text + "Question  \"Which planet is called the red planet?\"");
 			Assert.DoesNotContain("PopupAnswerTimeout", c.Show());
 			Shows(c, Pop + "PopupAnswerTimeout/Title  \"Time is up!\"");
@@ -273,10 +277,7 @@ public class QuestionTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			Commands c = Open(game, "mario");
-			Tap(c, Tours + "Science tour");
-			Tap(c, Pop + "PopupBeginTour/ButtonConfirm");
-			Tap(c, Pop + "PopupIntro/ButtonBegin");
+			Commands c = BeginScienceTour(game);
 			Tap(c, Text + "Grid/BtAnswer(Clone) index_1");
 			Tap(c, Pop + "PopupAnswerWrong/ButtonRetry");
 			Assert.True(c.WaitUntil(() => !c.Show().Contains("PopupAnswerWrong"), 5), c.Show());
