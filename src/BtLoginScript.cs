@@ -114,6 +114,7 @@ public class BtLoginScript : MonoBehaviour
 	}
 	public void SendInitialSurvey(UserSurveyRequest initialSurvey)
 	{
+		var sended = false;
 		var isConnected = ServiceInput.IsInternetReachability();
 		if(isConnected)
 		{
@@ -124,19 +125,17 @@ public class BtLoginScript : MonoBehaviour
 				var isResponseValid = response.IsResponseValid();
 				if(isResponseValid)
 				{
+					sended = true;
 					foreach(var item in initialSurvey.userSurveyAnswerValues)
 					{
 						PlayerPrefUtil.Delete(string.Format("initialSurvey_{0}", item.surveyId));
 					}
 					PlayerPrefUtil.Delete("initialSurveySendError");
 				}
-				else
-				{
-					PlayerPrefUtil.Merge("initialSurveySendError", "1");
-				}
 			});
 		}
-		else
+
+		if(!sended)
 		{
 			PlayerPrefUtil.Merge("initialSurveySendError", "1");
 		}

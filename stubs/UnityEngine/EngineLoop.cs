@@ -150,9 +150,7 @@ namespace UnityEngine
         static string folder;
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => "jar:file://" + dataPath + "!/assets";
         public static string persistentDataPath => Path.Combine(Folder, "persistent");
-        public static string temporaryCachePath { get { var p = Path.Combine(Folder, "cache"); Directory.CreateDirectory(p); return p; } }
         internal static string Folder { get { if (folder == null) SetDataFolder(Path.Combine(Path.GetTempPath(), "game-data")); return folder; } }
 
         public static void SetDataFolder(string dataFolder)
@@ -211,8 +209,8 @@ namespace UnityEngine
     {
         static readonly Queue<(KeyCode key, bool down)> keyFeed = new Queue<(KeyCode, bool)>();
         static readonly Queue<(Vector3 pos, bool down)> pointerFeed = new Queue<(Vector3, bool)>();
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-        static bool pointerHeld, pointerPressed, pointerReleased;
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
+        static bool pointerHeld, pointerReleased;
         static Vector3 lastPointer;
         static Touch touch;
 
@@ -221,23 +219,23 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            pressed.Clear(); released.Clear();
+            pressed.Clear();
             var changed = new HashSet<KeyCode>();
             while (keyFeed.Count > 0 && !changed.Contains(keyFeed.Peek().key))
             {
                 var (key, down) = keyFeed.Dequeue();
                 if (down == held.Contains(key)) continue;
                 changed.Add(key);
-                if (down) { held.Add(key); pressed.Add(key); } else { held.Remove(key); released.Add(key); }
+                if (down) { held.Add(key); pressed.Add(key); } else held.Remove(key);
             }
-            pointerPressed = pointerReleased = false;
+            pointerReleased = false;
             var before = mousePosition;
             TouchPhase phase = TouchPhase.Stationary;
             if (pointerFeed.Count > 0)
             {
                 var (pos, down) = pointerFeed.Dequeue();
                 mousePosition = pos;
-                if (down && !pointerHeld) { pointerHeld = pointerPressed = true; phase = TouchPhase.Began; before = pos; }
+                if (down && !pointerHeld) { pointerHeld = true; phase = TouchPhase.Began; before = pos; }
                 else if (!down && pointerHeld) { pointerHeld = false; pointerReleased = true; phase = TouchPhase.Ended; }
                 else if (pos != before) phase = TouchPhase.Moved;
             }
@@ -247,18 +245,14 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            keyFeed.Clear(); pointerFeed.Clear(); held.Clear(); pressed.Clear(); released.Clear();
-            pointerHeld = pointerPressed = pointerReleased = false;
+            keyFeed.Clear(); pointerFeed.Clear(); held.Clear(); pressed.Clear();
+            pointerHeld = pointerReleased = false;
             mousePosition = lastPointer = Vector3.zero;
         }
 
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
         public static Vector3 mousePosition { get; private set; }
-        public static bool GetMouseButtonDown(int button) => button == 0 && pointerPressed;
         public static bool GetMouseButton(int button) => button == 0 && pointerHeld;
-        public static bool GetMouseButtonUp(int button) => button == 0 && pointerReleased;
         public static int touchCount => pointerHeld || pointerReleased ? 1 : 0;
         public static Touch GetTouch(int index)
         {

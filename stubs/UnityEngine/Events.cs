@@ -27,7 +27,6 @@ namespace UnityEngine.Events
         // The inspector's "static argument" form, e.g. GameObject.SetActive with false.
         public void AddPersistentListener(Object target, string methodName, object argument) =>
             persistent.Add(new Call { target = target, method = methodName, fixedArgs = new[] { argument } });
-        public int GetPersistentEventCount() => persistent.Count;
 
         public void RemoveAllListeners() => runtime = null;
 

@@ -102,7 +102,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
         public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
     }
 
     // A running coroutine: a stack of IEnumerators (nested ones pushed) and what the top one waits for.

@@ -12,11 +12,7 @@ namespace UnityEngine
 {
     public class WWWForm
     {
-        readonly List<string> fields = new List<string>();
         public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
-        public void AddField(string fieldName, string value) => fields.Add(WWW.EscapeURL(fieldName) + "=" + WWW.EscapeURL(value));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
@@ -27,7 +23,6 @@ namespace UnityEngine
         Dictionary<string, string> respHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -155,14 +150,11 @@ namespace UnityEngine.Networking
         public bool isDone => done;
         public bool isNetworkError => done && err != null && responseCode == 0;
         public bool isError => isNetworkError;
-        public bool isHttpError => done && responseCode >= 400;
         public long responseCode { get; private set; }
         public string error => err;
         public ulong downloadedBytes => (ulong)Interlocked.Read(ref received);
         public float downloadProgress => done ? 1f : length > 0 ? (float)downloadedBytes / length : 0f;
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
 
-        public AsyncOperation SendWebRequest() => Send();
         public AsyncOperation Send()
         {
             var op = new AsyncOperation { done = () => done };

@@ -219,8 +219,11 @@ public class AccountTests
 		}
 	}
 
-	[Fact]
-	public void RegisterChecksTheFormThenLogsInAndPostsTheSurvey()
+	/// <summary>When posting the survey fails, its flag stays for a later login.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void RegisterChecksTheFormThenLogsInAndPostsTheSurvey(bool surveyAccepted)
 	{
 		using (GameFixture game = new GameFixture())
 		{
@@ -250,16 +253,22 @@ public class AccountTests
 			c.Type(form + "InputBirthDate", "28-02-1990");
 			c.Type(form + "InputEmail", "paolo@example.com");
 			c.Click(form + "CheckTerms");
+			if (!surveyAccepted)
+			{
+				// The server fails on the survey's post (HTTP 500).
+				game.Server.State.initialSurveys = null;
+			}
 			c.Click(Register + "ButtonRegister");
 			Assert.True(AtHome(c), c.Show());
-			// The survey flag is only written when posting the survey fails.
-			Assert.False(c.WaitUntil(() => PlayerPrefs.HasKey("initialSurveySendError"), 3));
+			// Once the survey's post has landed.
+			c.Wait(2f);
+			Assert.Equal(!surveyAccepted, PlayerPrefs.HasKey("initialSurveySendError"));
+			Assert.Equal(!surveyAccepted, PlayerPrefs.HasKey("initialSurvey_1"));
 			GameServer.UserAccount paolo = game.Server.FindUser("paolo");
 			Assert.Equal("M", paolo.gender);
 			Assert.Equal("1990-02-28", paolo.birthDate);
-			Assert.True(paolo.initialSurveyDone);
+			Assert.Equal(surveyAccepted, paolo.initialSurveyDone);
 			Assert.Contains(Popup + "PopupInfo/Message  \"Promo code accepted! You got 10 points", c.Show());
-			Assert.False(PlayerPrefs.HasKey("initialSurvey_1"));
 		}
 	}
 

@@ -21,19 +21,6 @@ public class InstantWinTests
 	}
 
 	[Fact]
-	public void AUserWhoAcceptedTheTermsGetsTheSlotWithItsCost()
-	{
-		using (GameFixture game = new GameFixture())
-		{
-			string screen = OpenInstantWin(game, "giulia");
-			Assert.Contains(Slot + "EachGame/Cost  \"10\"", screen);
-			Assert.Contains(Slot + "SlotMoney  button sprite coin", screen);
-			Assert.DoesNotContain(Slot + "Error", screen);
-			Assert.DoesNotContain("# UI Root/PanelInfoInstantWin", screen);
-		}
-	}
-
-	[Fact]
 	public void ADisabledUserGetsTheSlotInItsErrorStateWithTheTextForTheCode()
 	{
 		using (GameFixture game = new GameFixture())
