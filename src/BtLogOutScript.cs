@@ -38,6 +38,7 @@ public class BtLogOutScript : MonoBehaviour
 		// panel.
 		DeletePlayerPrefData ();
 		
+		NorvoTorCache.instance.userEntityValid = false;
 		PushServiceScript.instance.ResetRegisterSent();
 
 	}

@@ -264,7 +264,7 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void LogoutReturnsToLoginAndClearsTheSavedKeysOfAFacebookUser()
+	public void LogoutClearsTheSavedKeysOfAFacebookUserAndTheNextLoginRegistersForPush()
 	{
 		using (GameFixture game = new GameFixture(false, Ann))
 		{
@@ -276,6 +276,8 @@ public class AccountTests
 			// Back on the login panel, an ordinary login over the saved Facebook keys.
 			game.LogIn("mario", "mario123");
 			Assert.True(AtHome(c), c.Show());
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			game.Server.Log = System.IO.TextWriter.Synchronized(log);
 			c.Click(Home + "HomeStack/PanelCategories/Header/ButtonDashboard");
 			c.Wait(1f);
 			c.Click(Home + "PanelDashboard/DashboardStack/DashboardMenu/ButtonSettings");
@@ -288,6 +290,11 @@ public class AccountTests
 			{
 				Assert.False(PlayerPrefs.HasKey(key), key);
 			}
+			// Push registration waits for the next user, then goes out once with that user's id.
+			Assert.DoesNotContain("/rest/push/doRegister", log.ToString());
+			game.LogIn("giulia");
+			Assert.True(c.WaitUntil(() => game.Server.FindUser("giulia").deviceToken != "", 5));
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "/rest/push/doRegister"));
 		}
 	}
 }
