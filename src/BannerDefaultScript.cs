@@ -10,6 +10,7 @@ public class BannerDefaultScript : MonoBehaviour
     /// </summary>
     public void GetBanner()
     {
+        NorvoTorCache.instance.bannerResponseLoaded = false;
         if (ServiceInput.IsInternetReachability())
         {
             NorvoTorService.instance.DoGetBanner((WWWResponse response) =>

@@ -58,7 +58,7 @@ namespace GameServer
         public Sponsor sponsorId = new Sponsor();
     }
 
-    public class AdsEngine { public int id; public string adsType = ""; public string configParams = ""; }
+    public class AdsEngine { public int id; public string adsType; public string configParams = ""; }
     public class TourItemParam { public int id; public string tkey = ""; public string tvalue = ""; public int[] tblob = new int[0]; }
     public class TourItemAnswer { public int id; public Img imageId = new Img(); public Descriptions descriptions = new Descriptions(); }
 

@@ -17,12 +17,16 @@ public sealed class GameFixture : IDisposable
 	public readonly string DataFolder;
 	public readonly Scene Scene;
 	public readonly Commands Commands;
+	/// <summary>What the game and the stand-ins print (Debug.Log, the ads shown), from the start.</summary>
+	public readonly StringWriter Log = new StringWriter();
+	readonly TextWriter stderr = Console.Error;
 	readonly bool ownFolder;
 
 	/// <summary>With a dataFolder, a later start of the same game on that folder (the first game's fixture removes it).</summary>
 	public GameFixture(bool firstAccess = false, string fbAccount = null, string dataFolder = null)
 	{
 		EngineLoop.Reset();
+		Console.SetError(Log);
 		// The mini-games draw from the engine's Random: one sequence for every run, so a test plays the same game each time.
 		UnityEngine.Random.InitState(7);
 		Server = new GameServer.Server(SeedPath());
@@ -120,6 +124,7 @@ public sealed class GameFixture : IDisposable
 	public void Dispose()
 	{
 		EngineLoop.Reset();
+		Console.SetError(stderr);
 		Server.Stop();
 		if (!ownFolder)
 		{

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -167,26 +166,23 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void TheToursScreenShowsItsBannerAndInterstitialThroughTheAdStandIns()
+	public void EachPlatformsToursScreenShowsItsOwnBannerAndInterstitialThroughTheAdStandIns()
 	{
-		TextWriter stderr = Console.Error;
-		StringWriter log = new StringWriter();
-		try
+		using (GameFixture game = new GameFixture())
 		{
-			using (GameFixture game = new GameFixture())
-			{
-				Commands c = game.Commands;
-				game.LogIn("mario");
-				Console.SetError(log);
-				OpenPlatform(game);
-				Assert.True(c.WaitUntil(() => log.ToString().Contains("[Ads] show video"), 10), log.ToString());
-				Assert.Contains(" BANNER at LowerCenter (test-banner)", log.ToString());
-				Assert.False(game.Scene.LoadingAds.gameObject.activeSelf);
-			}
-		}
-		finally
-		{
-			Console.SetError(stderr);
+			Commands c = game.Commands;
+			game.LogIn("mario");
+			OpenPlatform(game);
+			Assert.True(c.WaitUntil(() => game.Log.ToString().Contains("[Ads] show video"), 10), game.Log.ToString());
+			Assert.Contains(" BANNER at LowerCenter (test-banner)", game.Log.ToString());
+			Assert.False(game.Scene.LoadingAds.gameObject.activeSelf);
+
+			// Another platform shows its own interstitial, not the first one's again.
+			c.Click(Header + "ButtonBack");
+			c.Wait(1f);
+			c.Click(Category + "[1]");
+			Assert.True(c.WaitUntil(() => game.Log.ToString().Contains("[Ad] interstitial (soon-interstitial) shown"), 10), game.Log.ToString());
+			Assert.Single(game.Log.ToString().Split('\n'), l => l.Contains("[Ads] show video"));
 		}
 	}
 }

@@ -54,6 +54,12 @@ public class QuestionTests
 		return u;
 	}
 
+	/// <summary>The line of the last AdMob banner put on screen, which ends with its unit.</summary>
+	static string LastBanner(GameFixture game)
+	{
+		return game.Log.ToString().Split('\n').Last(l => l.Contains("[Ad] banner")).Trim();
+	}
+
 	static float TimeBar(Commands c, string panel)
 	{
 		return c.Find(panel + "Time/Bar").GetComponent<UISlider>().value;
@@ -145,6 +151,8 @@ public class QuestionTests
 			Tap(c, Pop + "PopupBeginTour/ButtonConfirm");
 			Tap(c, Pop + "PopupIntro/ButtonBegin");
 			Shows(c, Text + "Question  \"What is the capital of Italy?\"");
+			// The server's question banner, then the banner of the item's own ad engine.
+			Assert.EndsWith("(question-banner)", LastBanner(game));
 			string show = c.Show();
 			Assert.Contains(Text + "TourTitle  \"Tour di benvenuto\"", show);
 			Assert.Contains(Text + "Number  \"01\"", show);
@@ -156,6 +164,7 @@ public class QuestionTests
 			Shows(c, image + "Question  \"What does the picture show?\"");
 			Assert.Contains(image + "Number  \"02\"", c.Show());
 			Assert.Equal(40, c.Find(image.TrimEnd('/')).GetComponent<UIPanel>().depth);
+			Assert.EndsWith("(photo-banner)", LastBanner(game));
 		}
 	}
 
