@@ -201,7 +201,8 @@ namespace UnityEngine
                 foreach (var e in (IList)v) list.Add(Remap(e, map));
                 return list;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>)) return Activator.CreateInstance(t, v);
+            // Any other collection (Dictionary, HashSet, Stack, Queue) gets its own copy; made twice, so a Stack keeps its order.
+            if (t.IsGenericType && t.Namespace == "System.Collections.Generic" && v is IEnumerable) return Activator.CreateInstance(t, Activator.CreateInstance(t, v));
             // A [Serializable] plain class of the game or a library is copied too, as Unity's serializer does.
             if (!t.IsClass || !t.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(t)
                 || t.Assembly == typeof(object).Assembly || v is Object) return v;

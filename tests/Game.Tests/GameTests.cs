@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -198,25 +199,42 @@ public class GameTests
 		}
 	}
 
-	[Fact]
-	public void PuzzlePiecesDraggedOntoTheirPlacesCompleteThePicture()
+	// A second puzzle that freezes the frame loop fails the test at the timeout rather than hanging the run.
+	[Fact(Timeout = 120000)]
+	public async Task PuzzlePiecesDraggedOntoTheirPlacesCompleteThePicture()
 	{
-		using (GameFixture game = new GameFixture())
+		await Task.Run(() =>
 		{
-			Commands c = game.Commands;
-			string puzzle = Open(game, "PanelQuestionGamePuzzle", 202) + "/GameController/";
-			Shows(c, puzzle + "Grid/Piece4/Image  image");
-			c.Run("drag " + puzzle + "Grid/Piece1 to " + puzzle + "Board/Puzzle4(Clone)/Slot4");
-			Assert.Contains(puzzle + "Board/Piece1/Image", c.Show());
-			c.Run("drag " + puzzle + "Board/Piece1 to " + puzzle + "Board/Puzzle4(Clone)/Slot1");
-			for (int i = 2; i <= 4; i++)
+			using (GameFixture game = new GameFixture())
 			{
-				Assert.Equal("", c.Run("drag " + puzzle + "Grid/Piece" + i + " to " + puzzle + "Board/Puzzle4(Clone)/Slot" + i));
+				Commands c = game.Commands;
+				// The next item is a second puzzle, of 9 pieces.
+				GameServer.TourItem next = game.Server.State.tours.First(t => t.id == 2).items.First(i => i.id == 203);
+				next.type = "tour_item_type.puzzle_game";
+				next.tourItemParamList = new[] { new GameServer.TourItemParam { tkey = "DIFFICULT", tvalue = "1" }, new GameServer.TourItemParam { tkey = "TIME", tvalue = "120" } };
+				string puzzle = Open(game, "PanelQuestionGamePuzzle", 202) + "/GameController/";
+				Shows(c, puzzle + "Grid/Piece4/Image  image");
+				c.Run("drag " + puzzle + "Grid/Piece1 to " + puzzle + "Board/Puzzle4(Clone)/Slot4");
+				Assert.Contains(puzzle + "Board/Piece1/Image", c.Show());
+				c.Run("drag " + puzzle + "Board/Piece1 to " + puzzle + "Board/Puzzle4(Clone)/Slot1");
+				for (int i = 2; i <= 4; i++)
+				{
+					Assert.Equal("", c.Run("drag " + puzzle + "Grid/Piece" + i + " to " + puzzle + "Board/Puzzle4(Clone)/Slot" + i));
+				}
+				Shows(c, puzzle + "PuzzleImage");
+				Shows(c, Correct + "Info  \"Game passed!\"");
+				Assert.Equal(203, Progress(game).lastTourItemId);
+
+				c.Click(Correct + "ButtonNext");
+				Shows(c, puzzle + "Grid/Piece9/Image  image");
+				for (int i = 1; i <= 9; i++)
+				{
+					Assert.Equal("", c.Run("drag " + puzzle + "Grid/Piece" + i + " to " + puzzle + "Board/Puzzle9(Clone)/Slot" + i));
+				}
+				Shows(c, Correct + "Info  \"Game passed!\"");
+				Assert.Equal(204, Progress(game).lastTourItemId);
 			}
-			Shows(c, puzzle + "PuzzleImage");
-			Shows(c, Correct + "Info  \"Game passed!\"");
-			Assert.Equal(203, Progress(game).lastTourItemId);
-		}
+		});
 	}
 
 	[Fact]
