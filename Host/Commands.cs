@@ -439,12 +439,20 @@ public class Commands
 		{
 			parts.Add("menu \"" + menu.LastResponse + "\"");
 		}
-		// The example scene's plain objects show where they are.
-		if (parts.Count == 0 && go.GetComponent<UIRect>() == null && go.transform.parent != null && go.transform.root.name == "Examples")
+		// The example scene's plain objects and a mini-game's moving pieces show where they are.
+		if (parts.Count == 0 && go.GetComponent<UIRect>() == null && go.transform.parent != null && go.transform.root.name == "Examples" || Moves(go))
 		{
 			parts.Add("at (" + go.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + go.transform.position.y.ToString("0.#", CultureInfo.InvariantCulture) + ")");
 		}
 		return parts.Count > 0 ? string.Join(" ", parts) : null;
+	}
+
+	/// <summary>The bird, the obstacles and goal its lane generators drop, fruit and bombs, the frog, and the cars and logs.</summary>
+	static bool Moves(GameObject go)
+	{
+		FrogSpriteScript cell = go.GetComponent<FrogSpriteScript>();
+		return go.GetComponent<PlayerControllerScript>() != null || go.transform.parent != null && go.transform.parent.GetComponent<GeneratorObstacolesScript>() != null
+			|| go.GetComponent<Fruit>() != null || go.GetComponent<FrogPlayerScript>() != null || cell != null && !cell.frogLayer.IsLayerStatic();
 	}
 
 	/// <summary>A tinted sprite's colour (e.g. a lit pad), by name where it has one.</summary>

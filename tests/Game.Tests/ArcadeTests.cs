@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +49,13 @@ public class ArcadeTests
 		Commands c = game.Commands;
 		Assert.True(c.WaitUntil(() => game.Server.FindUser("mario").Tour(tourId).completed, 10), c.Show());
 		Assert.True(game.Server.FindUser("mario").points > points);
+	}
+
+	/// <summary>Where the screen shows the pieces whose path holds the name ("at (x, y)").</summary>
+	static Vector2[] At(Commands c, string name)
+	{
+		return Regex.Matches(c.Show(), Regex.Escape(name) + @"[^ ]*  .* at \((\S+), (\S+)\)").Select(m =>
+			new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
 	}
 
 	// ---------------------------------------------------------------- Frog (job 35)
@@ -98,11 +107,16 @@ public class ArcadeTests
 			GameObject board = c.Find(p + "Board");
 			Transform frog = c.Find(p + "Board/Frog").transform;
 			Assert.True(c.WaitUntil(() => !Covered(board, "cars", frog.position + new Vector3(0, 2 * Scene.FrogCell, 0), 250), 20));
+			// The screen shows where the frog and the logs are, as they move.
+			Vector2 start = At(c, "/Board/Frog")[0];
+			Vector2[] logs = At(c, "/logs/");
 			for (int i = 0; i < 4; i++)
 			{
 				c.Click(p + "ButtonUp");
 				c.Wait(0.5f);
 			}
+			Assert.Equal(start + new Vector2(0, 4 * Scene.FrogCell), At(c, "/Board/Frog")[0]);
+			Assert.NotEqual(logs, At(c, "/logs/"));
 			Assert.True(c.WaitUntil(() => !Covered(board, "logs", frog.position + new Vector3(0, Scene.FrogCell, 0), 160), 20));
 			c.Click(p + "ButtonUp");
 			AssertLost(game, 15);
@@ -159,12 +173,10 @@ public class ArcadeTests
 		{
 			Commands c = game.Commands;
 			string p = Open(game, "Obstacle run", "PanelQuestionGameAvoidObstacoles");
-			GameObject controller = c.Find(p + "GameController");
-			Transform bird = c.Find(p + "GameController/Player").transform;
-			ObstacolesControllerScript o = null;
-			Assert.True(c.WaitUntil(() => (o = controller.GetComponentsInChildren<ObstacolesControllerScript>().FirstOrDefault(x => x.transform.position.x != 0
-				&& x.transform.position.y - bird.position.y > 200 && x.transform.position.y - bird.position.y < 600)) != null, 20));
-			c.Key(o.transform.position.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+			// The screen shows where the bird is and where each obstacle falls.
+			Vector2 bird = At(c, "/Player")[0], o = Vector2.zero;
+			Assert.True(c.WaitUntil(() => (o = At(c, "/Obstacle(").FirstOrDefault(v => v.x != 0 && v.y - bird.y > 200 && v.y - bird.y < 600)) != Vector2.zero, 20));
+			c.Key(o.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
 			AssertLost(game, 12);
 		}
 	}
@@ -193,6 +205,10 @@ public class ArcadeTests
 			int points = game.Server.FindUser("mario").points;
 			string p = Open(game, "Fruit slicer", "PanelQuestionGameFruitNinja");
 			Assert.Contains(p + "FruitsToCut  \"Fruits to cut: 10\"", c.Show());
+			// The screen shows where the thrown fruit flies.
+			Vector2[] thrown = At(c, "/Fruit(");
+			c.Wait(0.1f);
+			Assert.NotEqual(thrown, At(c, "/Fruit("));
 			Assert.True(c.WaitUntil(() => Slice(c, p, true) && c.Show().Contains("Fruits to cut: 9\""), 10), c.Show());
 			Assert.True(c.WaitUntil(() => Slice(c, p, true) && game.Server.FindUser("mario").Tour(14).completed, 60), c.Show());
 			AssertWon(game, 14, points);
