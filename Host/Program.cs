@@ -12,8 +12,6 @@ public class Settings
 	public string DataFolder = Path.Combine(Path.GetTempPath(), "game-data");
 	/// <summary>The Facebook stand-in's account, "id,email,first,last" (null: sign-in is cancelled).</summary>
 	public string FbAccount;
-	/// <summary>SetRootGame.isFirstAccess: the intro (then the tutorial) is the first screen instead of the login.</summary>
-	public bool FirstAccess;
 	public string SceneName = "main";
 
 	public static Settings Parse(string[] args)
@@ -22,7 +20,6 @@ public class Settings
 		s.ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? s.ServerUrl;
 		s.DataFolder = Environment.GetEnvironmentVariable("GAME_DATA") ?? s.DataFolder;
 		s.FbAccount = Environment.GetEnvironmentVariable("FB_ACCOUNT");
-		bool? first = null;
 		for (int i = 0; i < args.Length; i++)
 		{
 			string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -32,12 +29,9 @@ public class Settings
 				case "--data": s.DataFolder = value; i++; break;
 				case "--fb": s.FbAccount = value; i++; break;
 				case "--scene": s.SceneName = value; i++; break;
-				case "--first-access": first = true; break;
-				default: throw new ArgumentException("unknown option " + args[i] + " (use --server URL, --data FOLDER, --fb id,email,first,last, --first-access, --scene NAME)");
+				default: throw new ArgumentException("unknown option " + args[i] + " (use --server URL, --data FOLDER, --fb id,email,first,last, --scene NAME)");
 			}
 		}
-		// A fresh data folder means the app has never run: the intro and the tutorial come first.
-		s.FirstAccess = first ?? !File.Exists(Path.Combine(s.DataFolder, "playerprefs.json"));
 		return s;
 	}
 }

@@ -107,11 +107,11 @@ public partial class Scene
 		sudoku.numberBackgroundPrefab = Child<UITexture>(sudoku.gameObject, "NumberBackground");
 		TourItemPanels.QuestionGameSudoku = GameSudoku.gameObject;
 
-		foreach (AbstractPanelQuestion game in new AbstractPanelQuestion[] { GameMemo, GamePuzzle, GameSimon, GameSudoku })
+		BuildArcadeGames();
+		foreach (AbstractPanelQuestion game in new AbstractPanelQuestion[] { GameMemo, GamePuzzle, GameSimon, GameSudoku, GameAvoidObstacoles, GameCrash, GameFruit, GameFrog })
 		{
 			Button(game.gameObject, "ButtonSkip", game, "OnClickSkipButton", "popup", "skip_game").transform.localPosition = new Vector3(400, 850, 0);
 		}
-		BuildArcadeGames();
 	}
 
 	/// <summary>A memo card: its button opens it; its animator's clips turn it (open, close) and end with the card's animation events.</summary>

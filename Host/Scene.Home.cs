@@ -37,7 +37,8 @@ public partial class Scene
 		HeaderPlatform = Go(header, "HeaderPlatform");
 		LabelPlatform = Label(HeaderPlatform, "Title");
 		HeaderPlatform.SetActive(false);
-		ButtonDashboard = Button(header, "ButtonDashboard", null, null, "home", "dashboard");
+		// The dashboard's panels read what a platform loads (its tours, the score): its button is on the platform's header.
+		ButtonDashboard = Button(HeaderPlatform, "ButtonDashboard", null, null, "home", "dashboard");
 
 		CategoryStack = Child<PanelStack>(PanelCategories, "CategoryStack");
 		CategoryStack.tableCheckScript = Add<TabletCheckScript>(CategoryStack.gameObject);

@@ -16,8 +16,8 @@ public partial class Scene
 	{
 		GameObject main = MainStack.gameObject;
 
-		// The intro "play" screen: the stack's own root, kept by SetRootGame on a first run. Play goes
-		// on to the login panel for a saved login, else to the tutorial.
+		// The intro "play" screen: the stack's own root, kept by SetRootGame. Play goes on to the login
+		// panel for a saved login, else to the tutorial.
 		PanelIntro = StackPanel(main, "PanelIntro", false);
 		MainStack.rootGameObject = MainStack.rootGameObjectTablet = PanelIntro;
 		Word(Label(PanelIntro, "Title"), "common", "app_title");
@@ -67,17 +67,8 @@ public partial class Scene
 		GameObject block = Go(PanelLogin, "BlockPanel");
 		Add<UIWidget>(block);
 		Login.colliderBlockPanel = Add<BoxCollider2D>(block);
-		// The saved credentials are tried when the login panel has come in over the intro or the tutorial
-		// (a first run), or, when it is the root, once as its form first sets its anchors (the panel's own
-		// anchors are reset whenever the stack goes back to it, e.g. at log out, before the keys are cleared).
-		if (Settings.FirstAccess)
-		{
-			Listen(PanelAnchor.FindByName(PanelLogin, "animIn").animationComplete, Login, "AutoLogin");
-		}
-		else
-		{
-			Listen(Anchor(form, "form").startupAnchorSetting, Login, "AutoLogin");
-		}
+		// The saved credentials are tried when the login panel has come in over the intro or the tutorial.
+		Listen(PanelAnchor.FindByName(PanelLogin, "animIn").animationComplete, Login, "AutoLogin");
 
 		UIButton facebook = Button(PanelLogin, "ButtonFacebook", null, null, "login", "facebook");
 		FacebookLogin = Add<FacebookLogin>(facebook.gameObject);

@@ -20,12 +20,10 @@ public partial class Scene
 
 	void BuildProfile()
 	{
-		PanelAnchor anchor = TogglePanel(PanelHome, "PanelDashboard");
-		PanelDashboard = anchor.gameObject;
+		PanelDashboard = Go(PanelHome, "PanelDashboard");
+		Add<UIWidget>(PanelDashboard);
 		Dashboard = Add<PanelDashBoardScript>(PanelDashboard);
 		Dashboard.panelAnchorButton = Add<PanelAnchorButtonScript>(PanelDashboard);
-		Dashboard.panelAnchorButton.panelAnchorPopup = anchor;
-		Listen(anchor.animationStart, Dashboard, "PopulateDashBoard");
 		Dashboard.panelPopUpOverlay = Overlay;
 		Dashboard.adsActivePanelsManager = AdsPanels;
 		Dashboard.tabletCheck = TabletCheck;
@@ -139,7 +137,7 @@ public partial class Scene
 		PushNotifications.itemPushNotification = PushItem();
 		Dashboard.panelPushNotification = PushNotifications;
 
-		anchor = TogglePanel(UIRoot, "PanelRequestVoucher");
+		PanelAnchor anchor = TogglePanel(UIRoot, "PanelRequestVoucher");
 		PanelRequestVoucher = anchor.gameObject;
 		RequestVoucher = Add<PanelRequestVoucherScript>(PanelRequestVoucher);
 		Add<PanelAnchorButtonScript>(PanelRequestVoucher).panelAnchorPopup = anchor;
@@ -206,6 +204,12 @@ public partial class Scene
 			Dashboard.panelInstantWin = InstantWin;
 			Dashboard.panelInfoInstantWin = PanelInfoInstantWin;
 			Notifications.panelInstantWin = PanelInstantWin;
+			// The dashboard's own anchor comes after its panels' (settings too): they start, and hide, before it hides
+			// the dashboard, so a panel pushed as the dashboard first opens (from the new-notifications item) is not
+			// turned back by its own first start.
+			PanelAnchor dashboard = ToggleAnchor(PanelDashboard);
+			Dashboard.panelAnchorButton.panelAnchorPopup = dashboard;
+			Listen(dashboard.animationStart, Dashboard, "PopulateDashBoard");
 		});
 	}
 

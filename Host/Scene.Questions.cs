@@ -143,7 +143,8 @@ public partial class Scene
 		Child<UISprite>(wrong.planeLife, "Sprite");
 		wrong.btRetry = Button(wrong.gameObject, "ButtonRetry", wrong, "OnRetryClick", "popup", "retry");
 		wrong.btEarnLives = Button(wrong.gameObject, "ButtonEarnLives", wrong, "OnEarnLivesClick", "popup", "earn_lives");
-		wrong.lblNoEarnLives = Label(wrong.gameObject, "NoEarnLives");
+		// In place of the earn button when no lives are left to gain.
+		wrong.lblNoEarnLives = Word(Label(wrong.gameObject, "NoEarnLives"), "pagePopUp", "noEarnLives").GetComponent<UILabel>();
 		Button(wrong.gameObject, "ButtonClose", wrong, "DoClosePopUp", "popup", "close");
 		Later.Add(() => wrong.popupEarnLife = PopUps.popupEarnsLife);
 		return wrong;

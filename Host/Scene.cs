@@ -50,7 +50,7 @@ public partial class Scene
 	public BannerDefaultScript Banner;
 	public VideoManager Video;
 
-	/// <summary>Cross-area references, set once every area has built its panels.</summary>
+	/// <summary>Cross-area references, and what must come after every area's panels, set once every area has built them.</summary>
 	public readonly List<Action> Later = new List<Action>();
 
 	/// <summary>"Type.field" of every GameObject field that Fill made up because nothing was wired.</summary>
@@ -252,7 +252,8 @@ public partial class Scene
 		SetRoot.panelStack = MainStack;
 		SetRoot.rootGameObjectTutorial = PanelIntro;
 		SetRoot.rootGameObjectLogin = PanelLogin;
-		SetRoot.isFirstAccess = Settings.FirstAccess;
+		// The intro is the root: its play leads to the login (which logs in with saved keys) or the tutorial.
+		SetRoot.isFirstAccess = true;
 	}
 
 	// ---------------------------------------------------------------- building helpers
@@ -332,6 +333,12 @@ public partial class Scene
 	{
 		GameObject go = Go(parent, name);
 		Add<UIWidget>(go);
+		return ToggleAnchor(go);
+	}
+
+	/// <summary>The anchor that toggles a panel in and out: it hides the panel at startup and when toggled out.</summary>
+	static PanelAnchor ToggleAnchor(GameObject go)
+	{
 		PanelAnchor a = Anchor(go, "popup");
 		a.disableAtStartup = true;
 		a.animationReverseComplete.AddPersistentListener(go, "SetActive", false);

@@ -21,16 +21,6 @@ public class AccountTests
 		return c.WaitUntil(() => c.Show().Contains("# " + Home.TrimEnd('/')) && !c.Show().Contains("# " + Login.TrimEnd('/')), 15);
 	}
 
-	/// <summary>A first run: the intro's play, then the tutorial's start.</summary>
-	static void IntroToLogin(Commands c)
-	{
-		c.Click(Stack + "PanelIntro/ButtonPlay");
-		c.Wait(1.5f);
-		Assert.Contains("# " + Stack + "PanelTutorial", c.Show());
-		c.Click(Stack + "PanelTutorial/ButtonStart");
-		c.Wait(1f);
-	}
-
 	/// <summary>Sign up, then the three questions of the initial survey (answers 3, 6 and 9).</summary>
 	static void Survey(Commands c)
 	{
@@ -54,7 +44,7 @@ public class AccountTests
 		{
 			Commands c = game.Commands;
 			Assert.StartsWith("# " + Stack + "PanelIntro", c.Show());
-			IntroToLogin(c);
+			game.IntroToLogin();
 			string login = c.Show();
 			Assert.StartsWith("# " + Login.TrimEnd('/'), login);
 			Assert.DoesNotContain("PanelTutorial", login);
@@ -63,7 +53,7 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void IntroPlayTakesASavedLoginHomeAndTheNextStartLogsInAlone()
+	public void IntroPlayTakesASavedLoginHomeAndTheProfileReviewsTheTutorial()
 	{
 		using (GameFixture first = new GameFixture())
 		{
@@ -72,42 +62,20 @@ public class AccountTests
 			// The next start, on the intro: play goes to the login panel, which logs in by itself.
 			using (GameFixture next = new GameFixture(true, null, first.DataFolder))
 			{
-				next.Commands.Click(Stack + "PanelIntro/ButtonPlay");
-				next.Commands.Wait(0.5f);
+				Commands c = next.Commands;
+				c.Click(Stack + "PanelIntro/ButtonPlay");
+				c.Wait(0.5f);
 				Assert.False(next.Scene.PanelTutorial.activeSelf);
-				Assert.True(AtHome(next.Commands), next.Commands.Show());
+				next.AtCategories();
+				next.OpenMenu("ButtonProfile");
+				c.Click(Home + "PanelDashboard/DashboardStack/PanelProfile/ButtonReviewTutorial");
+				c.Wait(3f);
+				Assert.StartsWith("# " + Stack + "PanelTutorial", c.Show());
+				Assert.False(next.Scene.PanelHome.activeSelf);
+				Assert.False(next.Scene.PanelDashboard.activeSelf);
+				c.Click(Stack + "PanelTutorial/ButtonStart");
+				Assert.True(AtHome(c), c.Show());
 			}
-			// A plain next start (the login panel first) logs in with the saved keys too.
-			using (GameFixture next = new GameFixture(false, null, first.DataFolder))
-			{
-				Assert.True(AtHome(next.Commands), next.Commands.Show());
-				Assert.Equal("mario", next.Scene.Login.inputUsername.value);
-			}
-		}
-	}
-
-	[Fact]
-	public void ReviewTheTutorialFromTheProfileAndComeBackHome()
-	{
-		using (GameFixture game = new GameFixture(true))
-		{
-			Commands c = game.Commands;
-			IntroToLogin(c);
-			game.LogIn("mario", "mario123");
-			Assert.True(AtHome(c), c.Show());
-			// The profile counts the platform's tours: one is chosen first.
-			game.OpenPlatform();
-			c.Click(Home + "HomeStack/PanelCategories/Header/ButtonDashboard");
-			c.Wait(1f);
-			c.Click(Home + "PanelDashboard/DashboardStack/DashboardMenu/ButtonProfile");
-			c.Wait(1f);
-			c.Click(Home + "PanelDashboard/DashboardStack/PanelProfile/ButtonReviewTutorial");
-			c.Wait(3f);
-			Assert.StartsWith("# " + Stack + "PanelTutorial", c.Show());
-			Assert.False(game.Scene.PanelHome.activeSelf);
-			Assert.False(game.Scene.PanelDashboard.activeSelf);
-			c.Click(Stack + "PanelTutorial/ButtonStart");
-			Assert.True(AtHome(c), c.Show());
 		}
 	}
 
@@ -275,11 +243,7 @@ public class AccountTests
 			c.Wait(1f);
 			// Back on the login panel, an ordinary login over the saved Facebook keys.
 			game.LogIn("mario", "mario123");
-			Assert.True(AtHome(c), c.Show());
-			c.Click(Home + "HomeStack/PanelCategories/Header/ButtonDashboard");
-			c.Wait(1f);
-			c.Click(Home + "PanelDashboard/DashboardStack/DashboardMenu/ButtonSettings");
-			c.Wait(1f);
+			game.OpenMenu("ButtonSettings");
 			c.Click(Home + "PanelDashboard/PanelSetting/ButtonLogout");
 			c.Wait(3f);
 			Assert.StartsWith("# " + Login.TrimEnd('/'), c.Show());

@@ -19,8 +19,11 @@ public sealed class GameFixture : IDisposable
 	public readonly Commands Commands;
 	readonly bool ownFolder;
 
-	/// <summary>With a dataFolder, a later start of the same game on that folder (the first game's fixture removes it).</summary>
-	public GameFixture(bool firstAccess = false, string fbAccount = null, string dataFolder = null)
+	/// <summary>
+	/// On the intro (atIntro), or else on the login panel, reached as a new user does: the intro's play, then the tutorial's start.
+	/// With a dataFolder, a later start of the same game on that folder (the first game's fixture removes it).
+	/// </summary>
+	public GameFixture(bool atIntro = false, string fbAccount = null, string dataFolder = null)
 	{
 		EngineLoop.Reset();
 		// The mini-games draw from the engine's Random: one sequence for every run, so a test plays the same game each time.
@@ -34,10 +37,23 @@ public sealed class GameFixture : IDisposable
 		settings.ServerUrl = "http://127.0.0.1:" + Port;
 		settings.DataFolder = DataFolder;
 		settings.FbAccount = fbAccount;
-		settings.FirstAccess = firstAccess;
 		Scene = Scene.Build(settings);
 		Commands = new Commands(Scene);
 		// The first frames: Start runs and the first screen settles.
+		Commands.Wait(1f);
+		if (!atIntro)
+		{
+			IntroToLogin();
+		}
+	}
+
+	/// <summary>A first run: the intro's play, then the tutorial's start, to the login panel.</summary>
+	public void IntroToLogin()
+	{
+		Commands.Click("UI Root/PanelStack/PanelIntro/ButtonPlay");
+		Commands.Wait(1.5f);
+		Assert.Contains("# UI Root/PanelStack/PanelTutorial", Commands.Show());
+		Commands.Click("UI Root/PanelStack/PanelTutorial/ButtonStart");
 		Commands.Wait(1f);
 	}
 
@@ -47,6 +63,8 @@ public sealed class GameFixture : IDisposable
 	public const string Category = Categories + "PanelCategoryRoot/Grid/BtCategory(Clone)";
 	public const string Platform = Categories + "PanelCategory(Clone)/Grid/BtPlatform(Clone)";
 	public const string Tours = Categories + "PanelTours";
+	/// <summary>The menu button on a platform's header: it opens the dashboard.</summary>
+	public const string MenuButton = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/Header/HeaderPlatform/ButtonDashboard";
 
 	/// <summary>Types the user's name and password (a seeded user's is the name and "123") on the login panel and taps log in.</summary>
 	public void TypeLogin(string user, string password = null)
@@ -96,6 +114,16 @@ public sealed class GameFixture : IDisposable
 		OpenCategory(category);
 		Commands.Click(Nth(Platform, platform));
 		Assert.True(Commands.WaitUntil(() => Commands.Show().Contains("# " + Tours), 10), Commands.Show());
+		Commands.Wait(1f);
+	}
+
+	/// <summary>From the root category list, the first platform, then its menu (the dashboard) and the menu's button of that name.</summary>
+	public void OpenMenu(string button)
+	{
+		OpenPlatform();
+		Commands.Click(MenuButton);
+		Commands.Wait(1f);
+		Commands.Click("UI Root/PanelStack/PanelHome/PanelDashboard/DashboardStack/DashboardMenu/" + button);
 		Commands.Wait(1f);
 	}
 

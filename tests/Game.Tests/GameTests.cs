@@ -51,21 +51,34 @@ public class GameTests
 	}
 
 	[Fact]
-	public void SkippingAMiniGamePostsItsFirstAnswerAsSkippedAndSaysSo()
+	public void EachMiniGameIsSkippedWithItsFirstAnswerPostedAsSkipped()
 	{
 		using (GameFixture game = new GameFixture())
 		{
 			Commands c = game.Commands;
-			string memo = Open(game, "PanelQuestionGameMemo");
+			// The tour's eight games in their order, items 201 to 208.
+			string[] games = { "Memo", "Puzzle", "AvoidObstacoles", "Crash", "Simon", "Sudoku", "FruitNinja", "Frog" };
+			Open(game, "PanelQuestionGameMemo");
 			int points = game.Server.FindUser("giulia").points;
-			c.Click(memo + "/ButtonSkip");
-			Shows(c, "PopupSkipMiniGame/Message  \"Skip this game? You will not win its 20 points and 10 T-dollars.\"");
-			c.Click("UI Root/PopUps/PopupSkipMiniGame/ButtonSkip");
-
-			Shows(c, Correct + "Info  \"Game skipped.\"");
-			Assert.DoesNotContain("PopupSkipMiniGame", c.Show());
-			Assert.Equal(202, Progress(game).lastTourItemId);
-			Assert.Equal(points, game.Server.FindUser("giulia").points);
+			for (int i = 0; i < games.Length; i++)
+			{
+				string panel = Stack + "PanelQuestionGame" + games[i] + "(Clone)";
+				Shows(c, "# " + panel);
+				c.Wait(1f);
+				c.Click(panel + "/ButtonSkip");
+				Shows(c, "PopupSkipMiniGame/Message  \"Skip this game? You will not win its 20 points and 10 T-dollars.\"");
+				c.Click("UI Root/PopUps/PopupSkipMiniGame/ButtonSkip");
+				if (i == games.Length - 1)
+				{
+					break;
+				}
+				Shows(c, Correct + "Info  \"Game skipped.\"");
+				Assert.DoesNotContain("PopupSkipMiniGame", c.Show());
+				Assert.Equal(202 + i, Progress(game).lastTourItemId);
+				Assert.Equal(points, game.Server.FindUser("giulia").points);
+				c.Click(Correct + "ButtonNext");
+			}
+			Assert.True(c.WaitUntil(() => Progress(game).completed, 10), c.Show());
 		}
 	}
 

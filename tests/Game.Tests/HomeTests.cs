@@ -20,13 +20,14 @@ public class HomeTests
 		game.Commands.Wait(1f);
 	}
 
-	/// <summary>The app started again on the same data folder (PlayerPrefs kept).</summary>
+	/// <summary>The app started again on the same data folder (PlayerPrefs kept), then the intro's play.</summary>
 	static Commands Restart(GameFixture game)
 	{
 		EngineLoop.Reset();
 		Settings settings = new Settings { ServerUrl = "http://127.0.0.1:" + game.Port, DataFolder = game.DataFolder };
 		Commands c = new Commands(Scene.Build(settings));
 		c.Wait(1f);
+		c.Click("UI Root/PanelStack/PanelIntro/ButtonPlay");
 		return c;
 	}
 

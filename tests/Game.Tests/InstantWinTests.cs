@@ -7,14 +7,12 @@ public class InstantWinTests
 	const string Slot = "UI Root/PanelInstantWin/";
 	const string Form = "UI Root/PanelInfoInstantWin/FormGrid/";
 
-	/// <summary>Logs in, opens the dashboard and taps "Instant win"; returns the screen once the slot or the form is in.</summary>
+	/// <summary>Logs in, opens a platform and the dashboard and taps "Instant win"; returns the screen once the slot or the form is in.</summary>
 	static string OpenInstantWin(GameFixture game, string user)
 	{
 		Commands c = game.Commands;
 		game.LogIn(user);
-		c.Click("UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/Header/ButtonDashboard");
-		c.Wait(1f);
-		c.Click("UI Root/PanelStack/PanelHome/PanelDashboard/DashboardStack/DashboardMenu/ButtonInstantWin");
+		game.OpenMenu("ButtonInstantWin");
 		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PanelInstantWin") || c.Show().Contains(Form + "BoolField"), 60), c.Show());
 		c.Wait(1f);
 		return c.Show();

@@ -6,7 +6,6 @@ using Xunit;
 /// <summary>Dashboard and account (issue 15): jobs 47-55 and 64, each from a fresh start through the dashboard.</summary>
 public class ProfileTests
 {
-	const string Categories = "UI Root/PanelStack/PanelHome/HomeStack/PanelCategories/";
 	const string Dash = "UI Root/PanelStack/PanelHome/PanelDashboard/";
 	const string Menu = Dash + "DashboardStack/DashboardMenu/";
 	const string Stack = Dash + "DashboardStack/";
@@ -24,9 +23,11 @@ public class ProfileTests
 			c.Click(GameFixture.Login + "ButtonFacebook");
 			game.AtCategories();
 		}
+		// The menu is on a platform's header: the dashboard's panels read what the platform loads.
+		Assert.DoesNotContain("ButtonDashboard", c.Show());
 		game.OpenPlatform();
 		Assert.True(c.WaitUntil(() => c.Show().Contains("PanelTours/Score/LabelTDollars"), 20), c.Show());
-		c.Click(Categories + "Header/ButtonDashboard");
+		c.Click(GameFixture.MenuButton);
 		c.Wait(1f);
 		return c;
 	}
@@ -73,7 +74,7 @@ public class ProfileTests
 			c.Click(Menu + "ButtonBack");
 			c.Wait(1f);
 			PushArrives(c);
-			c.Click(Categories + "Header/ButtonDashboard");
+			c.Click(GameFixture.MenuButton);
 			c.Wait(1f);
 			Has(Menu + "ButtonNotifications/Cockade/Label  \"2\"", c.Show());
 		}
@@ -311,16 +312,17 @@ public class ProfileTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			Commands c = Dashboard(game, "giulia");
-			c.Click(Menu + "ButtonBack");
-			c.Wait(1f);
+			// On a platform's tours, the dashboard not yet opened in this run.
+			Commands c = game.Commands;
+			game.LogIn("giulia");
+			game.OpenPlatform();
 			PushArrives(c);
 			c.Wait(0.5f);
 			Has("UI Root/PanelNotifications/ScrollView/Grid/ItemListPushNotification(Clone)/Message  \"You have 2 new notifications\"", c.Show());
 			// A tap on it opens the dashboard's list; the pop-up still goes away on its own.
 			c.Click("UI Root/PanelNotifications/ScrollView/Grid/ItemListPushNotification(Clone)");
-			Assert.True(c.WaitUntil(() => c.Show().Contains(Stack + "PanelPushNotification/ScrollView/Grid/ItemPushNotification(Clone)/Title  \"Welcome\""), 5), c.Show());
 			Assert.True(c.WaitUntil(() => !game.Scene.Notifications.gameObject.activeSelf, 6), c.Show());
+			Has(Stack + "PanelPushNotification/ScrollView/Grid/ItemPushNotification(Clone)/Title  \"Welcome\"", c.Show());
 			Assert.Equal(0, game.Scene.Notifications.grid.transform.childCount);
 		}
 	}

@@ -114,8 +114,12 @@ public class RewardTests
 			c.Click(EarnsLife + "ButtonAdvertising");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PopUps/PopupEarnedLives/Info  \"You now have 1 life.\""), 10), c.Show());
 			Assert.Equal(1, game.Server.FindUser("mario").life);
+			// That was the last life to gain: out of lives again, the pop-up says so in place of the earn button.
+			game.Server.State.settings.maxLivesToGain = 1;
 			c.Click("UI Root/PopUps/PopupEarnedLives/ButtonRetry");
-			Answer(c, 0, "PopupAnswerCorrect");
+			Answer(c, 1, "PopupAnswerWrong");
+			Assert.Contains("UI Root/PopUps/PopupAnswerWrong/NoEarnLives  \"You cannot gain more lives on this tour.\"", c.Show());
+			Assert.DoesNotContain("ButtonEarnLives", c.Show());
 		}
 	}
 

@@ -9,14 +9,6 @@ public class SystemTests
 	const string Dashboard = "UI Root/PanelStack/PanelHome/PanelDashboard/";
 	const string Setting = Dashboard + "PanelSetting/";
 
-	static void OpenSettings(Commands c)
-	{
-		c.Click(Categories + "Header/ButtonDashboard");
-		c.Wait(1f);
-		c.Click(Dashboard + "DashboardStack/DashboardMenu/ButtonSettings");
-		c.Wait(1f);
-	}
-
 	[Fact]
 	public void SwitchingMusicAndSoundOffSilencesThemAcrossARestart()
 	{
@@ -25,7 +17,7 @@ public class SystemTests
 			Commands c = game.Commands;
 			game.LogIn("mario");
 			Assert.True(game.Scene.Music.music.isPlaying);
-			OpenSettings(c);
+			game.OpenMenu("ButtonSettings");
 			c.Click(Setting + "ButtonMusic");
 			c.Click(Setting + "ButtonSound");
 			Assert.False(game.Scene.Music.music.isPlaying);
@@ -54,7 +46,7 @@ public class SystemTests
 		{
 			Commands c = game.Commands;
 			game.LogIn("mario");
-			OpenSettings(c);
+			game.OpenMenu("ButtonSettings");
 			Assert.Contains(Setting + "Title  \"Settings\"", c.Show());
 			c.Click(Setting + "ButtonLanguagePT");
 			string shown = c.Show();
@@ -73,6 +65,7 @@ public class SystemTests
 		{
 			Commands c = game.Commands;
 			game.LogIn("mario");
+			game.OpenPlatform();
 			GameServer.UserAccount user = game.Server.FindUser("mario");
 			Assert.True(c.WaitUntil(() => user.deviceToken.Length > 0, 20));
 			Assert.Equal(0, game.Scene.Cache.GetPushNotification().Count);
@@ -80,7 +73,7 @@ public class SystemTests
 			c.Run("push New tours");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("\"You have 2 new notifications\""), 30), c.Show());
 			Assert.Equal(game.Server.State.notifications.Length, game.Scene.Cache.GetPushNotification().Count);
-			c.Click(Categories + "Header/ButtonDashboard");
+			c.Click(GameFixture.MenuButton);
 			c.Wait(1f);
 			Assert.Contains("ButtonNotifications/Cockade/Label  \"2\"", c.Show());
 		}
@@ -152,7 +145,7 @@ public class SystemTests
 	[Fact]
 	public void TheBackKeyClosesTheTopPanelAndOnTheRootAsksToQuit()
 	{
-		using (GameFixture game = new GameFixture(firstAccess: true))
+		using (GameFixture game = new GameFixture(atIntro: true))
 		{
 			Commands c = game.Commands;
 			c.Click("UI Root/PanelStack/PanelIntro/ButtonPlay");
@@ -166,7 +159,7 @@ public class SystemTests
 			game.LogIn("mario");
 			game.OpenPlatform();
 			Assert.True(c.WaitUntil(() => c.Show().Contains("GridTours/TourItem"), 20), c.Show());
-			c.Click(Categories + "Header/ButtonDashboard");
+			c.Click(GameFixture.MenuButton);
 			c.Wait(1f);
 
 			// Dashboard, tours, platforms: one layer a press.
