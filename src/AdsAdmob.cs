@@ -188,8 +188,10 @@ public class AdsAdmob : QuestionSendResponse, AdsInterface
         // requested.
         Singleton<AndroidAdMobController>.Instance.OnRewardedVideoAdClosed -= HandleOnRewardedVideoAdClosed;
         Singleton<AndroidAdMobController>.Instance.OnRewardedVideoLoaded -= HandleOnRewardedVideoLoaded;
+        Singleton<AndroidAdMobController>.Instance.OnRewardedVideoAdFailedToLoad -= OnFailed;
         Singleton<AndroidAdMobController>.Instance.OnRewardedVideoAdClosed += HandleOnRewardedVideoAdClosed;
         Singleton<AndroidAdMobController>.Instance.OnRewardedVideoLoaded += HandleOnRewardedVideoLoaded;
+        Singleton<AndroidAdMobController>.Instance.OnRewardedVideoAdFailedToLoad += OnFailed;
         Singleton<AndroidAdMobController>.Instance.LoadRewardedVideo();
     }
 

@@ -89,6 +89,10 @@ public class AdsUnity : QuestionSendResponse, AdsInterface
         {
             SendAnswerAds();
         }
+        else
+        {
+            OnFailed();
+        }
     }
 
     private void ShowAds()
@@ -101,13 +105,16 @@ public class AdsUnity : QuestionSendResponse, AdsInterface
             placement = placementId;
         }
 
-        // If the placement is not ready at this point, no result callback ever runs and the
-        // loading indicator stays visible.
+        // If the placement is not ready at this point, the request ends as a failed ad.
         if (Advertisement.IsReady(placement))
         {
             ShowOptions options = new ShowOptions();
             options.resultCallback = HandleShowResult;
             Advertisement.Show(placement, options);
+        }
+        else
+        {
+            OnFailed();
         }
     }
 

@@ -34,6 +34,9 @@ public class AndroidAdMobController : Singleton<AndroidAdMobController>
 	public event Action<int> OnInterstitialFailedLoading;
 	public event Action OnRewardedVideoLoaded;
 	public event Action OnRewardedVideoAdClosed;
+	public event Action<int> OnRewardedVideoAdFailedToLoad;
+	/// <summary>Set by a test: no rewarded video is available, so its load fails.</summary>
+	public bool noFill;
 
 	string bannerUnitId, interstitialUnitId, rewardedUnitId;
 	int lastBannerId;
@@ -83,6 +86,12 @@ public class AndroidAdMobController : Singleton<AndroidAdMobController>
 
 	public void LoadRewardedVideo()
 	{
+		if (noFill)
+		{
+			if (OnRewardedVideoAdFailedToLoad != null)
+				OnRewardedVideoAdFailedToLoad(3);
+			return;
+		}
 		rewardedLoaded = true;
 		if (OnRewardedVideoLoaded != null)
 			OnRewardedVideoLoaded();

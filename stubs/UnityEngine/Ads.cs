@@ -17,6 +17,8 @@ namespace UnityEngine.Advertisements
         public static string gameId { get; private set; } = "0";
         public static bool testMode { get; private set; } = true;
         static bool isInitialized;
+        /// <summary>Set by a test: no placement has an ad ready (no fill).</summary>
+        public static bool noFill;
 
         public static void Initialize(string gameId, bool testMode)
         {
@@ -24,8 +26,8 @@ namespace UnityEngine.Advertisements
             Advertisement.testMode = testMode;
             isInitialized = true;
         }
-        public static bool IsReady(string placementId) => isInitialized;
-        internal static void Reset() { gameId = "0"; testMode = true; isInitialized = false; }
+        public static bool IsReady(string placementId) => isInitialized && !noFill;
+        internal static void Reset() { gameId = "0"; testMode = true; isInitialized = false; noFill = false; }
         public static void Show(string placementId, ShowOptions options)
         {
             if (!Debug.Quiet) Console.Error.WriteLine("[Ads] show " + placementId);

@@ -67,6 +67,29 @@ public class RewardTests
 		}
 	}
 
+	[Fact]
+	public void Job26_AnAdGoneByTheTimeTheAnswerIsPostedMovesOnToTheQuestion()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			// anna is at the ad of the starter tour.
+			GameServer.UserAccount anna = game.Server.FindUser("anna");
+			anna.tours.Add(new GameServer.UserTour { idTour = 1, lastTourItemId = 106 });
+			anna.life = 3;
+			Commands c = game.Commands;
+			ToTours(game, "anna");
+			c.Click(Tours + "Starter tour");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
+			c.Wait(1f);
+			c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
+			// The ad is ready when asked for, and no longer once the answer's post comes back.
+			Assert.True(c.WaitUntil(() => game.Log.ToString().Contains("Unity Interstitial"), 10), c.Show());
+			UnityEngine.Advertisements.Advertisement.noFill = true;
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Question + "Question  \"How many days are in a leap year?\""), 15), c.Show());
+			Assert.DoesNotContain("PanelLoadingAds", c.Show());
+		}
+	}
+
 	/// <summary>Answers the question on screen with its n-th answer; waits for the pop-up that follows.</summary>
 	static void Answer(Commands c, int n, string popup)
 	{
@@ -205,6 +228,36 @@ public class RewardTests
 			c.Click(EarnsT + "ButtonAdvertising");
 			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsT + "BoxErrorGain  \"No video available right now.\""), 5), c.Show());
 			Assert.Equal(10, game.Server.FindUser("luca").tdollars);
+		}
+	}
+
+	[Fact]
+	public void Job37_WithNoUnityAdReadyTheEarnPopupSaysSo()
+	{
+		using (GameFixture game = ShortOfTDollars())
+		{
+			Commands c = game.Commands;
+			UnityEngine.Advertisements.Advertisement.noFill = true;
+			c.Click(EarnsT + "ButtonAdvertising");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsT + "BoxErrorGain  \"No video available right now.\""), 5), c.Show());
+		}
+	}
+
+	[Fact]
+	public void Job37_WhenTheAdMobVideoFailsToLoadTheEarnPopupSaysSo()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			game.Server.State.banners.First(b => b.view == "REWARD").adsEngineId = new GameServer.AdsEngine { id = 2, adsType = "ADMOB", configParams = "INTERSTITIALANDROIDID=reward-video" };
+			Commands c = game.Commands;
+			ToTours(game, "luca");
+			c.Click(Tours + "Mini-games tour");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), c.Show());
+			c.Wait(1f);
+			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.noFill = true;
+			c.Click(EarnsT + "ButtonAdvertising");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsT + "BoxErrorGain  \"No video available right now.\""), 5), c.Show());
+			Assert.DoesNotContain("PanelLoadingAds", c.Show());
 		}
 	}
 
