@@ -101,6 +101,7 @@ public class AdsSponsor : QuestionSendResponse, AdsInterface
         {
             panelHomeScript.BackToHome();
         }
+        PanelMessagePromoScript.Instance.Show(false);
         // 999 marks a failed video and 998 a video error; both send the player home first if the
         // home panel is hidden.
         int errorCode = 999;

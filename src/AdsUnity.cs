@@ -56,7 +56,7 @@ public class AdsUnity : QuestionSendResponse, AdsInterface
         this.defaultInterstitial = defaultInterstitial;
         // Readiness is checked up front; if the placement is not ready, the answer is still posted
         // so the tour is not blocked.
-        if (Advertisement.IsReady(placementId)) {
+        if (Advertisement.IsReady(string.IsNullOrEmpty(placementId) ? "rewardedVideo" : placementId)) {
             OnEngineInitialized();
         }
         else {
@@ -97,8 +97,8 @@ public class AdsUnity : QuestionSendResponse, AdsInterface
 
     private void ShowAds()
     {
-        // An empty PLACEMENTID falls back to the "rewardedVideo" placement here, although the
-        // readiness check before it used the empty id.
+        // An empty PLACEMENTID falls back to the "rewardedVideo" placement, as in the readiness
+        // check before it.
         string placement = "rewardedVideo";
         if (!string.IsNullOrEmpty(placementId))
         {

@@ -112,6 +112,7 @@ public class DownloadVideoManagerScript : MonoBehaviour {
 			videoManager.videoError.Invoke();
 			if(isDebug)
 				Debug.Log("Error: " + www.error);			
+			www.Dispose();
 		}else{
 			do{
 				var progress = www.downloadProgress;
@@ -122,9 +123,9 @@ public class DownloadVideoManagerScript : MonoBehaviour {
 				// the next check.
 				isError = CheckError(www);
 				
+				// The error itself is reported once, after the loop.
 				if(isError) {
 					PanelMessagePromoScript.Instance.SliderProgressUpdate(-1f);
-					videoManager.videoError.Invoke();
 				}
 				
 				if(isDebug) {
@@ -142,6 +143,7 @@ public class DownloadVideoManagerScript : MonoBehaviour {
 				PanelMessagePromoScript.Instance.SliderProgressUpdate(1f);
 				
 				byte[] resultVideo = www.downloadHandler.data;
+				www.Dispose();
 				// The whole video is held in memory in the buffer before it is written to disk.
 				SaveVideos (nameVideo, resultVideo);
 

@@ -51,12 +51,22 @@ public class PushServiceScript : MonoBehaviour
     void Awake()
     {
         AwakeCommon();
+        if (instance != this)
+        {
+            return;
+        }
 
         //subscribe to events
         GoogleCloudMessageService.ActionCMDRegistrationResult += OnRegistrationResult;
         GoogleCloudMessageService.ActionCouldMessageLoaded += OnMessageLoaded;
 
         Singleton<GoogleCloudMessageService>.Instance.Init();
+    }
+
+    void OnDestroy()
+    {
+        GoogleCloudMessageService.ActionCMDRegistrationResult -= OnRegistrationResult;
+        GoogleCloudMessageService.ActionCouldMessageLoaded -= OnMessageLoaded;
     }
 
 
