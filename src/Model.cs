@@ -246,10 +246,9 @@ public class UserScore
     public int historyTdollars;
     public float historyMoney;
     /// <summary>
-    /// Milliseconds in an int overflow for epoch times, so this holds values only up to
-    /// int.MaxValue.
+    /// Epoch milliseconds, which need a long.
     /// </summary>
-    public int lastRefillTimestampMs;
+    public long lastRefillTimestampMs;
     public Level levelsId;
 
     public UserScore()

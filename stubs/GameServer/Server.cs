@@ -289,7 +289,7 @@ namespace GameServer
             return new
             {
                 u.life, u.tdollars, u.points, u.money, st.settings.moneyCurrency, u.historyPoints, u.historyTdollars, u.historyMoney,
-                lastRefillTimestampMs = 0, levelsId = st.LevelById(u.levelId)
+                u.lastRefillTimestampMs, levelsId = st.LevelById(u.levelId)
             };
         }
 

@@ -191,6 +191,8 @@ namespace GameServer
         public string fbUsername = "", fbToken = "";
         public int life, tdollars, points, historyPoints, historyTdollars, levelId;
         public float money, historyMoney;
+        /// <summary>When the lives were last refilled, in epoch milliseconds (0: never).</summary>
+        public long lastRefillTimestampMs;
         public List<UserTour> tours = new List<UserTour>();
         public List<UserSurveyPack> packs = new List<UserSurveyPack>();
         public Dictionary<int, int> badges = new Dictionary<int, int>();

@@ -95,6 +95,8 @@ public class HomeTests
 			// The password changes on the server meanwhile: the list is refused (not authorized).
 			GameServer.UserAccount user = game.Server.FindUser("giulia");
 			user.password = "changed";
+			// The last refill comes as epoch milliseconds.
+			user.lastRefillTimestampMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			OpenPlatform(game);
 			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupError/Message  \"You are not allowed to play this tour.\""), 10), c.Show());
 			Assert.DoesNotContain("GridTours/TourItem", c.Show());
