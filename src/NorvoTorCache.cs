@@ -240,15 +240,17 @@ public class NorvoTorCache : MonoBehaviour
 
     public void SetListPushNotification (List<PushNotification>_pushNotifications)
     {
-        // Counts incoming entries not already cached. If there are any, the count is broadcast and
-        // the whole incoming list is appended, e.g. cache {A,B} and incoming {B,C} gives 1 and
-        // {A,B,B,C}. With none new, a shorter incoming list replaces the cache. Otherwise the
+        // Counts incoming entries not already cached (by id). If there are any, the count is
+        // broadcast and those entries are appended, e.g. cache {A,B} and incoming {B,C} gives 1 and
+        // {A,B,C}. With none new, a shorter incoming list replaces the cache. Otherwise the
         // cache is unchanged.
         int numberPushNotification = ReturnNumberOfTheNewPushNotification (_pushNotifications);
         if (numberPushNotification > 0) {
             SendBrodcastAllMessage (objectsToNotify, NEWPUSHNOTIFICATION_METHOD, numberPushNotification);
             foreach (PushNotification pushNotification in _pushNotifications) {
-                this._pushNotifications.Add (pushNotification);
+                if (!this._pushNotifications.Exists (cached => cached.id == pushNotification.id)) {
+                    this._pushNotifications.Add (pushNotification);
+                }
             }
         } else if (numberPushNotification == 0 && _pushNotifications.Count < this._pushNotifications.Count) {
             this._pushNotifications = _pushNotifications;
@@ -265,7 +267,7 @@ public class NorvoTorCache : MonoBehaviour
         int numberPushNotification = 0;
 
         foreach (PushNotification pushNotification in pushNotifications) {
-            if (!_pushNotifications.Contains (pushNotification)) {
+            if (!_pushNotifications.Exists (cached => cached.id == pushNotification.id)) {
                 numberPushNotification++;
             }
         }

@@ -12,7 +12,7 @@ public class PushNotificationServiceScript : MonoBehaviour
 	/// </summary>
 	public void GetAllPushNotification(UnityAction<bool> callbackSuccess)
 	{
-		// Without a valid user entity no request is sent and the callback gets false.
+		// Without a valid user entity or a connection no request is sent and the callback gets false.
 		if(NorvoTorCache.instance.userEntityValid)
 		{
 			// variables error message
@@ -72,7 +72,10 @@ public class PushNotificationServiceScript : MonoBehaviour
 					}
 				});
 			}
-			
+			else
+			{
+				if(callbackSuccess != null) callbackSuccess(false);
+			}
 		}
 		else
 		{

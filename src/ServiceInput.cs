@@ -281,11 +281,14 @@ public class ServiceInput {
 
         // Expects "key=value&key=value". Keys are uppercased and values URL-unescaped, and a later
         // duplicate key overwrites an earlier one. For example, "img=a%20b&x=1" gives {IMG:"a b",
-        // X:"1"}. An empty string gives an empty dictionary.
+        // X:"1"}. An empty string gives an empty dictionary, and a segment without '=' is skipped.
         if (configParams != string.Empty) {
             string[] Params = configParams.Split ('&');
             foreach (string Param in Params) {
                 string[] Value = Param.Split ('=');
+                if (Value.Length < 2) {
+                    continue;
+                }
                 string sDesktopResourceImage = Value [0].ToUpper ();
                 string sDesktopResourceImageValue = Value [1];
                 adsParams [sDesktopResourceImage] = WWW.UnEscapeURL (sDesktopResourceImageValue);
@@ -369,12 +372,12 @@ public class ServiceInput {
     /// Two-letter codes used by isValidDistrict, which compares them case-sensitively.
     /// </summary>
     private static ArrayList valuesDistrictList = new ArrayList (){
-        "AG","AN","AO","AP","AQ","AR","AT","AV","BG","BN","BO","BR","BS","BT",
-        "BZ","CA","CB","CE","CH","CI","CL","CN","CO","CR","CS","CT","CZ","FC","FG",
-        "FM","FI","FR","GO","GR","IM","IS","KR","LC","LE","LI","LO","LT","LU","MB","MC",
+        "AG","AL","AN","AO","AP","AQ","AR","AT","AV","BA","BG","BI","BL","BN","BO","BR","BS","BT",
+        "BZ","CA","CB","CE","CH","CI","CL","CN","CO","CR","CS","CT","CZ","EN","FC","FE","FG",
+        "FM","FI","FR","GE","GO","GR","IM","IS","KR","LC","LE","LI","LO","LT","LU","MB","MC",
         "ME","MI","MN","MO","MS","MT","NA","NO","NU","OG","OR","OT","PA","PC","PD","PE",
         "PG","PI","PN","PO","PR","PU","PT","PV","PZ","RA","RC","RE","RG","RI","RM","RN",
-        "RO","SA","SI","SO","SP","SR","SS","SV","TA","TE","TN","TO","TP","TR","TS","TV",
+        "RO","SA","SI","SO","SP","SR","SS","SU","SV","TA","TE","TN","TO","TP","TR","TS","TV",
         "UD","VA","VB","VC","VE","VI","VR","VS","VT","VV"
     };
 }

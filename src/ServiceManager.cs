@@ -136,7 +136,7 @@ public class ServiceManager : MonoBehaviour {
                 Debug.Log("URL:" + serviceComponent.uri);
                 Debug.Log("URL_DATA length:" + (data == null ? 0 : data.Length));
             }
-            www = new WWW (serviceComponent.uri, encoding.GetBytes(data), header);
+            www = new WWW (serviceComponent.uri, encoding.GetBytes(data ?? string.Empty), header);
 		} else if (serviceComponent.httpMethod.Equals (HTTP_METHOD_GET))
         {
 			string uri = serviceComponent.uri + data;

@@ -54,7 +54,7 @@ public class InstantWinTests
 
 			c.Type(Form + "FormField(Clone)", "mario@example.com");
 			c.Type(Form + "FormField(Clone)[2]", "m");
-			c.Type(Form + "FormField(Clone)[3]", "rm");
+			c.Type(Form + "FormField(Clone)[3]", "ge");
 			c.Click(Form + "BoolField(Clone)");
 			c.Click(Form + "ParentBtConfirm(Clone)/ButtonConfirm");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("PopupConfirmInstantWin/Message  \"I have read and accept the rules\""), 60), c.Show());
@@ -66,7 +66,7 @@ public class InstantWinTests
 			Assert.True(user.contestAccepted);
 			Assert.Equal("mario@example.com", user.contestForm["email"]);
 			Assert.Equal("M", user.contestForm["gender"]);
-			Assert.Equal("RM", user.contestForm["district"]);
+			Assert.Equal("GE", user.contestForm["district"]);
 			Assert.Equal("1", user.contestForm["privacy"]);
 		}
 	}

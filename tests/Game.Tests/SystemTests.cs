@@ -80,6 +80,27 @@ public class SystemTests
 	}
 
 	[Fact]
+	public void APushWhoseListRepeatsTheCachedNotificationsAddsOnlyTheNewOne()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			game.LogIn("mario");
+			game.OpenPlatform();
+			c.Run("push New tours");
+			Assert.True(c.WaitUntil(() => game.Scene.Cache.GetPushNotification().Count == 2, 30), c.Show());
+			c.Wait(6f);
+			// A third notification, and the server sends the whole list again.
+			GameServer.State st = game.Server.State;
+			st.notifications = st.notifications.Append(new GameServer.PushNotification { id = 3, title = "Art tour", message = "A new tour is out." }).ToArray();
+			game.Server.FindUser("mario").notificationsSeen.Clear();
+			c.Run("push Art tour");
+			Assert.True(c.WaitUntil(() => c.Show().Contains("\"You have 1 new notification\""), 30), c.Show());
+			Assert.Equal(new[] { 1, 2, 3 }, game.Scene.Cache.GetPushNotification().Select(n => n.id));
+		}
+	}
+
+	[Fact]
 	public void ReloadRepeatsTheHomeListOnceTheServerIsBackAndBackHomeLeavesAnUnpublishedTour()
 	{
 		using (GameFixture game = new GameFixture())
