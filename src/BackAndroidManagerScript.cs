@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Singleton that turns the Escape/back key into a PressBtBackAndroid message sent to the listed
@@ -91,14 +92,16 @@ public class BackAndroidManagerScript : MonoBehaviour {
 
     //ATTIVA/DISATTIVA TUTTI I TASTI DEI PANNELLI
     private GameObject goNotified;
+    private Queue<GameObject> goToTurnOn = new Queue<GameObject>();
     /// <summary>
-    /// Disables every UIButton under go for 1 s. Only one object is tracked, and TurnOnButtons
-    /// re-enables whatever goNotified holds when it runs.
+    /// Disables every UIButton under go for 1 s. Each call queues its object, and each
+    /// TurnOnButtons re-enables the oldest one queued.
     /// </summary>
     public void TurnOnOffButtons(GameObject go)
     {
         goNotified = go;
         TurnOffButtons();
+        goToTurnOn.Enqueue(go);
         Invoke("TurnOnButtons", 1f);
     }
 
@@ -119,9 +122,11 @@ public class BackAndroidManagerScript : MonoBehaviour {
 
     private void TurnOnButtons()
     {
+        goNotified = goToTurnOn.Dequeue();
         if (goNotified != null)
         {
-            UIButton[] btns = goNotified.GetComponentsInChildren<UIButton>();
+            // Inactive ones too: a panel that closed within the second is inactive by now.
+            UIButton[] btns = goNotified.GetComponentsInChildren<UIButton>(true);
 
             foreach (UIButton btn in btns)
             {

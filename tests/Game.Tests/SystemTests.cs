@@ -181,6 +181,35 @@ public class SystemTests
 	}
 
 	[Fact]
+	public void TwoBackPressesUnderASecondApartLeaveTheFirstPanelsButtonsOn()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			game.LogIn("giulia");
+			game.OpenMenu("ButtonInstantWin");
+			game.WaitFor("UI Root/PanelInstantWin/ButtonInfo", 20);
+			c.Wait(1f);
+			c.Click("UI Root/PanelInstantWin/ButtonInfo");
+			c.Wait(2f);
+			// The contest info closes, then the slot under it, 0.85 s later.
+			c.Key(KeyCode.Escape);
+			c.Wait(0.85f);
+			c.Key(KeyCode.Escape);
+			c.Wait(3f);
+			Assert.DoesNotContain("# UI Root/PanelInstantWin", c.Show());
+			c.Click(Dashboard + "DashboardStack/DashboardMenu/ButtonInstantWin");
+			game.WaitFor("UI Root/PanelInstantWin/ButtonInfo", 20);
+			c.Wait(1f);
+			c.Click("UI Root/PanelInstantWin/ButtonInfo");
+			c.Wait(2f);
+			c.Click("UI Root/PanelInfoInstantWin/ButtonBack");
+			c.Wait(2f);
+			Assert.DoesNotContain("# UI Root/PanelInfoInstantWin", c.Show());
+		}
+	}
+
+	[Fact]
 	public void ConfirmingTheExitPopUpQuits()
 	{
 		using (GameFixture game = new GameFixture())
