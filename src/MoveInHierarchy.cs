@@ -29,15 +29,15 @@ public class MoveInHierarchy : MonoBehaviour {
 	public static void MoveAfterItem(GameObject item1, GameObject item2){
 		int item1Index = item1.transform.GetSiblingIndex ();
 		int item2Index = item2.transform.GetSiblingIndex ();
-		// The arithmetic reduces to item2Index + 1, so item1 ends up right after item2's original
+		// Taking out an item1 that comes first moves item2 down one slot, so item1 then takes item2's
 		// index.
-		item1.transform.SetSiblingIndex (item1Index + (item2Index-item1Index)+1);
+		item1.transform.SetSiblingIndex (item1Index < item2Index ? item2Index : item2Index+1);
 	}
 	
 	public void MoveAfterItem(GameObject item2){
 		int item1Index = transform.GetSiblingIndex ();
 		int item2Index = item2.transform.GetSiblingIndex ();
-		transform.SetSiblingIndex (item1Index + (item2Index-item1Index)+1);
+		transform.SetSiblingIndex (item1Index < item2Index ? item2Index : item2Index+1);
 	}
 	
 	public void Switch(GameObject item2){
