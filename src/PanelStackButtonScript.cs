@@ -39,10 +39,14 @@ public class PanelStackButtonScript : MonoBehaviour {
 				panelAnchorPopup.AnimateAnchorsToggle();
 			}
 
-			// A listener is added on each call, whether or not the toggle ran.
-			panelAnchorPopup.animationReverseComplete.AddListener (() => {
+			// A listener is added on each call, whether or not the toggle ran; it removes itself
+			// when it runs, so a later close of the popup pushes nothing.
+			UnityAction push = null;
+			push = () => {
+				panelAnchorPopup.animationReverseComplete.RemoveListener (push);
 				panelStack.AddToStack (gameObjectToAdd);
-			});
+			};
+			panelAnchorPopup.animationReverseComplete.AddListener (push);
 		} else {//no animation			
 			panelStack.AddToStack (gameObjectToAdd);
 		}
@@ -64,9 +68,12 @@ public class PanelStackButtonScript : MonoBehaviour {
 				panelAnchorPopup.AnimateAnchorsToggle();
 			}
 			
-			panelAnchorPopup.animationReverseComplete.AddListener (() => {
+			UnityAction back = null;
+			back = () => {
+				panelAnchorPopup.animationReverseComplete.RemoveListener (back);
 				panelStack.BackToRoot ();
-			});
+			};
+			panelAnchorPopup.animationReverseComplete.AddListener (back);
 		} else {//no animation			
 			panelStack.BackToRoot ();
 		}			
