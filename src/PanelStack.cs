@@ -96,6 +96,10 @@ public class PanelStack : MonoBehaviour {
 		} else {
 			AddToStack (newItem, _params);
 		}
+		// A refused push leaves no stray copy behind.
+		if (!stack.Contains (newItem)) {
+			Destroy (newItem);
+		}
 	}
 
 	/*add item to the stack with params*/
@@ -157,11 +161,10 @@ public class PanelStack : MonoBehaviour {
 	}
 
 	private GameObject RemoveFromStackPrivate(){
-		tempPop = null;
 		GameObject newItem = null;
-		// The pop lock is set only when a panel is left under the popped one, so popping the last
-		// entry never blocks later pops.
-		if(_stackAnimationPopComplete && stack.Count > 0){
+		// The root is never popped, so a panel is always left under the popped one.
+		if(_stackAnimationPopComplete && stack.Count > 1){
+			tempPop = null;
 			GameObject poppedItem = stack.Pop();
 			
 			PanelAnchor panelAnchorIn = PanelAnchor.FindByName(poppedItem,"animIn");
