@@ -7,16 +7,14 @@ public class CheckmarkSpriteScript : MonoBehaviour
 	public GameObject spriteOff;
 
 	/// <summary>
-	/// Flips both sprites and returns true when the on sprite ends up visible; this relies on
+	/// Flips both sprites and returns true when the on sprite ends up switched on; this relies on
 	/// exactly one of the two being active beforehand.
 	/// </summary>
 	public virtual bool Toggle()
 	{
-		// activeInHierarchy also reads false when a parent is inactive, so toggling under an
-		// inactive parent can turn both sprites on.
-		spriteOn.SetActive(!spriteOn.activeInHierarchy);
-		spriteOff.SetActive(!spriteOff.activeInHierarchy);
+		spriteOn.SetActive(!spriteOn.activeSelf);
+		spriteOff.SetActive(!spriteOff.activeSelf);
 		
-		return spriteOn.activeInHierarchy;
+		return spriteOn.activeSelf;
 	}
 }

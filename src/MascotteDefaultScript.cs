@@ -69,6 +69,7 @@ public class MascotteDefaultScript : MonoBehaviour {
     }
 
     public void Init () {
+        _scaleUpdateMode = scaleUpdateMode;
         // Captured once so ChangeScale always scales from the original size and ratios never
         // compound.
         _startScale = transform.localScale;

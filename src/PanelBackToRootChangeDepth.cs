@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 public class PanelBackToRootChangeDepth : MonoBehaviour {
 
@@ -43,10 +44,14 @@ public class PanelBackToRootChangeDepth : MonoBehaviour {
 		// With an animation the depths are restored when it completes; otherwise at once.
 		if (panelAnchor != null) {
 			
-			panelAnchor.animationComplete.AddListener (() => {
+			// The listener removes itself, so later animations of the root keep their depths.
+			UnityAction restore = null;
+			restore = () => {
+				panelAnchor.animationComplete.RemoveListener (restore);
 				rootPanel.depth = backToRootInitDepth;
 				SetPanelChildrenDepthRestore ();
-			});
+			};
+			panelAnchor.animationComplete.AddListener (restore);
 			
 		} else {
 			rootPanel.depth = backToRootInitDepth;

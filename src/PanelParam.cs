@@ -8,7 +8,7 @@ public struct PanelParam
 
     public override string ToString()
     {
-        return key + ":" + value.ToString();
+        return key + ":" + string.Join(",", value);
     }
     public override bool Equals(object obj)
     {
