@@ -293,25 +293,29 @@ public class PanelAnchor : MonoBehaviour {
 					AnimateValue (left, toLeft, reverse, animationTimeSec, "AnimateLeft");
 				} else {
 					// Sides with no movement still report completion after animationTimeSec, so
-					// the combined event, and a new run, wait the whole duration.
+					// the combined event waits the whole duration.
+					leftComplete = true;
 					Invoke ("AnimateLeft_complete", animationTimeSec);
 				}
 				
 				if (top != toTop) {
 					AnimateValue (top, toTop, reverse, animationTimeSec, "AnimateTop");
 				} else {
+					topComplete = true;
 					Invoke ("AnimateTop_complete", animationTimeSec);
 				}
 				
 				if (right != toRight) {
 					AnimateValue (right, toRight, reverse, animationTimeSec, "AnimateRight");
 				} else {
+					rightComplete = true;
 					Invoke ("AnimateRight_complete", animationTimeSec);
 				}
 				
 				if (bottom != toBottom) {
 					AnimateValue (bottom, toBottom, reverse, animationTimeSec, "AnimateBottom");
 				} else {
+					bottomComplete = true;
 					Invoke ("AnimateBottom_complete", animationTimeSec);
 				}
 
