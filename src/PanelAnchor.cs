@@ -283,6 +283,8 @@ public class PanelAnchor : MonoBehaviour {
 			// A new anchor run starts only when the last one has finished; a call in the middle
 			// keeps the current tweens.
 			if (leftComplete && rightComplete && topComplete && bottomComplete) {
+				// The completion calls still pending from a run of unmoving sides belong to that run.
+				CancelInvoke ();
 				eventInvoked = false;
 				leftComplete = false;
 				rightComplete = false;
