@@ -42,6 +42,8 @@ public class Swipe : MonoBehaviour {
 		swipeData = new SwipeData();
 		startPosition = new Vector2( gr.position.x, gr.position.y );
 		startTimeSwipe = Time.time;
+		endTimeSwipe = 0;
+		isDirectionalCalculate = false;
 	}
 
 	public virtual void OnTouchMoved() {
@@ -151,7 +153,7 @@ public class Swipe : MonoBehaviour {
 
     /// <summary>
     /// Straight directions own the open ranges around 0, 90, -90 and 180, diagonals the closed
-    /// bands between them. Exactly 0, 180 and -180 match no branch and return none.
+    /// bands between them. A touch that has not moved (angle 0, no distance) returns none.
     /// </summary>
     public Directional DirectionCalculate()
     {
@@ -181,11 +183,11 @@ public class Swipe : MonoBehaviour {
         {
             d = Directional.bottom_right;
         }
-        else if (angle > 0 && angle < 20 || angle < 0 && angle > -20)
+        else if (angle > -20 && angle < 20 && distance > 0)
         {
             d = Directional.right;
         }
-        else if (angle > 160 && angle < 180 || angle < -160 && angle > -180)
+        else if (angle > 160 || angle < -160)
         {
             d = Directional.left;
         }

@@ -78,4 +78,26 @@ public class ExampleTests : IDisposable
 		c.Wait(2f);
 		Assert.Contains("Examples/Swipe  at (2, -2)", c.Show());
 	}
+
+	[Fact]
+	public void AnExactlyHorizontalSwipeGoesRightOrLeft()
+	{
+		c.Run("drag 500 900 100 0");
+		c.Wait(2f);
+		Assert.Contains("Examples/Swipe  at (2, 0)", c.Show());
+		c.Run("drag 500 900 -100 0");
+		c.Wait(2f);
+		Assert.Contains("Examples/Swipe  at (0, 0)", c.Show());
+	}
+
+	[Fact]
+	public void InTimeModeATapAfterASwipeIsNoSwipe()
+	{
+		scene.UIRoot.transform.Find("SwipeWithTarget").GetComponent<SwipeWithTarget>().swipeMode = Swipe.SwipeMode.SwipeTime;
+		Vector3 b = scene.TileB.transform.position;
+		c.Run("drag Examples/SwipeWithTarget/TileA 100 5");
+		c.Run("click Examples/SwipeWithTarget/TileB");
+		c.Wait(2f);
+		Assert.True(Vector3.Distance(b, scene.TileA.transform.position) < 1f);
+	}
 }
