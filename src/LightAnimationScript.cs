@@ -31,13 +31,12 @@ public class LightAnimationScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lights one more sprite per tick in child order. After the last one is lit, all go dark and
-	/// the run restarts from the first.
+	/// Lights one more sprite per tick in child order. The tick after the last one is lit, all go
+	/// dark and the run restarts from the first.
 	/// </summary>
 	private void AnimationLight()
 	{
-		lights[index].color = LightOn;
-		if (index == lights.Length - 1)
+		if (index == lights.Length)
 		{
 			index = 0;
 			for (int i = 0; i < lights.Length; i++)
@@ -47,6 +46,7 @@ public class LightAnimationScript : MonoBehaviour
 		}
 		else
 		{
+			lights[index].color = LightOn;
 			index++;
 		}
 	}

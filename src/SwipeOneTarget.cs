@@ -15,8 +15,6 @@ public class SwipeOneTarget : Swipe {
     {
         base.OnTouchBegan();
 
-        // SetTarget casts from this class's own touch field, which only SetSettingSwipeWithTarget
-        // fills; the inherited Update fills gr instead.
         SetTarget();
     }
 
@@ -42,7 +40,7 @@ public class SwipeOneTarget : Swipe {
 
         if (Input.touchCount > 0)
         {
-            touch = Input.GetTouch(0);
+            gr = touch = Input.GetTouch(0);
 
             if (touch.phase == TouchPhase.Began)
             {
@@ -63,7 +61,7 @@ public class SwipeOneTarget : Swipe {
 
     public void SetTarget() {
 
-        Ray ray = Camera.main.ScreenPointToRay(touch.position);
+        Ray ray = Camera.main.ScreenPointToRay(gr.position);
         RaycastHit hit;
 
         if(Physics.Raycast(ray, out hit)) {

@@ -16,8 +16,9 @@ public class SwipeScript : MonoBehaviour {
     {
         iTween anim = GetComponent<iTween>();
 
-        // Swipes are ignored while an iTween runs on this object, so transitions cannot overlap.
-        if (anim == null) {
+        // Swipes are ignored while an iTween runs on this object, so transitions cannot overlap; a
+        // touch's start is still kept, so one that ends after the iTween is measured from it.
+        if (anim == null || Input.touchCount == 1 && Input.GetTouch (0).phase == TouchPhase.Began) {
             // Multi-touch gestures are ignored.
             if (Input.touchCount == 1) {
 				Touch currentTouch = Input.GetTouch (0);

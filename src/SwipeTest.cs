@@ -7,10 +7,13 @@ public class SwipeTest : MonoBehaviour {
 
 	private Vector3 targetPosition;
 
+	void Start () {
+		targetPosition = gameObject.transform.position;
+	}
+
 	// Update is called once per frame
 	void Update () {
-		// Lerp with 0.5 per frame makes the speed depend on frame rate, and targetPosition starts
-		// at the origin, so the object drifts there before any swipe.
+		// Lerp with 0.5 per frame makes the speed depend on frame rate.
 		gameObject.transform.position = Vector3.Lerp (gameObject.transform.position, targetPosition, 0.5f);
 	}
 
