@@ -72,6 +72,8 @@ public class CountDownScript : MonoBehaviour {
 	/// Gets the minutes difference date time.
 	/// </summary>
 	private void GetMinutesDifferenceDateTime() {
+		// What was left at the tick before; more is left now only when the end passed between the two ticks.
+		int secondsLeftBefore = hoursToRefill * 3600 + minutesToRefill * 60 + secondsToRefill;
 		GetTimeNow();
 
 		// Counts down to 23:59:59 of the current day, not to true midnight; at 14:05:30 this gives
@@ -80,9 +82,10 @@ public class CountDownScript : MonoBehaviour {
 		minutesToRefill = minutes - currentTimer.Minute;
 		secondsToRefill = seconds - currentTimer.Second;
 
-		// The end event fires only in the exact second all three values are zero; the repeating
-		// invoke keeps running afterwards.
-		if (hoursToRefill == 0 && minutesToRefill == 0 && secondsToRefill == 0) {
+		// The end event fires in the second all three values are zero, or at the first tick after it when
+		// a late tick skipped that second; the repeating invoke keeps running afterwards.
+		if (hoursToRefill == 0 && minutesToRefill == 0 && secondsToRefill == 0
+			|| secondsLeftBefore > 0 && hoursToRefill * 3600 + minutesToRefill * 60 + secondsToRefill > secondsLeftBefore) {
 			onCountDownEnd.Invoke();
 		} else {
             PopulateCountDown();
@@ -114,8 +117,9 @@ public class CountDownScript : MonoBehaviour {
 	/// Sets the count down.
 	/// </summary>
 	public void SetCountDown() {
-		// Starts at once and repeats every second; calling it twice starts a second repeating
-		// invoke.
+		// Starts at once and repeats every second; calling it again restarts the one repeating
+		// invoke, so the end event fires once.
+		CancelInvoke("GetMinutesDifferenceDateTime");
 		InvokeRepeating("GetMinutesDifferenceDateTime", 0f, 1f);
 	}
 }

@@ -59,17 +59,16 @@ public class WordSelector : MonoBehaviour {
 
     public void ChangeField(string page, string field)
     {
-        this.page = page;
-        this.field = field;
-        ApplyTextToGameObject();
-        // Arguments are cleared after one use, so later refreshes format without them.
-        _params = null;
+        ChangeField(page, field, null);
     }
 
+    // The arguments are kept for later refreshes, until the next ChangeField.
     public void ChangeField(string page, string field, params string[] args)
     {
         _params = args;
-        ChangeField(page, field);
+        this.page = page;
+        this.field = field;
+        ApplyTextToGameObject();
     }
 
     public void ClearLabelText()
