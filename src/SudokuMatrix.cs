@@ -117,7 +117,8 @@ public class SudokuMatrix {
         int minInSegment = Mathf.CeilToInt(difficulty / 9) - 1;
         Debug.Log("min: " + difficulty + " " + minInSegment);
         int totalIter = 0;
-        while (res.Count < difficulty && totalIter < 10000)
+        // One pass of the per-box minimum; the loop below adds the rest up to difficulty.
+        if (res.Count < difficulty && totalIter < 10000)
         {
             totalIter++;
             for (int i = 0; i < 9; i++)
@@ -127,10 +128,8 @@ public class SudokuMatrix {
                     totalIter++;
                     if (totalIter > 10000) break;
                     int rrand = Random.Range(0, 81);
-                    // The draw is repeated only while the index is both outside the box and
-                    // already taken, so an index outside the box or a duplicate can still be
-                    // added.
-                    while (!isIdxInGroup(rrand, i) && res.Contains(rrand))
+                    // The draw is repeated until the index is in the box and not yet taken.
+                    while (!isIdxInGroup(rrand, i) || res.Contains(rrand))
                     {
                         rrand = Random.Range(0, 81);
                     }                    

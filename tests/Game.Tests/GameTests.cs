@@ -128,6 +128,9 @@ public class GameTests
 			SudokuManager manager = c.Find(board.TrimEnd('/')).GetComponent<SudokuManager>();
 			SudokuMatrix solution = (SudokuMatrix)typeof(SudokuManager).GetField("matrix", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
 			List<int> empty = Enumerable.Range(0, 81).Where(i => c.Find(board + "Numero" + i).GetComponent<UILabel>().text == "").ToList();
+			// The easy grid shows 40 clues, at least 3 in each 3x3 box.
+			Assert.Equal(81 - 40, empty.Count);
+			Assert.All(Enumerable.Range(0, 9), box => Assert.True(Enumerable.Range(0, 81).Except(empty).Count(i => i % 9 / 3 + i / 27 * 3 == box) >= 3));
 
 			int first = empty[0], wrongDigit = solution.getElementAt(first) % 9 + 1;
 			c.Click(board + "BaseNumber" + (wrongDigit - 1));
