@@ -48,7 +48,7 @@ public class ConditionEngine {
         // go out of range, so at least two of each are assumed.
         for (int i = 0; i < grid.GetRowCount(); i++) {
             SetRows(i, grid);
-            itemList.AddRange(GetPreCombinationList(currentLine, previuosLine, nextLine, i));
+            itemList.AddRange(GetPreCombinationList(currentLine, previuosLine, nextLine, i, grid.GetRowCount()));
 
             if (itemList.Count > 0) {
                 checkComplete = true;
@@ -60,7 +60,7 @@ public class ConditionEngine {
 
             for (int i = 0; i < grid.GetColumnCount(); i++) {
                 SetColumns(i, grid);
-                itemList.AddRange(GetPreCombinationList(currentLine, previuosLine, nextLine, i));
+                itemList.AddRange(GetPreCombinationList(currentLine, previuosLine, nextLine, i, grid.GetColumnCount()));
 
                 if (itemList.Count > 0) {
                     break;
@@ -106,7 +106,7 @@ public class ConditionEngine {
     }
 
     //la riga dove ha luogo la combinazione
-    private List<Item> GetPreCombinationList(Item[] currentLine, Item[] previuosLine, Item[] nextLine, int indexItems) {
+    private List<Item> GetPreCombinationList(Item[] currentLine, Item[] previuosLine, Item[] nextLine, int indexItems, int lineCount) {
 
         List<Item> itemList = new List<Item>();
 
@@ -117,13 +117,12 @@ public class ConditionEngine {
 
             lastIndex = CalculateLastIndex(currentLine, startIndex);
 
-            // The first and last lines have only one neighbour; the test for the last index uses
-            // the length of the line, not the number of lines.
+            // The first and last lines have only one neighbour.
             if (indexItems == 0) {
                 OnCompleteCombinationCurrentLine(currentLine, startIndex, itemList);
                 CheckCompleteCombinationOnAdjacentLine(currentLine, nextLine, startIndex, itemList);
 
-            } else if (indexItems == currentLine.Length - 1) {
+            } else if (indexItems == lineCount - 1) {
                 OnCompleteCombinationCurrentLine(currentLine, startIndex, itemList);
                 CheckCompleteCombinationOnAdjacentLine(currentLine, previuosLine, startIndex, itemList);
 

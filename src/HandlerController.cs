@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -166,9 +167,8 @@ public class HandlerController : MonoBehaviour
         UISpriteData[] tempSprites = new UISpriteData[sprites.Count];
         sprites.CopyTo(tempSprites);
         List<UISpriteData> spriteList = new List<UISpriteData>(tempSprites);
-        // Shuffles through an inconsistent comparer; a compare of a - b can overflow for large
-        // random values, so the order can be uneven.
-        spriteList.Sort((item1, item2) => rnd.Next() - rnd.Next());
+        // Shuffles by one random key drawn per sprite.
+        spriteList = spriteList.OrderBy(item => rnd.Next()).ToList();
         return spriteList;
     }
 
