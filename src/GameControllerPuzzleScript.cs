@@ -198,6 +198,7 @@ public class GameControllerPuzzleScript : MonoBehaviour
 		// reshuffle.
 		this.checkPieces = new System.Collections.Generic.HashSet<int>();
 		this.puzzleImageLoading.gameObject.SetActive(false);
+		this.containerPiece.SetActive(true);
 		this.ClearGrid();
 		this.DestroyPuzzle();
 		this.InitialSetting();
