@@ -90,6 +90,7 @@ public class FrogController : MonoBehaviour
 
         win = false;
         gameOver = false;
+        frogData = null;
 
         FrogModelReader fmr = new FrogModelReader(this);
 

@@ -62,8 +62,7 @@ public class FrogModelReader {
             for (int k = 0; k < lenAr; k++)
             {
                 string code = new string(data[j].ToCharArray(k * 2, 2));
-                // An unknown code gives back null, and the property assignments right after it
-                // would then throw.
+                // An unknown code gives back an empty cell.
                 FrogSprite sprite = GetSpriteMapByCode(code);
                 sprite.row = j;
                 sprite.col = k + 1;
@@ -84,7 +83,8 @@ public class FrogModelReader {
 	}
 
 	/// <summary>
-	/// The lookup returns a clone, so each cell's position fields are its own.
+	/// The lookup returns a clone, so each cell's position fields are its own; an unknown code
+	/// returns an empty cell.
 	/// </summary>
 	public FrogSprite GetSpriteMapByCode (string code) {
 		try {
@@ -93,7 +93,7 @@ public class FrogModelReader {
 		} catch (Exception) {
 			Debug.Log ("code not found: " + code);			
 		}
-		return null;
+		return new FrogSprite();
 	}
 
 	private static T Deserialize<T>(string json) {

@@ -75,9 +75,9 @@ public class Fruit : MonoBehaviour
 			// Disattiva il back se presente ( bomba )
 			spBack.SetActive(false);
 
-			// The copy is made before the sprite fill changes. It is parented under the original
+			// The copy is made before the sprite fill changes. It is parented beside the original
 			// with world position kept, so it starts in the same place.
-			GameObject instance = Instantiate (gameObject, gameObject.transform, true);
+			GameObject instance = Instantiate (gameObject, gameObject.transform.parent, true);
 			instance.GetComponent<Fruit>().isTween =  true;
 			UISprite instanceSpr = instance.GetComponent<UISprite>();
 			// Disattiva i collider

@@ -232,9 +232,8 @@ public class GameControllerAvoidObstacolesScript : MonoBehaviour
         backgroundScrollerRight.InitialSetting(0);
         backgroundScrollerLeft.InitialSetting(0);
         DestroyAllObstacoles();
-        // Only the repeating spawn is cancelled, so a goal spawn already queued by
-        // CreateGoalObstacle can still fire.
-        CancelInvoke("InstantiateObstacoles");
+        // Cancels the repeating spawn and any delayed start or goal spawn still queued.
+        CancelInvoke();
     }
 
 }

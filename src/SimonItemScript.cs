@@ -78,8 +78,7 @@ public class SimonItemScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The light turns off 0.3 s after the last Play. A new Play restarts the light but keeps the
-	/// elapsed time.
+	/// The light turns off 0.3 s after the last Play. A new Play restarts the light and its time.
 	/// </summary>
 	private void Update()
 	{
@@ -117,6 +116,7 @@ public class SimonItemScript : MonoBehaviour
 	public void Play()
 	{
 		currentState = STATE_PLAY;
+		currentTime = 0f;
 		ownSprite.color = colorSwitchOn;
 		// The light shows even when sound is off.
 		if (MusicManagerScript.instance.IsSoundOn())

@@ -299,8 +299,8 @@ public class SimonManagerScript : MonoBehaviour
 
 	/// <summary>
 	/// State 4 stops Update from replaying or re-enabling the pads. isStoppedGame blocks pending
-	/// restarts and delayed state changes. The string form of StopCoroutine matches how playBeeps
-	/// was started.
+	/// restarts; the coroutines (the beeps and a pending round change) are stopped and the
+	/// countdown is hidden.
 	/// </summary>
 	public void StopGame()
 	{
@@ -308,6 +308,8 @@ public class SimonManagerScript : MonoBehaviour
 		isStoppedGame = true;
 		SetButtonReact(false);
 		CancelInvoke("CountDown");
+		lblCountDown.gameObject.SetActive(false);
 		StopCoroutine("playBeeps");
+		StopAllCoroutines();
 	}
 }
