@@ -40,9 +40,10 @@ public class RateAppScript : MonoBehaviour {
 			{ "platformid", NorvoTorService.instance.PLATFORM_ID.ToString() }
 		});
 
-        // The flag is stored before the reward call, so the button stays disabled even when the
-        // reward or rating page fails.
+        // The flag is stored and the button disabled before the reward call, so the button stays
+        // disabled even when the reward or rating page fails.
         PlayerPrefUtil.Merge("voteAPP", "true");
+        DisableButton();
 
         // The rating page opens only from the reward callback.
         doGainUserScore.DoGainLife (delegate {

@@ -130,7 +130,12 @@ public class RewardTests
 		{
 			Commands c = game.Commands;
 			c.Click(EarnsLife + "ButtonRateApp");
+			// The button is off at once: a second tap before the answer comes asks for nothing more.
+			Assert.Contains(EarnsLife + "ButtonRateApp  button \"Rate the app\" (off)", c.Show());
+			c.Click(EarnsLife + "ButtonRateApp");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PopUps/PopupEarnedLives/Info  \"You now have 1 life.\""), 10), c.Show());
+			c.Wait(1f);
+			Assert.Equal(1, game.Server.FindUser("mario").tours.Sum(t => t.livesGained));
 			Assert.Equal("true", UnityEngine.PlayerPrefs.GetString("voteAPP"));
 			Assert.Equal("http://127.0.0.1:" + game.Port + "/app/android", UnityEngine.Application.LastOpenedURL);
 			c.Click("UI Root/PopUps/PopupEarnedLives/ButtonRetry");
