@@ -230,13 +230,12 @@ public class PanelInstantWinScript:MonoBehaviour {
 
                 if (response.IsResponseValid()) {
                     SlotDoPlayResponse slotDoPlayResponse = WWWResponse.DeserializeResponse<SlotDoPlayResponse>(response.text);
-                    // Descriptions are kept for WinningEventPopup, which runs later from the
-                    // machine's winning event. data[0] is read before success is checked, so even
-                    // an error response must carry one entry.
-                    descriptions = slotDoPlayResponse.data[0].descriptions;
 
                     if (slotDoPlayResponse.success) {
                         bGenericError = false;
+                        // Descriptions are kept for WinningEventPopup, which runs later from the
+                        // machine's winning event.
+                        descriptions = slotDoPlayResponse.data[0].descriptions;
                         if (slotDoPlayResponse.data[0].won) {
                             slotMachineScript.StopScrollWin(() => {
                                 // The cached score is replaced only after the reels have stopped,

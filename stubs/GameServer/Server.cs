@@ -42,6 +42,8 @@ namespace GameServer
         public int Port { get; private set; }
         /// <summary>When set, one line per request is written here.</summary>
         public TextWriter Log;
+        /// <summary>Set by a test: doPlaySlot's errors come with an empty data array.</summary>
+        public bool SlotErrorsWithoutData;
 
         public Server(string seedPath)
         {
@@ -84,7 +86,7 @@ namespace GameServer
                 ["/rest/push/doRegister"] = A((r, u) => { u.deviceToken = r.Str("device_token"); return Ok(); }),
                 ["/rest/push/doGetAllNotifications"] = A(GetNotifications),
                 ["/rest/slot/canPlaySlot"] = A(CanPlaySlot),
-                // The game reads data[0] of this reply even on failure.
+                // A refused user gets a play entry, as PlaySlot's own refusals do.
                 ["/rest/slot/doPlaySlot"] = A(PlaySlot, "user_id", new { won = false, descriptions = new Descriptions() }),
                 ["/rest/slot/saveUserContestFormField"] = A(SaveContestForm, "userId"),
             };
@@ -693,7 +695,7 @@ namespace GameServer
             Contest c = st.contest;
             int e = c == null ? NoContest : u.slotDisabled ? SlotDisabled : !u.contestAccepted ? ContestNotAccepted
                 : u.points < c.slotCost ? NoPoints : c.prizesLeft <= 0 ? ContestNotAvailable : 0;
-            if (e != 0) return Err(e, new { won = false, userScore = Score(u), descriptions = new Descriptions() });
+            if (e != 0) return SlotErrorsWithoutData ? Err(e) : Err(e, new { won = false, userScore = Score(u), descriptions = new Descriptions() });
             u.points -= c.slotCost;
             c.plays++;
             bool won = c.plays % c.winEvery == 0;

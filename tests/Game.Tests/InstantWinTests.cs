@@ -136,6 +136,24 @@ public class InstantWinTests
 	}
 
 	[Fact]
+	public void ASpinRefusedWithNoPlayInTheReplyStopsAndShowsTheCode()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Commands c = game.Commands;
+			OpenInstantWin(game, "giulia");
+			// The points went elsewhere since the slot opened; the server's refusal carries no play.
+			game.Server.SlotErrorsWithoutData = true;
+			game.Server.FindUser("giulia").points = 0;
+			c.Click(Slot + "SlotMoney");
+			c.Wait(1f);
+			c.Click(Slot + "SlotHandle");
+			Assert.True(c.WaitUntil(() => c.Show().Contains(Slot + "Error  \"You don't have enough points to play.\""), 10), c.Show());
+			Assert.Contains(Slot + "SlotMoney  button (off)", c.Show());
+		}
+	}
+
+	[Fact]
 	public void ContestInfoShowsTheContestTextWithoutTheForm()
 	{
 		using (GameFixture game = new GameFixture())
