@@ -74,6 +74,7 @@ public class CategoryPanelScript : MonoBehaviour
 	void OnDisable()
 	{
 		categoriesGrid.onReposition -= OnGridReposition;		
+		CancelInvoke("SetImagesBackgroundDefault");
 	}
 
 	private void SetImagesBackgroundDefault()

@@ -72,10 +72,10 @@ public class PanelChangePasswordScript : MonoBehaviour
 							TogglePopUp();
 
 							//SALVO LA NUOVA PASSWORD
-							PlayerPrefUtil.Merge ("password", newPassword.value);
+							PlayerPrefUtil.Merge ("password", ServiceInput.TrimString(newPassword.value));
 
 							// CACHE AUTH USER
-							NorvoTorService.instance.SaveAuthorization(NorvoTorCache.instance.User.username, newPassword.value);
+							NorvoTorService.instance.SaveAuthorization(NorvoTorCache.instance.User.username, ServiceInput.TrimString(newPassword.value));
 							
 						} else {
 							errorMessageCode = genericResponse.errorMessageCode;

@@ -737,7 +737,6 @@ public class TourPopulate : MonoBehaviour {
                 if (response.IsResponseValid())
                 {
                     GenericResponse genericResponse = WWWResponse.DeserializeResponse<GenericResponse>(response.text);
-                    // canPurchase is updated only by a valid response.
                     canPurchase = genericResponse.success;
                     if (genericResponse.success)
                     {
@@ -770,6 +769,7 @@ public class TourPopulate : MonoBehaviour {
                 }
                 else
                 {
+                    canPurchase = false;
                     errorMessageCode = (int)response.httpStatus;
                 }
 
@@ -848,6 +848,7 @@ public class TourPopulate : MonoBehaviour {
                 }
                 else
                 {
+                    canPurchase = false;
                     errorMessageCode = (int)response.httpStatus;
                 }
 
