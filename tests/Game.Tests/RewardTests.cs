@@ -41,21 +41,29 @@ public class RewardTests
 		Assert.Equal(30, game.Server.FindUser("luca").tdollars);
 	}
 
+	/// <summary>anna, with 3 lives, begins the starter tour after the item lastTourItemId.</summary>
+	static GameServer.UserAccount BeginStarterTour(GameFixture game, int lastTourItemId)
+	{
+		GameServer.UserAccount anna = game.Server.FindUser("anna");
+		anna.tours.Add(new GameServer.UserTour { idTour = 1, lastTourItemId = lastTourItemId });
+		anna.life = 3;
+		Commands c = game.Commands;
+		ToTours(game, "anna");
+		c.Click(Tours + "Starter tour");
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
+		c.Wait(1f);
+		c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
+		return anna;
+	}
+
 	[Fact]
 	public void Job26_TheTourSponsorVideoIsDownloadedPlayedAndAnsweredThenTheAdItem()
 	{
 		using (GameFixture game = new GameFixture())
 		{
 			// anna is at the sponsor video of the starter tour (then an ad, then a question).
-			GameServer.UserAccount anna = game.Server.FindUser("anna");
-			anna.tours.Add(new GameServer.UserTour { idTour = 1, lastTourItemId = 105 });
-			anna.life = 3;
+			GameServer.UserAccount anna = BeginStarterTour(game, 105);
 			Commands c = game.Commands;
-			ToTours(game, "anna");
-			c.Click(Tours + "Starter tour");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
-			c.Wait(1f);
-			c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
 			Assert.True(c.WaitUntil(() => c.Show().Contains("UI Root/PanelMessagePromo/Message  \"A word from our sponsor\""), 5), c.Show());
 			Assert.True(c.WaitUntil(() => !string.IsNullOrEmpty(game.Scene.Video.playingPath), 10), c.Show());
 			string file = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Video", "acme-spot.mp4");
@@ -73,15 +81,8 @@ public class RewardTests
 		using (GameFixture game = new GameFixture())
 		{
 			// anna is at the ad of the starter tour.
-			GameServer.UserAccount anna = game.Server.FindUser("anna");
-			anna.tours.Add(new GameServer.UserTour { idTour = 1, lastTourItemId = 106 });
-			anna.life = 3;
+			BeginStarterTour(game, 106);
 			Commands c = game.Commands;
-			ToTours(game, "anna");
-			c.Click(Tours + "Starter tour");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
-			c.Wait(1f);
-			c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
 			// The ad is ready when asked for, and no longer once the answer's post comes back.
 			Assert.True(c.WaitUntil(() => game.Log.ToString().Contains("Unity Interstitial"), 10), c.Show());
 			UnityEngine.Advertisements.Advertisement.noFill = true;
