@@ -15,9 +15,8 @@ public partial class Scene
 	void BuildGames()
 	{
 		PopUpSkipMiniGameScript skip = Popup<PopUpSkipMiniGameScript>("PopupSkipMiniGame");
-		// Set once at load: the script picks the text (with its amounts) each time it opens.
+		// The script picks the text (with its amounts) each time it opens.
 		skip.lblMessage = Word(Label(skip.gameObject, "Message"), "pagePopUp", "infoSkippedNoPointsNoCredits");
-		skip.lblMessage.updateMethod = WordSelector.UpdateMethod.Awake;
 		Button(skip.gameObject, "ButtonSkip", skip, "OnClickSkipMiniGame", "popup", "yes");
 		Button(skip.gameObject, "ButtonClose", skip, "DoClosePopUp", "popup", "no");
 		PopUps.popUpSkipMiniGameScript = skip;

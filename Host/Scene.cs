@@ -189,8 +189,6 @@ public partial class Scene
 
 		PopupInfo = Popup<PopupInfoScript>("PopupInfo");
 		PopupInfo.wordSelector = Word(Label(PopupInfo.gameObject, "Message"), "common", "send_email");
-		// Its text is set by ChangeField (with arguments) before it opens: applied once, not again on enable.
-		PopupInfo.wordSelector.updateMethod = WordSelector.UpdateMethod.Awake;
 		PopupInfo.btBack = Button(PopupInfo.gameObject, "ButtonClose", PopupInfo, "DoClosePopUp", "popup", "close");
 		PopUps.popupInfo = PopupInfo;
 
