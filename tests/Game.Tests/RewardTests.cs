@@ -25,11 +25,17 @@ public class RewardTests
 	static GameFixture ShortOfTDollars(string fbAccount = null)
 	{
 		GameFixture game = new GameFixture(false, fbAccount);
+		ToEarnsTDollars(game);
+		return game;
+	}
+
+	/// <summary>luca logs in and asks for the 30 T-dollar tour, which opens the earn pop-up.</summary>
+	static void ToEarnsTDollars(GameFixture game)
+	{
 		ToTours(game, "luca");
 		game.Commands.Click(Tours + "Mini-games tour");
 		Assert.True(game.Commands.WaitUntil(() => game.Commands.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), game.Commands.Show());
 		game.Commands.Wait(1f);
-		return game;
 	}
 
 	/// <summary>A reward button of the earn pop-up gives luca the server's 20 T-dollars.</summary>
@@ -256,10 +262,7 @@ public class RewardTests
 		{
 			game.Server.State.banners.First(b => b.view == "REWARD").adsEngineId = new GameServer.AdsEngine { id = 2, adsType = "ADMOB", configParams = "INTERSTITIALANDROIDID=reward-video" };
 			Commands c = game.Commands;
-			ToTours(game, "luca");
-			c.Click(Tours + "Mini-games tour");
-			Assert.True(c.WaitUntil(() => c.Show().Contains("# " + EarnsT.TrimEnd('/')), 10), c.Show());
-			c.Wait(1f);
+			ToEarnsTDollars(game);
 			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.noFill = true;
 			c.Click(EarnsT + "ButtonAdvertising");
 			Assert.True(c.WaitUntil(() => c.Show().Contains(EarnsT + "BoxErrorGain  \"No video available right now.\""), 5), c.Show());
