@@ -121,7 +121,7 @@ public class ImageLoading : MonoBehaviour {
 		if(!ServiceInput.IsInternetReachability()) {
 			// Code 1000 with HttpError is reported when there is no connection, and no request is
 			// sent.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			imageLoadingRetrieveInvalidEvent.Invoke (imageId, errorMessageCode, errorMessageCodeType);
 		} else {
