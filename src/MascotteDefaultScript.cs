@@ -128,10 +128,10 @@ public class MascotteDefaultScript : MonoBehaviour {
     }
 
     void ChangeScale () {
-        float scale_execpted = refWidget.localSize.x;
+        float refWidth = refWidget.localSize.x;
         // refSize.x must be non-zero. A widget width of 540 against a refSize.x of 1080 gives a
         // ratio of 0.5, which halves the start scale.
-        float ratio = scale_execpted / refSize.x;
+        float ratio = refWidth / refSize.x;
 
         transform.localScale = new Vector3 (ratio * _startScale.x, ratio * _startScale.y, ratio * _startScale.z);
     }

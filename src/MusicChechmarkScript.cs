@@ -7,9 +7,9 @@ public class MusicChechmarkScript : AbstractAudioCheckmark {
     override public void EnableSprites() {
 
         // Only a stored "0" means music off; a missing key or any other value shows music on.
-        string micaState = PlayerPrefs.GetString("music");
+        string musicState = PlayerPrefs.GetString("music");
 
-        SetSprites( (micaState.Equals("0")) ? false : true );
+        SetSprites( (musicState.Equals("0")) ? false : true );
     }
     override public void ToggleSprites(bool value) {
         MusicManagerScript.instance.EnableMusic(value);

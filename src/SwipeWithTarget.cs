@@ -43,15 +43,15 @@ public class SwipeWithTarget : Swipe {
     {
 
         Ray ray = Camera.main.ScreenPointToRay(gr.position);
-        RaycastHit2D[] hit;
+        RaycastHit2D[] hits;
 
         GameObject target = null;
 
         // RaycastAll returns hits in no guaranteed order, so with several tagged colliders under
         // the finger the last one looped over wins.
-        hit = Physics2D.RaycastAll( ray.origin, ray.direction, float.MaxValue, layerMask );
+        hits = Physics2D.RaycastAll( ray.origin, ray.direction, float.MaxValue, layerMask );
 
-        foreach( RaycastHit2D h in hit )
+        foreach( RaycastHit2D h in hits )
         {
             if (h.collider.gameObject.tag.Equals(swipeTag))
             {
