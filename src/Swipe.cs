@@ -27,7 +27,7 @@ public class Swipe : MonoBehaviour {
 
 	private bool isDirectionalCalculate;
 
-    protected Touch gr;
+    protected Touch currentTouch;
 
     // Update is called once per frame
     protected virtual void Update () {
@@ -40,7 +40,7 @@ public class Swipe : MonoBehaviour {
 		// A fresh SwipeData per touch, so listeners holding the previous one are not changed by
 		// the next gesture.
 		swipeData = new SwipeData();
-		startPosition = new Vector2( gr.position.x, gr.position.y );
+		startPosition = new Vector2( currentTouch.position.x, currentTouch.position.y );
 		startTimeSwipe = Time.time;
 		endTimeSwipe = 0;
 		isDirectionalCalculate = false;
@@ -50,12 +50,12 @@ public class Swipe : MonoBehaviour {
 		// Elapsed time is refreshed only on Moved, so a touch that ends without moving reports the
 		// time of its last move, or zero.
 		endTimeSwipe = Time.time - startTimeSwipe;
-		endPosition = new Vector2( gr.position.x, gr.position.y );
+		endPosition = new Vector2( currentTouch.position.x, currentTouch.position.y );
 		SetSwipe(false);
 	}
 
 	public virtual void OnTouchEnded() {
-		endPosition = new Vector2( gr.position.x, gr.position.y );
+		endPosition = new Vector2( currentTouch.position.x, currentTouch.position.y );
 		SetSwipe(true);
 		// Clears the lock so the next touch picks its direction anew.
 		isDirectionalCalculate = false;
@@ -72,7 +72,7 @@ public class Swipe : MonoBehaviour {
         // started has none.
         if (swipeData != null)
         {
-            swipeData.DeltaPosition = gr.deltaPosition;
+            swipeData.DeltaPosition = currentTouch.deltaPosition;
         }
 
 		switch(swipeMode) {
@@ -132,17 +132,17 @@ public class Swipe : MonoBehaviour {
     {
         if (Input.touchCount > 0)
         {
-            gr = Input.GetTouch(0);
+            currentTouch = Input.GetTouch(0);
 
-            if (gr.phase == TouchPhase.Began)
+            if (currentTouch.phase == TouchPhase.Began)
             {
                 OnTouchBegan();
             }
-            else if (gr.phase.Equals(TouchPhase.Moved))
+            else if (currentTouch.phase.Equals(TouchPhase.Moved))
             {
                 OnTouchMoved();
             }
-            else if (gr.phase == TouchPhase.Ended)
+            else if (currentTouch.phase == TouchPhase.Ended)
             {
                 OnTouchEnded();
             }

@@ -40,7 +40,7 @@ public class SwipeOneTarget : Swipe {
 
         if (Input.touchCount > 0)
         {
-            gr = touch = Input.GetTouch(0);
+            currentTouch = touch = Input.GetTouch(0);
 
             if (touch.phase == TouchPhase.Began)
             {
@@ -61,7 +61,7 @@ public class SwipeOneTarget : Swipe {
 
     public void SetTarget() {
 
-        Ray ray = Camera.main.ScreenPointToRay(gr.position);
+        Ray ray = Camera.main.ScreenPointToRay(currentTouch.position);
         RaycastHit hit;
 
         if(Physics.Raycast(ray, out hit)) {

@@ -42,7 +42,7 @@ public class SwipeWithTarget : Swipe {
     private GameObject GetTarget()
     {
 
-        Ray ray = Camera.main.ScreenPointToRay(gr.position);
+        Ray ray = Camera.main.ScreenPointToRay(currentTouch.position);
         RaycastHit2D[] hits;
 
         GameObject target = null;
