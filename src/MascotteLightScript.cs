@@ -31,7 +31,6 @@ public class MascotteLightScript : MonoBehaviour {
 	/// Absolute sine repeats every 1 unit of time, so with velocity 100 a full swing lasts 0.01 s.
 	/// </summary>
 	public float PingPong (float time, float length) {
-		float value = Mathf.Abs(Mathf.Sin(time * Mathf.PI)) * length;
-		return value;
+		return Mathf.Abs(Mathf.Sin(time * Mathf.PI)) * length;
 	}
 }
