@@ -168,13 +168,13 @@ public class ImageLoading : MonoBehaviour {
 			
 			// Runs whether or not a connection is present; the sibling suffix is added only once,
 			// so repeated loads do not stack it.
-			var index = " index_" + transform.GetSiblingIndex().ToString();
+			var indexSuffix = " index_" + transform.GetSiblingIndex().ToString();
 			
-			if(!gameObject.name.Contains(index)) {
-				gameObject.name += index;
+			if(!gameObject.name.Contains(indexSuffix)) {
+				gameObject.name += indexSuffix;
 				
 				for(var i = 0; i < transform.childCount; i++) {
-					transform.GetChild(i).gameObject.name += index;
+					transform.GetChild(i).gameObject.name += indexSuffix;
 				}
 			}
 	}
