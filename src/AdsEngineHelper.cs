@@ -244,7 +244,7 @@ public class AdsEngineHelper : QuestionSendResponse
         }
         // 1000 with HttpError is the error code shown when sponsor content cannot load for lack of
         // a connection.
-        int errorCode = 1000;
+        int errorCode = ServicePopUp.NETWORK_ERROR_CODE;
         ServicePopUp.ErrorMessageType errorType = ServicePopUp.ErrorMessageType.HttpError;
         ServicePopUp.ShowPopUpError(errorType, errorCode, false);
     }

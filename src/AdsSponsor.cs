@@ -104,7 +104,7 @@ public class AdsSponsor : QuestionSendResponse, AdsInterface
         PanelMessagePromoScript.Instance.Show(false);
         // 999 marks a failed video and 998 a video error; both send the player home first if the
         // home panel is hidden.
-        int errorCode = 999;
+        int errorCode = ServicePopUp.SKIP_VIDEO_ERROR_CODE;
         ServicePopUp.ErrorMessageType errorType = ServicePopUp.ErrorMessageType.ApplicationError;
         ServicePopUp.ShowPopUpError(errorType, errorCode, false);
     }
@@ -117,7 +117,7 @@ public class AdsSponsor : QuestionSendResponse, AdsInterface
             panelHomeScript.BackToHome();
         }
         PanelMessagePromoScript.Instance.Show(false);
-        int errorCode = 998;
+        int errorCode = ServicePopUp.VIDEO_ERROR_DOWNLOAD;
         ServicePopUp.ErrorMessageType errorType = ServicePopUp.ErrorMessageType.ApplicationError;
         ServicePopUp.ShowPopUpError(errorType, errorCode, false);
     }

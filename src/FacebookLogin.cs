@@ -167,7 +167,7 @@ public class FacebookLogin : MonoBehaviour {
 	/// </summary>
 	private void Login(LoginFBRequest fbLoginRequest)
 	{	
-		int errorMessageCode = -1;
+		int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
 		ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
 
 		if (ServiceInput.IsInternetReachability()){
@@ -236,7 +236,7 @@ public class FacebookLogin : MonoBehaviour {
 			
 		}else {
 			//HTTP Code number (1000 = no internet)
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError (errorMessageCodeType, errorMessageCode, false);			
 		}
@@ -295,7 +295,7 @@ public class FacebookLogin : MonoBehaviour {
 	{
 		
 		UserSurveyRequest userSurveyRequest = new UserSurveyRequest ();
-		int surveyLoopCount = 3;
+		int surveyLoopCount = NorvoTorCache.numberOfInitialSurvey;
 		UserSurveyRequest.ArraySurveyInitial[] values = new UserSurveyRequest.ArraySurveyInitial [surveyLoopCount];
 		
 		UserSurveyResponse userSurveys = NorvoTorCache.instance.initialSurveyResponse;

@@ -16,7 +16,7 @@ public class PushNotificationServiceScript : MonoBehaviour
 		if(NorvoTorCache.instance.userEntityValid)
 		{
 			// variables error message
-			int errorMessageCode = -1;
+			int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
 			bool bError = true;
 			// if error => code 1000 or 2000
 			ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
@@ -91,7 +91,7 @@ public class PushNotificationServiceScript : MonoBehaviour
 	{
 		int deviceId = -1;
 		// variables error message
-		int errorMessageCode = -1;
+		int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
 		bool bError = true;
 		// if error => code 1000 or 2000
 		ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
@@ -133,7 +133,7 @@ public class PushNotificationServiceScript : MonoBehaviour
 		{
 			// No connection is reported as HTTP error 1000, unlike the ApplicationError used for
 			// server failures.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
 		}

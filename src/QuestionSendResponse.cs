@@ -83,7 +83,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         Tour tour = NorvoTorCache.instance.CurrentTourPopulate.Tour;
         TourItem tourItem = NorvoTorCache.instance.CurrentTourItem;
 
-        int errorMessageCode = -1;
+        int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
         ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
 
         if (ServiceInput.IsInternetReachability())
@@ -224,7 +224,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         {
             // 1000 is a local code for no connectivity, sent with HttpError type instead of the
             // server code.
-            errorMessageCode = 1000;//internetError
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;//internetError
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
             // Sponsor content items are checked before isSkipped and always offer only the way

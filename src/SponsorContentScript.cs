@@ -105,7 +105,7 @@ public class SponsorContentScript : MonoBehaviour
 		else
 		{
 			// No connectivity is reported as HTTP error 1000 without contacting the server.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 			ServicePopUp.ShowPopUpError (errorMessageCodeType, errorMessageCode, false);
