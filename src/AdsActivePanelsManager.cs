@@ -250,11 +250,10 @@ public class AdsActivePanelsManager : MonoBehaviour
     {
         // For example, view SLOT with type BANNER gives SLOT_BANNER. Returns null when nothing
         // matches.
-        Banner retVal = System.Array.Find(banners, item =>
+        return System.Array.Find(banners, item =>
         {
             return string.Format("{0}_{1}", item.view, item.type).Equals(view);
         });
-        return retVal;
     }
 
     public void ResetLastInterstitalViewType()

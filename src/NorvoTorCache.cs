@@ -189,8 +189,7 @@ public class NorvoTorCache : MonoBehaviour
                 if (!_userTour.skipped) {
                     TourItem[] tourItems = instance.TourItemUser.tourItems;
                     int tourItemId = _userTour.lastTourItemId;
-                    TourItem currentTour = Array.Find (tourItems, item => item.id == tourItemId);
-                    instance.CurrentTourItem = currentTour;
+                    instance.CurrentTourItem = Array.Find (tourItems, item => item.id == tourItemId);
                 }
             } else {
                 if (instance.UserScore.life != 0) {

@@ -65,8 +65,7 @@ public class NorvoTorService : ServiceManager
 
 	private string GetAuthorization()
 	{
-		string auth = PlayerPrefs.GetString(PLAYER_PREFS_AUTH_KEY);
-		return auth;
+		return PlayerPrefs.GetString(PLAYER_PREFS_AUTH_KEY);
 	}
 
 	public void DoLogin(LoginRequest loginRequest, UnityAction<WWWResponse> callback)

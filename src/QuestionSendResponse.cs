@@ -299,8 +299,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         // tour shows only the summary.
         if (NorvoTorCache.instance.UserTour.completed)
         {
-            PanelSummaryQuestionsScript panelSummaryScript = PopUpManagerScript.instance.panelSummaryScript;
-            panelSummaryScript.TogglePanel();
+            PopUpManagerScript.instance.panelSummaryScript.TogglePanel();
 			NorvoTorCache.instance.LenghtUserTour++;
             PopUpManagerScript.instance.popUpSkipMiniGameScript.DoClosePopUpEndTour();            
 			LogEvents(LOG_EVENT_TOUR_COMPLETED);

@@ -34,8 +34,7 @@ public class LoginRequest : JsonSerializeI<LoginRequest> {
 
 
     public string Serialize ( ) {
-        string str = JsonUtility.ToJson(this);
-        return str;
+        return JsonUtility.ToJson(this);
     }
 	
 }
@@ -91,8 +90,7 @@ public class LoginFBRequest : JsonSerializeI<LoginRequest> {
 
     public string Serialize()
     {
-        string str = JsonUtility.ToJson(this);
-        return str;
+        return JsonUtility.ToJson(this);
     }
 }
 
@@ -150,8 +148,7 @@ public class RegisterRequest : JsonSerializeI<RegisterRequest>
 
     public string Serialize()
     {
-        string str = JsonUtility.ToJson(this);
-        return str;
+        return JsonUtility.ToJson(this);
     }
 }
 #endregion
@@ -177,8 +174,7 @@ public class UserSurveyRequest: JsonSerializeI<UserSurveyRequest> {
 	}
 
 	public string Serialize ( ) {
-		string str = JsonUtility.ToJson(this);
-		return str;
+		return JsonUtility.ToJson(this);
 	}
 }
 
@@ -226,8 +222,7 @@ public class UserRequest:JsonSerializeI<UserRequest> {
     } 
 
     public string Serialize ( ) {
-		string str = JsonUtility.ToJson(this);
-		return str;
+		return JsonUtility.ToJson(this);
 	}
 }
 
@@ -293,8 +288,7 @@ public class AnswerRequest : JsonSerializeI<AnswerRequest>
     }
 
 	public string Serialize ( ) {
-		string str = JsonUtility.ToJson(this);
-		return str;
+		return JsonUtility.ToJson(this);
 	}
 }
 
@@ -325,8 +319,7 @@ public class UserContestFormFieldRequest : JsonSerializeI<UserContestFormFieldRe
 	}
 	
 	public string Serialize ( ) {
-		string str = JsonUtility.ToJson(this);
-		return str;
+		return JsonUtility.ToJson(this);
 	}
 }
 

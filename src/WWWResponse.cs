@@ -73,7 +73,6 @@ public class WWWResponse
 
     public static T DeserializeResponse<T>(string json)
     {
-        T temp = JsonUtility.FromJson<T>(json);
-        return temp;
+        return JsonUtility.FromJson<T>(json);
     }
 }
