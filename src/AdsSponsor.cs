@@ -57,17 +57,17 @@ public class AdsSponsor : QuestionSendResponse, AdsInterface
             if (ServiceInput.IsInternetReachability())
             {
 
-                string URLVideo = DownloadVideoManagerScript.instance.GenerateNameVideo(url);
-                string FileNameToDownload = DownloadVideoManagerScript.instance.FINAL_PATH_VIDEO + URLVideo;
+                string fileToSave = DownloadVideoManagerScript.instance.GenerateNameVideo(url);
+                string urlLocalPath = DownloadVideoManagerScript.instance.FINAL_PATH_VIDEO + fileToSave;
                 // A cached video is played straight away, with the progress slider set full.
-                if (!DownloadVideoManagerScript.instance.VideoExists(FileNameToDownload))
+                if (!DownloadVideoManagerScript.instance.VideoExists(urlLocalPath))
                 {
-                    DownloadVideoManagerScript.instance.DownloadVideoToURL(url, URLVideo, duration, 0, videoManager);
+                    DownloadVideoManagerScript.instance.DownloadVideoToURL(url, fileToSave, duration, 0, videoManager);
                 }
                 else
                 {
                     PanelMessagePromoScript.Instance.SliderProgressUpdate(1);
-                    videoManager.PlayVideo(FileNameToDownload, duration, 0);
+                    videoManager.PlayVideo(urlLocalPath, duration, 0);
                 }
             }
             else

@@ -220,11 +220,11 @@ public class NorvoTorCache : MonoBehaviour
 
     private  UserBadge[] _userBadges;
 
-    public void SetUserBadges (UserBadge[]_userBadges)
+    public void SetUserBadges (UserBadge[]userBadges)
     {
-        this._userBadges = _userBadges;
+        this._userBadges = userBadges;
         // Badge updates go only to objectsToNotifyBadges.
-        SendBrodcastAllMessage (objectsToNotifyBadges, USERBADGELIST_METHOD, _userBadges);
+        SendBrodcastAllMessage (objectsToNotifyBadges, USERBADGELIST_METHOD, userBadges);
     }
 
     public UserBadge[] GetUserBadges ()
@@ -237,22 +237,22 @@ public class NorvoTorCache : MonoBehaviour
     private List<PushNotification> _pushNotifications = new List<PushNotification> ();
     public bool helpValid;
 
-    public void SetListPushNotification (List<PushNotification>_pushNotifications)
+    public void SetListPushNotification (List<PushNotification>pushNotifications)
     {
         // Counts incoming entries not already cached (by id). If there are any, the count is
         // broadcast and those entries are appended, e.g. cache {A,B} and incoming {B,C} gives 1 and
         // {A,B,C}. With none new, a shorter incoming list replaces the cache. Otherwise the
         // cache is unchanged.
-        int numberPushNotification = ReturnNumberOfTheNewPushNotification (_pushNotifications);
+        int numberPushNotification = ReturnNumberOfTheNewPushNotification (pushNotifications);
         if (numberPushNotification > 0) {
             SendBrodcastAllMessage (objectsToNotify, NEWPUSHNOTIFICATION_METHOD, numberPushNotification);
-            foreach (PushNotification pushNotification in _pushNotifications) {
+            foreach (PushNotification pushNotification in pushNotifications) {
                 if (!this._pushNotifications.Exists (cached => cached.id == pushNotification.id)) {
                     this._pushNotifications.Add (pushNotification);
                 }
             }
-        } else if (numberPushNotification == 0 && _pushNotifications.Count < this._pushNotifications.Count) {
-            this._pushNotifications = _pushNotifications;
+        } else if (numberPushNotification == 0 && pushNotifications.Count < this._pushNotifications.Count) {
+            this._pushNotifications = pushNotifications;
         }
     }
 

@@ -244,10 +244,10 @@ public class NorvoTorService : ServiceManager
 		});
 	}
 
-	public void DoPostTourItemAnswer(AnswerRequest answerImageMultipleTextRequest, UnityAction<WWWResponse> callback)
+	public void DoPostTourItemAnswer(AnswerRequest answerRequest, UnityAction<WWWResponse> callback)
 	{
-		answerImageMultipleTextRequest.platformId = PLATFORM_ID;
-		string payload = answerImageMultipleTextRequest.Serialize();
+		answerRequest.platformId = PLATFORM_ID;
+		string payload = answerRequest.Serialize();
 		string auth = GetAuthorization();
 
 		ServiceURIComponent uriComponent = new ServiceURIComponent(ServerURL, "/rest/tour/doPostTourItemAnswer", HTTP_METHOD_POST, APPL_JSON, APPL_JSON);

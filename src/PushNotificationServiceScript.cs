@@ -84,12 +84,12 @@ public class PushNotificationServiceScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Registers this device token for the current user; deviceId is always sent as 0 once a
+	/// Registers this device token for the current user; platformCode is always sent as 0 once a
 	/// connection is found.
 	/// </summary>
 	public void DoRegisterPush(string deviceToken)
 	{
-		int deviceId = -1;
+		int platformCode = -1;
 		// variables error message
 		int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
 		bool bError = true;
@@ -98,9 +98,9 @@ public class PushNotificationServiceScript : MonoBehaviour
 		// to check if internet is available
 		if(ServiceInput.IsInternetReachability())
 		{
-			deviceId = 0;
+			platformCode = NorvoTorService.PLATFORM_CODE_ANDROID;
 			PanelLoadingScript.Instance.ShowIndicator(true);
-			NorvoTorService.instance.DoPushRegister(NorvoTorCache.instance.User.id, deviceToken, deviceId, delegate (WWWResponse response) {
+			NorvoTorService.instance.DoPushRegister(NorvoTorCache.instance.User.id, deviceToken, platformCode, delegate (WWWResponse response) {
 				// The indicator is hidden first, so it goes away on every response path.
 				PanelLoadingScript.Instance.ShowIndicator(false);
 				// check if server is ok

@@ -267,8 +267,8 @@ public abstract class QuestionSendResponse : MonoBehaviour
         NorvoTorCache.instance.UserScore = answerResponse.data[0].userScore;
         if (answerResponse.data[0].levelExceeded)
         {
-            int levelId = answerResponse.data[0].userScore.levelsId.order;
-            NorvoTorCache.instance.SendBrodcastAllMessage("AddLevelNotificationItem", levelId);
+            int levelOrder = answerResponse.data[0].userScore.levelsId.order;
+            NorvoTorCache.instance.SendBrodcastAllMessage("AddLevelNotificationItem", levelOrder);
             // Tours are reloaded after a level-up, since the tours on offer can depend on the
             // level.
             panelHomeScript.GetTours();

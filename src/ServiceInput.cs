@@ -39,9 +39,9 @@ public class ServiceInput {
         string language = LanguageLoader.instance.GetPrefLanguage ().ToLower ();
         string word = string.Empty;
         if (languages != null) {
-            foreach (Language language1 in languages) {
-                if (language1.languagePK.code.Equals (language)) {
-                    word = language1.word;
+            foreach (Language entry in languages) {
+                if (entry.languagePK.code.Equals (language)) {
+                    word = entry.word;
                     break;
                 }
             }
@@ -175,10 +175,10 @@ public class ServiceInput {
 
 
     public static bool ValidateDate (string date) {
-        DateTime tp;
+        DateTime parsedDate;
 
         // Parses with the current culture, so the accepted formats depend on the device locale.
-        return DateTime.TryParse (date, out tp);
+        return DateTime.TryParse (date, out parsedDate);
     }
 
     public static bool isValidDistrict (string district) {
@@ -285,13 +285,13 @@ public class ServiceInput {
         if (configParams != string.Empty) {
             string[] Params = configParams.Split ('&');
             foreach (string Param in Params) {
-                string[] Value = Param.Split ('=');
-                if (Value.Length < 2) {
+                string[] keyValue = Param.Split ('=');
+                if (keyValue.Length < 2) {
                     continue;
                 }
-                string sDesktopResourceImage = Value [0].ToUpper ();
-                string sDesktopResourceImageValue = Value [1];
-                adsParams [sDesktopResourceImage] = WWW.UnEscapeURL (sDesktopResourceImageValue);
+                string key = keyValue [0].ToUpper ();
+                string value = keyValue [1];
+                adsParams [key] = WWW.UnEscapeURL (value);
             }
         }
 
@@ -302,8 +302,8 @@ public class ServiceInput {
         string editionNumber;
         // Integer division truncates: 12345 gives "12K", while 9999 stays "9999".
         if (number > 9999) {
-            int ther = number / 1000;
-            editionNumber = string.Format ("{0}K", ther);
+            int thousands = number / 1000;
+            editionNumber = string.Format ("{0}K", thousands);
         } else {
             editionNumber = string.Format ("{0}", number);
         }
