@@ -16,7 +16,7 @@ public class PushNotificationServiceScript : MonoBehaviour
 		if(NorvoTorCache.instance.userEntityValid)
 		{
 			// variables error message
-			int errorMessageCode = -1;
+			int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
 			bool bError = true;
 			// if error => code 1000 or 2000
 			ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
@@ -84,23 +84,23 @@ public class PushNotificationServiceScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Registers this device token for the current user; deviceId is always sent as 0 once a
+	/// Registers this device token for the current user; platformCode is always sent as 0 once a
 	/// connection is found.
 	/// </summary>
 	public void DoRegisterPush(string deviceToken)
 	{
-		int deviceId = -1;
+		int platformCode = -1;
 		// variables error message
-		int errorMessageCode = -1;
+		int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
 		bool bError = true;
 		// if error => code 1000 or 2000
 		ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
 		// to check if internet is available
 		if(ServiceInput.IsInternetReachability())
 		{
-			deviceId = 0;
+			platformCode = NorvoTorService.PLATFORM_CODE_ANDROID;
 			PanelLoadingScript.Instance.ShowIndicator(true);
-			NorvoTorService.instance.DoPushRegister(NorvoTorCache.instance.User.id, deviceToken, deviceId, delegate (WWWResponse response) {
+			NorvoTorService.instance.DoPushRegister(NorvoTorCache.instance.User.id, deviceToken, platformCode, delegate (WWWResponse response) {
 				// The indicator is hidden first, so it goes away on every response path.
 				PanelLoadingScript.Instance.ShowIndicator(false);
 				// check if server is ok
@@ -133,7 +133,7 @@ public class PushNotificationServiceScript : MonoBehaviour
 		{
 			// No connection is reported as HTTP error 1000, unlike the ApplicationError used for
 			// server failures.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
 		}

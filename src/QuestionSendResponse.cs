@@ -83,7 +83,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         Tour tour = NorvoTorCache.instance.CurrentTourPopulate.Tour;
         TourItem tourItem = NorvoTorCache.instance.CurrentTourItem;
 
-        int errorMessageCode = -1;
+        int errorMessageCode = ErrorCode.FAKE_INT_NEG_ONE;
         ServicePopUp.ErrorMessageType errorMessageCodeType = ServicePopUp.ErrorMessageType.ApplicationError;
 
         if (ServiceInput.IsInternetReachability())
@@ -224,7 +224,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         {
             // 1000 is a local code for no connectivity, sent with HttpError type instead of the
             // server code.
-            errorMessageCode = 1000;//internetError
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;//internetError
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
             // Sponsor content items are checked before isSkipped and always offer only the way
@@ -267,8 +267,8 @@ public abstract class QuestionSendResponse : MonoBehaviour
         NorvoTorCache.instance.UserScore = answerResponse.data[0].userScore;
         if (answerResponse.data[0].levelExceeded)
         {
-            int levelId = answerResponse.data[0].userScore.levelsId.order;
-            NorvoTorCache.instance.SendBrodcastAllMessage("AddLevelNotificationItem", levelId);
+            int levelOrder = answerResponse.data[0].userScore.levelsId.order;
+            NorvoTorCache.instance.SendBrodcastAllMessage("AddLevelNotificationItem", levelOrder);
             // Tours are reloaded after a level-up, since the tours on offer can depend on the
             // level.
             panelHomeScript.GetTours();
@@ -299,8 +299,7 @@ public abstract class QuestionSendResponse : MonoBehaviour
         // tour shows only the summary.
         if (NorvoTorCache.instance.UserTour.completed)
         {
-            PanelSummaryQuestionsScript panelSummaryScript = PopUpManagerScript.instance.panelSummaryScript;
-            panelSummaryScript.TogglePanel();
+            PopUpManagerScript.instance.panelSummaryScript.TogglePanel();
 			NorvoTorCache.instance.LenghtUserTour++;
             PopUpManagerScript.instance.popUpSkipMiniGameScript.DoClosePopUpEndTour();            
 			LogEvents(LOG_EVENT_TOUR_COMPLETED);
