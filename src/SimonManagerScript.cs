@@ -88,8 +88,8 @@ public class SimonManagerScript : MonoBehaviour
 	{
 		if (!isStoppedGame)
 		{
-			currentState = 0;
-			currentState = 1;
+			currentState = STATE_PAUSE;
+			currentState = STATE_SEQUENCE_PLAY;
 		}
 	}
 
@@ -104,12 +104,12 @@ public class SimonManagerScript : MonoBehaviour
 	private void StartGameImpl()
 	{
 		// Builds only from idle, so a stopped game (state 4) ignores a pending start.
-		if (currentState == 0)
+		if (currentState == STATE_PAUSE)
 		{
 			sequence = new int[NUM_SHOTS][];
 			sequenceResponse = new int[NUM_SHOTS][];
 			SetButtonReact(false);
-			currentState = 0;
+			currentState = STATE_PAUSE;
 			currentSequence = 0;
 			currentClick = 0;
 			// Each round is one pad longer than the one before. NUM_COMBINATION is left raised, so
@@ -125,7 +125,7 @@ public class SimonManagerScript : MonoBehaviour
 				}
 				NUM_COMBINATION++;
 			}
-			currentState = 1;
+			currentState = STATE_SEQUENCE_PLAY;
 		}
 	}
 
@@ -150,21 +150,21 @@ public class SimonManagerScript : MonoBehaviour
 
 	private void Update()
 	{
-		if (currentState == 0)
+		if (currentState == STATE_PAUSE)
 		{
 			if (BtSimonTl.isActiveAndEnabled)
 			{
 				SetButtonReact(false);
 			}
 		}
-		else if (currentState == 1)
+		else if (currentState == STATE_SEQUENCE_PLAY)
 		{
 			// StartCoroutine runs playBeeps up to its first yield at once, and that sets state 2.
 			// The coroutine is therefore started only once.
 			SetButtonReact(false);
 			StartCoroutine("playBeeps");
 		}
-		else if (currentState == 3 && !BtSimonTl.isActiveAndEnabled)
+		else if (currentState == STATE_WAIT_FOR && !BtSimonTl.isActiveAndEnabled)
 		{
 			SetButtonReact(true);
 		}
@@ -172,15 +172,15 @@ public class SimonManagerScript : MonoBehaviour
 
 	private IEnumerator playBeeps()
 	{
-		currentState = 2;
+		currentState = STATE_PLAYING;
 		for (int i = 0; i < sequence[currentSequence].Length; i++)
 		{
 			getButtonFromId(sequence[currentSequence][i]).GetComponent<SimonItemScript>().Play();
 			// The 0.5 s gap is longer than the pad's 0.3 s light, so each light goes off before
 			// the next one comes on.
-			yield return new WaitForSeconds(0.5f);
+			yield return new WaitForSeconds(SECONDS_BETWEEN_BEEP);
 		}
-		currentState = 3;
+		currentState = STATE_WAIT_FOR;
 	}
 
 	private void SetButtonReact(bool value)
@@ -223,10 +223,10 @@ public class SimonManagerScript : MonoBehaviour
 		// answer is compared.
 		if (currentClick == sequenceResponse[currentSequence].Length)
 		{
-			currentState = 4;
+			currentState = STATE_CHECK_SEQUENCE;
 			SetButtonReact(false);
 			currentClick = 0;
-			bool flag = false;
+			bool failed = false;
 			for (int i = 0; i < sequence[currentSequence].Length; i++)
 			{
 				if (sequence[currentSequence][i] != sequenceResponse[currentSequence][i])
@@ -234,11 +234,11 @@ public class SimonManagerScript : MonoBehaviour
 					Debug.Log("onGameFailed");
 					// The first mismatch fails the game and no further round is scheduled.
 					onGameFailed.Invoke();
-					flag = true;
+					failed = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!failed)
 			{
 				currentSequence++;
 				if (currentSequence == NUM_SHOTS)
@@ -249,7 +249,7 @@ public class SimonManagerScript : MonoBehaviour
 				{
 					// The next round comes after a 1 s pause, then the countdown, then the state
 					// change.
-					StartCoroutine(changeState(1, durationCountDown + 1));
+					StartCoroutine(changeState(STATE_SEQUENCE_PLAY, durationCountDown + 1));
 				}
 			}
 		}
@@ -270,7 +270,7 @@ public class SimonManagerScript : MonoBehaviour
 	private void GameCompleted()
 	{
 		currentSequence = 0;
-		currentState = 0;
+		currentState = STATE_PAUSE;
 		Debug.Log("onGameComplete");
 		onGameComplete.Invoke();
 	}
@@ -304,7 +304,7 @@ public class SimonManagerScript : MonoBehaviour
 	/// </summary>
 	public void StopGame()
 	{
-		currentState = 4;
+		currentState = STATE_CHECK_SEQUENCE;
 		isStoppedGame = true;
 		SetButtonReact(false);
 		CancelInvoke("CountDown");
