@@ -174,13 +174,13 @@ public class HandlerController : MonoBehaviour
 
     private void ResetSpritesGrid()
     {
-        GameObject gameObject;
+        GameObject itemGrid;
         Item[][] data = grid.GetData();
         for (int row = 0; row < grid.GetRowCount(); row++)
         {
             for (int col = 0; col < grid.GetColumnCount(); col++)
             {
-                gameObject = mappingViewModelGrid[data[row][col]];
+                itemGrid = mappingViewModelGrid[data[row][col]];
             }
         }
     }
@@ -316,14 +316,14 @@ public class HandlerController : MonoBehaviour
         GameObject itemGrid;
         // Passes the number of items still to come, so the last generated item gets 0 and
         // listeners can spot the end of the batch.
-        int countWay = listNewTypeItems.Count;
+        int remainingCount = listNewTypeItems.Count;
         foreach (Item item in listNewTypeItems)
         {
             string nameSprite = mappingTypeSprite[item.type].name;
             itemGrid = mappingViewModelGrid[item];
-            countWay--;
+            remainingCount--;
 
-            generationEvent.Invoke(itemGrid, nameSprite, countWay);
+            generationEvent.Invoke(itemGrid, nameSprite, remainingCount);
         }
     }
 
@@ -428,8 +428,7 @@ public class HandlerController : MonoBehaviour
     #region Swipe methods
     private GameObject GetFather(GameObject child)
     {
-        GameObject father = child.transform.parent.gameObject;
-        return father;
+        return child.transform.parent.gameObject;
     }
 
     /// <summary>

@@ -149,23 +149,21 @@ public class StepEngineGeneration : StepEngine<List<Item>> {
 
     protected override List<Item> DoStepImpl() {
 
-        List<Item> listInvalidItems = GenerateItems();
-
-        return listInvalidItems;
+        return GenerateItems();
     }
 
     //Ricerca e rigenerazione degli Item not valid nella griglia
     private List<Item> GetAllInvalidateItem(Grid grid) {
         List<Item> results = new List<Item>();
 
-        Item[][] results1 = grid.GetData();
+        Item[][] data = grid.GetData();
 
         for (int i = 0; i < grid.GetRowCount(); i++) {
 
             for (int j = 0; j < grid.GetColumnCount(); j++) {
 
-                if (!results1[i][j].IsValid()) {
-                    results.Add(results1[i][j]);
+                if (!data[i][j].IsValid()) {
+                    results.Add(data[i][j]);
 
                 }
             }
@@ -201,9 +199,7 @@ public class StepEngineStart : StepEngine<Grid> {
 
     protected override Grid DoStepImpl() {
 
-        Grid result = GenerateStableGrid(engine.temporaryGrid);
-
-        return result;
+        return GenerateStableGrid(engine.temporaryGrid);
     }
 
     /// <summary>
@@ -213,12 +209,12 @@ public class StepEngineStart : StepEngine<Grid> {
     public Grid GenerateStableGrid(Grid grid) {
 
         bool isStable = false;
-        Item[][] results1 = grid.GetData();
+        Item[][] data = grid.GetData();
 
         //Generazione dei Type
         for (int i = 0; i < grid.GetRowCount(); i++) {
             for (int j = 0; j < grid.GetColumnCount(); j++) {
-                results1[i][j].type = generationEngine.GetRandomType();
+                data[i][j].type = generationEngine.GetRandomType();
             }
         }
 
@@ -262,14 +258,14 @@ public class StepEngineStart : StepEngine<Grid> {
     private List<Item> GetAllInvalidateItem(Grid grid) {
 
         List<Item> result = new List<Item>();
-        Item[][] results1 = grid.GetData();
+        Item[][] data = grid.GetData();
 
         for (int i = 0; i < grid.GetRowCount(); i++) {
 
             for (int j = 0; j < grid.GetColumnCount(); j++) {
 
-                if (!results1[i][j].IsValid()) {
-                    result.Add(results1[i][j]);
+                if (!data[i][j].IsValid()) {
+                    result.Add(data[i][j]);
 
                 }
             }

@@ -30,13 +30,13 @@ public class HandlerView : MonoBehaviour {
     /// after that position.
     /// </summary>
     public GameObject OnItemGridCreation(int row, int column) {
-        string snameItem = string.Format("Item {0},{1}", row, column);
+        string itemName = string.Format("Item {0},{1}", row, column);
 
         GameObject item = NGUITools.AddChild(gameObject, itemUIPrefab);//creo un item nella scena
 
         item.GetComponent<ItemCandyScript>().modelItem = (handlerController.GetItemByRowAndColumn(row, column));
 
-        item.name = snameItem;
+        item.name = itemName;
 
         return item;
     }
