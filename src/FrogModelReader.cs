@@ -97,7 +97,6 @@ public class FrogModelReader {
 	}
 
 	private static T Deserialize<T>(string json) {
-		T deserialized = JsonUtility.FromJson<T>(json);
-		return (deserialized);
+		return JsonUtility.FromJson<T>(json);
 	}
 }

@@ -190,11 +190,11 @@ public class FrogViewController : MonoBehaviour
 
 	private GameObject CreateNewFrogSprite(GameObject layerObject, GameObject spritePrefab, FrogSprite frogSprite)
 	{
-		GameObject frogController = NGUITools.AddChild (layerObject, spritePrefab);
-		frogController.transform.localScale = new Vector3 (newScale, newScale, newScale);
-		frogController.SetActive (true);
+		GameObject spriteObject = NGUITools.AddChild (layerObject, spritePrefab);
+		spriteObject.transform.localScale = new Vector3 (newScale, newScale, newScale);
+		spriteObject.SetActive (true);
 
-		UISprite sprtr = frogController.GetComponent<UISprite> ();
+		UISprite sprtr = spriteObject.GetComponent<UISprite> ();
 		sprtr.spriteName = frogSprite.name;
 		// Dynamic sprites use their own depth counter, apart from static layers.
 		sprtr.depth = depthDyna--;
@@ -212,9 +212,9 @@ public class FrogViewController : MonoBehaviour
 			sprtr.flip = UIBasicSprite.Flip.Vertically;
 		}
 
-		dynamicObjects.Add (frogSprite.id, frogController);
+		dynamicObjects.Add (frogSprite.id, spriteObject);
 
-		return frogController;
+		return spriteObject;
 	}
 
 	public void InitFrogPlayer() {		

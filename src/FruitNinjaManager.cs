@@ -209,11 +209,11 @@ public class FruitNinjaManager : MonoBehaviour
 
         // Force scales with gravityScale so lighter or heavier gravity settings still give the
         // same arc height. Example: gravityScale 1, fixFactor 25, roll 60 gives 1500.
-        float xForce = body.gravityScale * fixFactor * UnityEngine.Random.Range(55, 65);
+        float force = body.gravityScale * fixFactor * UnityEngine.Random.Range(55, 65);
         float xPosV = goLeft ? UnityEngine.Random.Range(0.01f, 0.5f) : -UnityEngine.Random.Range(0.01f, 0.5f);
         float yPosV = UnityEngine.Random.Range(0.8f, 1.3f);
 
-        Vector2 dirForce = new Vector2(xPosV, yPosV) * xForce;
+        Vector2 dirForce = new Vector2(xPosV, yPosV) * force;
         body.AddForce(dirForce);
         body.AddTorque(UnityEngine.Random.Range(-0.5f, 0.5f));
     }

@@ -162,8 +162,8 @@ public class GameControllerAvoidObstacolesScript : MonoBehaviour
             randomIndex = 1; // Central Generator
         }
 
-        GameObject GeneratorPosition = listGenerator[randomIndex];
-        newObstacoles = NGUITools.AddChild(GeneratorPosition, prefab);
+        GameObject generator = listGenerator[randomIndex];
+        newObstacoles = NGUITools.AddChild(generator, prefab);
         newObstacoles.SetActive(true);
         // Only the last spawned obstacle is configured; two spawns in one frame would leave the
         // first unset.
@@ -215,9 +215,9 @@ public class GameControllerAvoidObstacolesScript : MonoBehaviour
 
     public void DestroyAllObstacoles()
     {
-        foreach (GameObject gameObject in listGenerator)
+        foreach (GameObject generator in listGenerator)
         {
-            ObstacolesControllerScript[] listObstacoles = gameObject.GetComponentsInChildren<ObstacolesControllerScript>();
+            ObstacolesControllerScript[] listObstacoles = generator.GetComponentsInChildren<ObstacolesControllerScript>();
             foreach (ObstacolesControllerScript obstacoles in listObstacoles)
             {
                 // Destroys the parent because the controller sits on a child of the spawned

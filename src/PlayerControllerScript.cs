@@ -61,12 +61,12 @@ public class PlayerControllerScript : MonoBehaviour
         ChangePositionByInput(false);
     }
 
-    private void ChangePositionByInput(bool value)
+    private void ChangePositionByInput(bool toLeft)
     {
         MusicManagerScript.instance.PlaySound(MusicManagerScript.instance.WING);
-        SetFuturePosition(value);
+        SetFuturePosition(toLeft);
         // The sprite faces left by default, so it is flipped to face right.
-        spriteBird.flip = value ? UIBasicSprite.Flip.Nothing : UIBasicSprite.Flip.Horizontally;
+        spriteBird.flip = toLeft ? UIBasicSprite.Flip.Nothing : UIBasicSprite.Flip.Horizontally;
     }
 
     private void SetFuturePosition(bool directionSwipeToLeft)

@@ -25,16 +25,16 @@ public class ViewDestruction : MonoBehaviour {
 
         for (int i = 0; i < count; i++)
         {
-            GameObject children = itemsList[i].transform.GetChild(0).gameObject;
+            GameObject child = itemsList[i].transform.GetChild(0).gameObject;
 
             if (i == count - 1)
             {
                 // All shakes share timeShake, so the last one finishing marks the end of them all.
-                OnLastItemDestruction(children);
+                OnLastItemDestruction(child);
             }
             else
             {
-                OnItemDestruction(children);
+                OnItemDestruction(child);
             }
         }
     }
