@@ -72,7 +72,7 @@ public class SudokuManager : MonoBehaviour {
 		aud = GetComponent<AudioSource>();
 		// A streamed mono clip at 44100 Hz of 7350 samples, which is about 0.17 s, filled by
 		// OnAudioRead.
-		aud.clip = AudioClip.Create("beep", 735 * 10, 1, 44100, true, OnAudioRead, OnAudioSetPosition);
+		aud.clip = AudioClip.Create("beep", 735 * 10, 1, samplerate, true, OnAudioRead, OnAudioSetPosition);
 		numberPrefab.gameObject.SetActive(false);
         numberBackgroundPrefab.gameObject.SetActive(false);
 	}

@@ -110,15 +110,15 @@ public class SudokuMatrix {
         return res;        
     }
 
-    public List<int> getRandomFixedList(int difficulty)
+    public List<int> getRandomFixedList(int clueCount)
     {
         List<int> res = new List<int>();
         // Clues per box: 36 / 9 = 4, so the minimum is 3 per box.
-        int minInSegment = Mathf.CeilToInt(difficulty / 9) - 1;
-        Debug.Log("min: " + difficulty + " " + minInSegment);
+        int minInSegment = Mathf.CeilToInt(clueCount / 9) - 1;
+        Debug.Log("min: " + clueCount + " " + minInSegment);
         int totalIter = 0;
-        // One pass of the per-box minimum; the loop below adds the rest up to difficulty.
-        if (res.Count < difficulty && totalIter < 10000)
+        // One pass of the per-box minimum; the loop below adds the rest up to clueCount.
+        if (res.Count < clueCount && totalIter < 10000)
         {
             totalIter++;
             for (int i = 0; i < 9; i++)
@@ -140,7 +140,7 @@ public class SudokuMatrix {
 
         totalIter = 0;
         // Fills the remaining clues with indexes not yet used.
-        while (res.Count < difficulty && totalIter < 10000)
+        while (res.Count < clueCount && totalIter < 10000)
         {
             totalIter++;
             int rrand = Random.Range(0, 81);
