@@ -237,7 +237,7 @@ public class ConditionEngine {
     private int CalculateLastIndex(Item[] items, int startIndex) {
 
         if ((startIndex + 1 <= items.Length - 1) && IsNextEquals(items[startIndex], items[startIndex + 1])) {
-            return startIndex = CalculateLastIndex(items, startIndex + 1);
+            return CalculateLastIndex(items, startIndex + 1);
         } else {
             return startIndex;
         }

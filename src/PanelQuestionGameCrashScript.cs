@@ -90,7 +90,7 @@ public class PanelQuestionGameCrashScript : AbstractPanelQuestion
         if (!firstTime)
         {
             firstTime = true;
-            if (!ChangeMemoCardAtlas(tourItem))
+            if (!ChangeCrashAtlas(tourItem))
             {
                 StartGame();
             }
@@ -101,7 +101,7 @@ public class PanelQuestionGameCrashScript : AbstractPanelQuestion
     /// Returns true when an asynchronous load was started, in which case the listeners start the
     /// game; returns false when the caller must start it.
     /// </summary>
-    private bool ChangeMemoCardAtlas(TourItem tourItem)
+    private bool ChangeCrashAtlas(TourItem tourItem)
     {
         if (tourItem.imageId != null)
         {

@@ -85,7 +85,7 @@ public class PanelQuestionGameFruitNinjaScript : AbstractPanelQuestion
         if (!firstTime)
         {
             firstTime = true;
-            if (!ChangeMemoCardAtlas(tourItem))
+            if (!ChangeNinjaAtlas(tourItem))
             {
                 StartGame();
             }
@@ -96,7 +96,7 @@ public class PanelQuestionGameFruitNinjaScript : AbstractPanelQuestion
     /// Returns true when an async load was started, in which case the listeners start the game;
     /// returns false when the caller must start it.
     /// </summary>
-    private bool ChangeMemoCardAtlas(TourItem tourItem)
+    private bool ChangeNinjaAtlas(TourItem tourItem)
     {
         if (tourItem.imageId != null)
         {

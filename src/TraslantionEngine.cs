@@ -69,7 +69,7 @@ public class TraslantionEngine {
 
         if ((startIndex - 1) >= 0 && !items[startIndex - 1].IsValid()) {
 
-            return startIndex = GetFirstValidItemIndex(items, startIndex - 1);
+            return GetFirstValidItemIndex(items, startIndex - 1);
 
         } else {
 
