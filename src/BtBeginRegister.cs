@@ -81,7 +81,7 @@ public class BtBeginRegister : MonoBehaviour
         else
         {
             //## Show No Internet Message ##\\
-            ServicePopUp.ShowPopUpError(ServicePopUp.ErrorMessageType.HttpError, 1000, false);
+            ServicePopUp.ShowPopUpError(ServicePopUp.ErrorMessageType.HttpError, ServicePopUp.NETWORK_ERROR_CODE, false);
         }            
     }
 

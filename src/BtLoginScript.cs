@@ -103,7 +103,7 @@ public class BtLoginScript : MonoBehaviour
 		}
 		else
 		{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 		}

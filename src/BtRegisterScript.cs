@@ -149,7 +149,7 @@ public class BtRegisterScript : MonoBehaviour
 		else
 		{
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 		}
 	}

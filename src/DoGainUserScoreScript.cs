@@ -103,7 +103,7 @@ public class DoGainUserScoreScript : MonoBehaviour {
 			PopUpManagerScript.instance.popupError.SetParameter (GAIN_LIFE);
 			// Code 1000 with HttpError type means there is no network connection. The request is
 			// never sent in that case.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError (errorMessageCodeType, errorMessageCode, true);
 		}
@@ -163,7 +163,7 @@ public class DoGainUserScoreScript : MonoBehaviour {
 			});
 		} else {
 			PopUpManagerScript.instance.popupError.SetParameter (GAIN_TDOLLARS);
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError (errorMessageCodeType, errorMessageCode, true);
 		}

@@ -251,7 +251,7 @@ public class PanelBadgesScript : MonoBehaviour {
 				turnOffBtSettingCallback();
 			}
 
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);

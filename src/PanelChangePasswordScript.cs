@@ -91,7 +91,7 @@ public class PanelChangePasswordScript : MonoBehaviour
 
 				});
 			} else {
-				errorMessageCode = 1000;
+				errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 				errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 				ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);

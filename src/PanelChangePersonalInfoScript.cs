@@ -181,7 +181,7 @@ public class PanelChangePersonalInfoScript : MonoBehaviour
 
 					});
 				} else {
-					errorMessageCode = 1000;
+					errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 					errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 					ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);

@@ -277,7 +277,7 @@ public class PanelHomeScript : MonoBehaviour {
 			});
 		} else {
 			// Code 1000 with HttpError type means there is no network connection.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError (errorMessageCodeType, errorMessageCode, true);
 		}

@@ -204,7 +204,7 @@ public class PanelInstantWinScript:MonoBehaviour {
             }
             // A local code for no connectivity, reported as an HTTP error type instead of an
             // application error.
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
@@ -302,7 +302,7 @@ public class PanelInstantWinScript:MonoBehaviour {
             });
         }
         else {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, true);
         }

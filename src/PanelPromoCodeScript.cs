@@ -105,7 +105,7 @@ public class PanelPromoCodeScript : MonoBehaviour {
 				});
 			} else {
 				errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
-				errorMessageCode = 1000;
+				errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 				ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 			}
 		} else

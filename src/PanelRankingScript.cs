@@ -220,7 +220,7 @@ public class PanelRankingScript : MonoBehaviour {
 			if (turnOffBtSettingCallback != null)
 				turnOffBtSettingCallback();
 
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 		}

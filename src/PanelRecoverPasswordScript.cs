@@ -74,7 +74,7 @@ public class PanelRecoverPasswordScript : MonoBehaviour
 			}
 			else
 			{
-				errorMessageCode = 1000;
+				errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 				errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 				ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 			}	

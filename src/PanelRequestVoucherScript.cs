@@ -82,7 +82,7 @@ public class PanelRequestVoucherScript : MonoBehaviour {
 			if (turnOffBtSettingCallback != null)
 				turnOffBtSettingCallback();
 
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 		}
@@ -151,7 +151,7 @@ public class PanelRequestVoucherScript : MonoBehaviour {
 					ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 			});
 		} else {
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 		}

@@ -275,7 +275,7 @@ public class PanelSurveyGenericScript : MonoBehaviour
 		}
 		else
 		{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
@@ -339,7 +339,7 @@ public class PanelSurveyGenericScript : MonoBehaviour
 		} 
 		else 
 		{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 			ServicePopUp.ShowPopUpError (ServicePopUp.ErrorMessageType.HttpError, errorMessageCode, false);
@@ -437,7 +437,7 @@ public class PanelSurveyGenericScript : MonoBehaviour
 		} 
 		else 
 		{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 			ServicePopUp.ShowPopUpError(ServicePopUp.ErrorMessageType.HttpError, errorMessageCode, false);
@@ -556,7 +556,7 @@ public class PanelSurveyGenericScript : MonoBehaviour
 				});
 		}
 		else{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 			ServicePopUp.ShowPopUpError (ServicePopUp.ErrorMessageType.HttpError, errorMessageCode, false);

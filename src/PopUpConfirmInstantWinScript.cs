@@ -144,7 +144,7 @@ public class PopUpConfirmInstantWinScript : MonoBehaviour, PopUpInterface
 		else
 		{
 			// No connection is reported as HTTP error 1000.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			// show error if internet is down
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);

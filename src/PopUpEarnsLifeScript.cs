@@ -197,7 +197,7 @@ public class PopUpEarnsLifeScript : MonoBehaviour, PopUpInterface
 		else
 		{
 			// Offline uses the same HttpError type as server failures here, with code 1000.
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
 		}
 	}

@@ -148,7 +148,7 @@ public class PopUpSkipTourScript : MonoBehaviour, PopUpInterface
 		}
 		else
 		{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			
 			// 1000 is passed as the code when there is no connection, since no HTTP status exists.

@@ -471,7 +471,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }   
     }
@@ -596,7 +596,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
     }
@@ -799,7 +799,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
@@ -876,7 +876,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
