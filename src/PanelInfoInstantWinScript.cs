@@ -98,7 +98,7 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 			string dataType = contestFormField2.formFieldId.dataType;
 			GameObject gameObject;
 			// Bool and privacy fields become toggles; every other type becomes a text input.
-			if (dataType.Equals("form_field_type.bool") || dataType.Equals("form_field_type.privacy"))
+			if (dataType.Equals(FIELD_BOOLEAN) || dataType.Equals(FIELD_PRIVACY))
 			{
 				gameObject = NGUITools.AddChild(formGrid.gameObject, boolField);
 				UIToggle component = gameObject.GetComponent<UIToggle>();
@@ -110,15 +110,15 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 				UIInput component2 = gameObject.GetComponent<UIInput>();
 				// Integer fields get a number pad. Gender is limited to 1 character and district
 				// to 2.
-				if (dataType.Equals("form_field_type.int"))
+				if (dataType.Equals(FIELD_INT))
 				{
 					component2.keyboardType = UIInput.KeyboardType.NumberPad;
 				}
-				else if (dataType.Equals("form_field_type.gender"))
+				else if (dataType.Equals(FIELD_GENDER))
 				{
 					component2.characterLimit = 1;
 				}
-				else if (dataType.Equals("form_field_type.district"))
+				else if (dataType.Equals(FIELD_DISTRICT))
 				{
 					component2.characterLimit = 2;
 				}
@@ -173,7 +173,7 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 		foreach (KeyValuePair<FormField, UIToggle> item2 in dictFormsToggle)
 		{
 			// An unchecked privacy toggle blocks submission; plain bool toggles are optional.
-			if (item2.Key.dataType.Equals("form_field_type.privacy") && !item2.Value.value)
+			if (item2.Key.dataType.Equals(FIELD_PRIVACY) && !item2.Value.value)
 			{
 				item2.Value.GetComponent<UISprite>().color = invalidColor;
 				flag = false;
@@ -181,12 +181,12 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 		}
 		foreach (KeyValuePair<FormField, UIInput> item3 in dictFormsInput)
 		{
-			if (item3.Key.dataType.Equals("form_field_type.email") && !ServiceInput.isValidEmailAddress(item3.Value))
+			if (item3.Key.dataType.Equals(FIELD_EMAIL) && !ServiceInput.isValidEmailAddress(item3.Value))
 			{
 				item3.Value.defaultColor = invalidColor;
 				flag = false;
 			}
-			if (item3.Key.dataType.Equals("form_field_type.date"))
+			if (item3.Key.dataType.Equals(FIELD_DATE))
 			{
 				DateTime output;
 				// The date pattern comes from the localized registration page, so accepted formats
@@ -198,7 +198,7 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 					flag = false;
 				}
 			}
-			if (item3.Key.dataType.Equals("form_field_type.gender"))
+			if (item3.Key.dataType.Equals(FIELD_GENDER))
 			{
 				// The input itself is uppercased, so "m" passes as "M" and the confirm popup
 				// receives the uppercase value.
@@ -209,7 +209,7 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 					item3.Value.defaultColor = invalidColor;
 				}
 			}
-			if (item3.Key.dataType.Equals("form_field_type.district"))
+			if (item3.Key.dataType.Equals(FIELD_DISTRICT))
 			{
 				item3.Value.value = item3.Value.value.ToUpper();
 				if (!ServiceInput.isValidDistrict(item3.Value.value))

@@ -43,7 +43,7 @@ public class PopupIntroScript : MonoBehaviour, PopUpInterface
 		// Order 0 is the first item, which gets the "begin" label; every later item gets
 		// "continue".
 		isFirstQuestion = currentTourItem.order == 0;
-		lblBeginWordSelector.ChangeField(lblBeginWordSelector.page, (!isFirstQuestion) ? "continue" : "begin");
+		lblBeginWordSelector.ChangeField(lblBeginWordSelector.page, (!isFirstQuestion) ? FIELD_LBL_CONTINUE : FIELD_LBL_BEGIN);
 	}
 
 	private void SetNumberOfTourItems()

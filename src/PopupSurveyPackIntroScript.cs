@@ -28,7 +28,7 @@ public class PopupSurveyPackIntroScript : MonoBehaviour, PopUpInterface
 	{
 		// An initial item gets the "begin" label; any other item gets "continue".
 		isFirstQuestion = currentSurveyPackItem.initialItem;
-		lblBeginWordSelector.ChangeField(lblBeginWordSelector.page, (!isFirstQuestion) ? "continue" : "begin");
+		lblBeginWordSelector.ChangeField(lblBeginWordSelector.page, (!isFirstQuestion) ? FIELD_LBL_CONTINUE : FIELD_LBL_BEGIN);
 	}
 
 	public void UserSurveyPackMessage(UserSurveyPack userSurveyPack)
