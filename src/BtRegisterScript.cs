@@ -157,9 +157,9 @@ public class BtRegisterScript : MonoBehaviour
 	public UserSurveyRequest GenerateSurveyAnswerRequest()
 	{
 		var userSurveyRequest = new UserSurveyRequest();
-		userSurveyRequest.userSurveyAnswerValues = new UserSurveyRequest.ArraySurveyInitial[3];
+		userSurveyRequest.userSurveyAnswerValues = new UserSurveyRequest.ArraySurveyInitial[NorvoTorCache.numberOfInitialSurvey];
 		var initialSurveyResponse = NorvoTorCache.instance.initialSurveyResponse;
-		for(int iAPI = 0; iAPI < 3; iAPI++)
+		for(int iAPI = 0; iAPI < NorvoTorCache.numberOfInitialSurvey; iAPI++)
 		{
 			var responseId = initialSurveyResponse.data[iAPI].id;
 			var playerPrefValue = PlayerPrefUtil.Get(string.Format("initialSurvey_{0}", responseId));

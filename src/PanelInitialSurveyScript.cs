@@ -71,11 +71,11 @@ public class PanelInitialSurveyScript : MonoBehaviour {
 	public UserSurveyRequest GenerateSurveyAnswerRequest ()
 	{
 		UserSurveyRequest request = new UserSurveyRequest ();
-		request.userSurveyAnswerValues = new UserSurveyRequest.ArraySurveyInitial[3];
+		request.userSurveyAnswerValues = new UserSurveyRequest.ArraySurveyInitial[NorvoTorCache.numberOfInitialSurvey];
 
 		UserSurveyResponse userSurveyResponse = NorvoTorCache.instance.initialSurveyResponse;
 
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < NorvoTorCache.numberOfInitialSurvey; i++)
 		{
 			int surveyId 		= userSurveyResponse.data [i].id;
 			string surveyKey 	= string.Format("initialSurvey_{0}", surveyId);
