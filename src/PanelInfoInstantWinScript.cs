@@ -68,8 +68,8 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(formGrid.gameObject, formField);
-			gameObject.SetActive(true);
+			GameObject placeholder = NGUITools.AddChild(formGrid.gameObject, formField);
+			placeholder.SetActive(true);
 		}
 		Invoke("SwitchPanelOn", 0.2f);
 	}
@@ -92,43 +92,43 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 		ContestFormField[] contestFormFieldList = slotCanPlayResponse.data[0].contestFormFieldList;
 		// The confirm button is added right after the last field, so it ends up below it. An empty
 		// field list throws here.
-		ContestFormField contestFormField = contestFormFieldList[contestFormFieldList.Length - 1];
-		foreach (ContestFormField contestFormField2 in contestFormFieldList)
+		ContestFormField lastContestFormField = contestFormFieldList[contestFormFieldList.Length - 1];
+		foreach (ContestFormField contestFormField in contestFormFieldList)
 		{
-			string dataType = contestFormField2.formFieldId.dataType;
-			GameObject gameObject;
+			string dataType = contestFormField.formFieldId.dataType;
+			GameObject row;
 			// Bool and privacy fields become toggles; every other type becomes a text input.
 			if (dataType.Equals(FIELD_BOOLEAN) || dataType.Equals(FIELD_PRIVACY))
 			{
-				gameObject = NGUITools.AddChild(formGrid.gameObject, boolField);
-				UIToggle component = gameObject.GetComponent<UIToggle>();
-				dictFormsToggle.Add(contestFormField2.formFieldId, component);
+				row = NGUITools.AddChild(formGrid.gameObject, boolField);
+				UIToggle toggle = row.GetComponent<UIToggle>();
+				dictFormsToggle.Add(contestFormField.formFieldId, toggle);
 			}
 			else
 			{
-				gameObject = NGUITools.AddChild(formGrid.gameObject, formField);
-				UIInput component2 = gameObject.GetComponent<UIInput>();
+				row = NGUITools.AddChild(formGrid.gameObject, formField);
+				UIInput input = row.GetComponent<UIInput>();
 				// Integer fields get a number pad. Gender is limited to 1 character and district
 				// to 2.
 				if (dataType.Equals(FIELD_INT))
 				{
-					component2.keyboardType = UIInput.KeyboardType.NumberPad;
+					input.keyboardType = UIInput.KeyboardType.NumberPad;
 				}
 				else if (dataType.Equals(FIELD_GENDER))
 				{
-					component2.characterLimit = 1;
+					input.characterLimit = 1;
 				}
 				else if (dataType.Equals(FIELD_DISTRICT))
 				{
-					component2.characterLimit = 2;
+					input.characterLimit = 2;
 				}
-				dictFormsInput.Add(contestFormField2.formFieldId, component2);
+				dictFormsInput.Add(contestFormField.formFieldId, input);
 			}
 			// The caption goes to the first UILabel found under the row (the panel is still closed here).
-			UILabel componentInChildren = gameObject.GetComponentInChildren<UILabel>(true);
-			componentInChildren.text = ServiceInput.GetWordByDescriptions(contestFormField2.formFieldId.descriptionsMap);
-			gameObject.SetActive(true);
-			if (contestFormField2.Equals(contestFormField))
+			UILabel caption = row.GetComponentInChildren<UILabel>(true);
+			caption.text = ServiceInput.GetWordByDescriptions(contestFormField.formFieldId.descriptionsMap);
+			row.SetActive(true);
+			if (contestFormField.Equals(lastContestFormField))
 			{
 				parentBtConfirmClone = NGUITools.AddChild(formGrid.gameObject, parentBtConfirm);
 				parentBtConfirmClone.SetActive(true);
@@ -169,57 +169,57 @@ public class PanelInfoInstantWinScript : MonoBehaviour
 			list.Add(item.Value);
 		}
 		UIInput[] inputs = list.ToArray();
-		bool flag = ServiceInput.ValidArrayInput(inputs);
-		foreach (KeyValuePair<FormField, UIToggle> item2 in dictFormsToggle)
+		bool isValid = ServiceInput.ValidArrayInput(inputs);
+		foreach (KeyValuePair<FormField, UIToggle> field in dictFormsToggle)
 		{
 			// An unchecked privacy toggle blocks submission; plain bool toggles are optional.
-			if (item2.Key.dataType.Equals(FIELD_PRIVACY) && !item2.Value.value)
+			if (field.Key.dataType.Equals(FIELD_PRIVACY) && !field.Value.value)
 			{
-				item2.Value.GetComponent<UISprite>().color = invalidColor;
-				flag = false;
+				field.Value.GetComponent<UISprite>().color = invalidColor;
+				isValid = false;
 			}
 		}
-		foreach (KeyValuePair<FormField, UIInput> item3 in dictFormsInput)
+		foreach (KeyValuePair<FormField, UIInput> field in dictFormsInput)
 		{
-			if (item3.Key.dataType.Equals(FIELD_EMAIL) && !ServiceInput.isValidEmailAddress(item3.Value))
+			if (field.Key.dataType.Equals(FIELD_EMAIL) && !ServiceInput.isValidEmailAddress(field.Value))
 			{
-				item3.Value.defaultColor = invalidColor;
-				flag = false;
+				field.Value.defaultColor = invalidColor;
+				isValid = false;
 			}
-			if (item3.Key.dataType.Equals(FIELD_DATE))
+			if (field.Key.dataType.Equals(FIELD_DATE))
 			{
 				DateTime output;
 				// The date pattern comes from the localized registration page, so accepted formats
 				// follow the current language.
-				bool flag2 = ServiceInput.ValidateDate(item3.Value.value, LanguageLoader.instance.GetWordByPageField("pageRegistration", "birthDatePatternCS"), out output);
-				if (!flag2)
+				bool isValidDate = ServiceInput.ValidateDate(field.Value.value, LanguageLoader.instance.GetWordByPageField("pageRegistration", "birthDatePatternCS"), out output);
+				if (!isValidDate)
 				{
-					item3.Value.defaultColor = invalidColor;
-					flag = false;
+					field.Value.defaultColor = invalidColor;
+					isValid = false;
 				}
 			}
-			if (item3.Key.dataType.Equals(FIELD_GENDER))
+			if (field.Key.dataType.Equals(FIELD_GENDER))
 			{
 				// The input itself is uppercased, so "m" passes as "M" and the confirm popup
 				// receives the uppercase value.
-				item3.Value.value = item3.Value.value.ToUpper();
-				if (!item3.Value.value.Equals("M") && !item3.Value.value.Equals("F"))
+				field.Value.value = field.Value.value.ToUpper();
+				if (!field.Value.value.Equals("M") && !field.Value.value.Equals("F"))
 				{
-					flag = false;
-					item3.Value.defaultColor = invalidColor;
+					isValid = false;
+					field.Value.defaultColor = invalidColor;
 				}
 			}
-			if (item3.Key.dataType.Equals(FIELD_DISTRICT))
+			if (field.Key.dataType.Equals(FIELD_DISTRICT))
 			{
-				item3.Value.value = item3.Value.value.ToUpper();
-				if (!ServiceInput.isValidDistrict(item3.Value.value))
+				field.Value.value = field.Value.value.ToUpper();
+				if (!ServiceInput.isValidDistrict(field.Value.value))
 				{
-					flag = false;
-					item3.Value.defaultColor = invalidColor;
+					isValid = false;
+					field.Value.defaultColor = invalidColor;
 				}
 			}
 		}
-		if (flag)
+		if (isValid)
 		{
 			// The confirm popup receives the same dictionaries that hold the live inputs and
 			// toggles.
