@@ -114,17 +114,17 @@ public abstract class AbstractPanelQuestion : QuestionSendResponse {
 
 		timeScript.GameObjectToNotify = gameObject;
 		
-		TourItemParam tip = Array.Find<TourItemParam> (tourItem.tourItemParamList, (TourItemParam item) => {
+		TourItemParam timeParam = Array.Find<TourItemParam> (tourItem.tourItemParamList, (TourItemParam item) => {
 			return item.tkey == PARAM_KEY_TIME;
 		});
 		// A missing time parameter or a value of "0" means the question has no timer. The clock
 		// and robot are then hidden.
-		if (tip == null || tip.tvalue.Equals (TIME_NULL)) {
+		if (timeParam == null || timeParam.tvalue.Equals (TIME_NULL)) {
 			timeScript.TimeSecond = 0f;
 			RobotTime.SetActive(false);
 			watchGameObject.SetActive(false);
 		} else {
-			timeScript.TimeSecond = float.Parse(tip.tvalue);
+			timeScript.TimeSecond = float.Parse(timeParam.tvalue);
 			RobotTime.SetActive(true);
 			watchGameObject.SetActive(true);
 		}

@@ -101,13 +101,13 @@ public class BtRegisterScript : MonoBehaviour
 		bool isConnected = ServiceInput.IsInternetReachability();
 		if(isConnected)
 		{
-			int value = int.Parse(PlayerPrefUtil.Get(string.Format("initialSurvey_{0}",1)));
+			int genderAnswerId = int.Parse(PlayerPrefUtil.Get(string.Format("initialSurvey_{0}",1)));
 			string codePromo = string.Empty;
 			if(redeemCode != null)
 			{
 				codePromo = ServiceInput.TrimString(redeemCode.value);
 			}
-			RegisterRequest registerRequest = new RegisterRequest(ServiceInput.TrimString(inputUsername.value), ServiceInput.TrimString(inputPassword.value), ServiceInput.TrimString(inputEmail.value), ServiceInput.TrimString(inputName.value), ServiceInput.TrimString(inputSurname.value), (value == 3) ? "M" : "F", formattedDate, ServiceInput.TrimString(inputCity.value), LanguageLoader.instance.GetPrefLanguage(), codePromo, NorvoTorService.instance.API_VERSION);
+			RegisterRequest registerRequest = new RegisterRequest(ServiceInput.TrimString(inputUsername.value), ServiceInput.TrimString(inputPassword.value), ServiceInput.TrimString(inputEmail.value), ServiceInput.TrimString(inputName.value), ServiceInput.TrimString(inputSurname.value), (genderAnswerId == 3) ? "M" : "F", formattedDate, ServiceInput.TrimString(inputCity.value), LanguageLoader.instance.GetPrefLanguage(), codePromo, NorvoTorService.instance.API_VERSION);
 			PanelLoadingScript.Instance.ShowIndicator(true);
 			NorvoTorService.instance.DoRegister(registerRequest, (WWWResponse response) =>
 			{ 
@@ -159,13 +159,13 @@ public class BtRegisterScript : MonoBehaviour
 		var userSurveyRequest = new UserSurveyRequest();
 		userSurveyRequest.userSurveyAnswerValues = new UserSurveyRequest.ArraySurveyInitial[NorvoTorCache.numberOfInitialSurvey];
 		var initialSurveyResponse = NorvoTorCache.instance.initialSurveyResponse;
-		for(int iAPI = 0; iAPI < NorvoTorCache.numberOfInitialSurvey; iAPI++)
+		for(int i = 0; i < NorvoTorCache.numberOfInitialSurvey; i++)
 		{
-			var responseId = initialSurveyResponse.data[iAPI].id;
+			var responseId = initialSurveyResponse.data[i].id;
 			var playerPrefValue = PlayerPrefUtil.Get(string.Format("initialSurvey_{0}", responseId));
 
-			userSurveyRequest.userSurveyAnswerValues[iAPI].surveyId =  responseId;
-			userSurveyRequest.userSurveyAnswerValues[iAPI].surveyAnswerId = int.Parse(playerPrefValue);
+			userSurveyRequest.userSurveyAnswerValues[i].surveyId =  responseId;
+			userSurveyRequest.userSurveyAnswerValues[i].surveyAnswerId = int.Parse(playerPrefValue);
 		}
 		return userSurveyRequest;
 	}

@@ -14,7 +14,7 @@ public class MessageRandomHomeScript : MonoBehaviour {
 	public WordSelector wordSelector;
 	
 	//Local Properties:
-	private HashSet<int> check = new HashSet<int>();
+	private HashSet<int> shownIndices = new HashSet<int>();
 	private int maxValue;
 	
 	void Start () {
@@ -35,12 +35,12 @@ public class MessageRandomHomeScript : MonoBehaviour {
 
 		// Cleared once every index has been used, so the next cycle can pick from all of them
 		// again.
-		if(check.Count == maxValue) {
-			check.Clear();
+		if(shownIndices.Count == maxValue) {
+			shownIndices.Clear();
 		}
 	}
 	
 	private void ChangeMessage() {
-		wordSelector.field = string.Format("message_{0}", RandomUtil.SetRandomIndex(maxValue, check));
+		wordSelector.field = string.Format("message_{0}", RandomUtil.SetRandomIndex(maxValue, shownIndices));
 	}
 }

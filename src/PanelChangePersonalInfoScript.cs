@@ -48,8 +48,8 @@ public class PanelChangePersonalInfoScript : MonoBehaviour
 
 		ServiceInput.SetValueUIInput (nameUser, user.name);
 		ServiceInput.SetValueUIInput (surname, user.surname);
-		string patter = LanguageLoader.instance.GetWordByPageField("pageRegistration","birthDatePatternCS");
-		string birthDateFormat = ServiceInput.FormatDate (birthdate,patter );
+		string pattern = LanguageLoader.instance.GetWordByPageField("pageRegistration","birthDatePatternCS");
+		string birthDateFormat = ServiceInput.FormatDate (birthdate,pattern );
 		ServiceInput.SetValueUIInput (iBirthDate, birthDateFormat);
 		ServiceInput.SetValueUIInput (city, user.city);
 		ServiceInput.SetValueUIInput (email, user.email);

@@ -292,12 +292,12 @@ public class PanelHomeScript : MonoBehaviour {
 		points.text = ServiceInput.SetLengthToNumber (userScore.points) + " " + LanguageLoader.instance.GetWordByPageField("common", "points");
 
 		// The current level order and the next three are shown. Order 4 shows 4, 5, 6 and 7.
-		int levelId = userScore.levelsId.order;
+		int levelOrder = userScore.levelsId.order;
 
-		levelsId.text = string.Format("{0}", levelId);
-		levelsIdNext.text = string.Format("{0}", ++levelId);
-		levelsIdNext2.text = string.Format("{0}", ++levelId);
-		levelsIdNext3.text = string.Format("{0}", ++levelId);
+		levelsId.text = string.Format("{0}", levelOrder);
+		levelsIdNext.text = string.Format("{0}", ++levelOrder);
+		levelsIdNext2.text = string.Format("{0}", ++levelOrder);
+		levelsIdNext3.text = string.Format("{0}", ++levelOrder);
 	}
 	
 	public void DestroyChildGrid () {
@@ -331,10 +331,10 @@ public class PanelHomeScript : MonoBehaviour {
 		
 		foreach (SurveyPack s in surveyPacks) {
 			
-			UserSurveyPack up = TourPopulate.FindUserSurveyPack(s);
+			UserSurveyPack userSurveyPack = TourPopulate.FindUserSurveyPack(s);
 			
 			// A pack with no user record counts as not completed. A bonus pack is always listed.
-			if (up == null || (up != null && !up.completed || s.bonus)) {
+			if (userSurveyPack == null || (userSurveyPack != null && !userSurveyPack.completed || s.bonus)) {
 				notCompleteSurveyPacks.Add (s);
 			}
 		}		
@@ -397,15 +397,15 @@ public class PanelHomeScript : MonoBehaviour {
 			}
 		}
 		
-		int notCompleteToursSize = 0;
+		int tourIndex = 0;
 		for (int i = notCompleteSurveyPacks.Count; i < size; i++) {
 			if (toursPopulate[i].gameObject.activeInHierarchy) {
 				toursPopulate[i].isPrefab = false;
                 // A separate counter indexes the tours, because the cell index is offset by the
                 // number of survey packs.
-                toursPopulate[i].Tour = notCompleteTours [notCompleteToursSize];
+                toursPopulate[i].Tour = notCompleteTours [tourIndex];
                 toursPopulate[i].IsTour = true;
-			    notCompleteToursSize ++;
+			    tourIndex ++;
 			}
 		}
 
@@ -513,14 +513,14 @@ public class PanelHomeScript : MonoBehaviour {
 
 	void LoadBackgroundHome() {
 
-		int tourId = NorvoTorCache.instance.UserScore.levelsId.imageId.id;
+		int imageId = NorvoTorCache.instance.UserScore.levelsId.imageId.id;
 
-		backgroundImageLoading.LoadImageWithId(tourId);
+		backgroundImageLoading.LoadImageWithId(imageId);
 	}
 
 	void LoadForegroundHome() {
-		int questionId = NorvoTorCache.instance.UserScore.levelsId.foregroundId.id;
-		foregroundImageLoading.LoadImageWithId(questionId);
+		int foregroundId = NorvoTorCache.instance.UserScore.levelsId.foregroundId.id;
+		foregroundImageLoading.LoadImageWithId(foregroundId);
 	}
 	
 	public void SetBackgroundImageSuccess() {

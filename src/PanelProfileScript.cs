@@ -42,8 +42,8 @@ public class PanelProfileScript : MonoBehaviour {
 		inputNameSurname.text = string.Format("{0} {1}" , user.name , user.surname);
 
 		//tours completo
-		int greetingsToCounter = NorvoTorCache.instance.LenghtUserTour;
-		inputToursCompleted.text = string.Format("{0}: {1}/{2}",LanguageLoader.instance.GetWordByPageField("pageProfile","tour") , greetingsToCounter,tours.Length);
+		int toursCompleted = NorvoTorCache.instance.LenghtUserTour;
+		inputToursCompleted.text = string.Format("{0}: {1}/{2}",LanguageLoader.instance.GetWordByPageField("pageProfile","tour") , toursCompleted,tours.Length);
 		DisableModifyPassword ();
 
 	}

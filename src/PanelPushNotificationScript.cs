@@ -88,9 +88,9 @@ public class PanelPushNotificationScript : MonoBehaviour {
 		// Iterates backwards so removals do not shift the indices still to be visited. Every entry
 		// with a matching id is removed.
 		for (int i = InitialListPushNotification.Count - 1; i >= 0; i--) {
-			PushNotification pushNotification2 = InitialListPushNotification[i];
-			if (pushNotification2.id == idPushNotification) 
-				InitialListPushNotification.Remove(pushNotification2);
+			PushNotification pushNotification = InitialListPushNotification[i];
+			if (pushNotification.id == idPushNotification) 
+				InitialListPushNotification.Remove(pushNotification);
 		}
 	}
 	

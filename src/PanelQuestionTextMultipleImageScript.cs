@@ -94,9 +94,9 @@ public class PanelQuestionTextMultipleImageScript : AbstractPanelQuestion
 						// build order.
 						for (int i = 0; i < gridAnswers.GetChildList().Count; i++) {
 								Transform child = gridAnswers.GetChild (i);
-								ImageLoading imgld = child.GetComponent<ImageLoading>();
+								ImageLoading imageLoading = child.GetComponent<ImageLoading>();
 								int imageId = tourItem.tourItemAnswerList [i].imageId.id;
-								imgld.LoadImageWithId (imageId);
+								imageLoading.LoadImageWithId (imageId);
 								// Marked false on every load, so a reload needs all images again
 								// before the timer starts.
 								imageIds[imageId] = false;

@@ -32,11 +32,11 @@ public class PopupIntroScript : MonoBehaviour, PopUpInterface
 	public void RefreshUI()
 	{
 		SetNumberOfTourItems();
-		int num = NorvoTorCache.instance.CurrentTourItem.questionNumber;
+		int questionNumber = NorvoTorCache.instance.CurrentTourItem.questionNumber;
 		// The server question number wins when non-zero. At 0 the label shows order + 1, except
 		// when order already equals the count. Example with 5 counted items: order 2 shows " 3/5
 		// ", order 5 shows " 5/5 ".
-		lblNumerOfQuestion.text = string.Format(" {0}/{1} ", num == 0 ? ((currentTourItem.order != numberOfTourItems) ? (currentTourItem.order + 1) : currentTourItem.order) : num, numberOfTourItems);
+		lblNumerOfQuestion.text = string.Format(" {0}/{1} ", questionNumber == 0 ? ((currentTourItem.order != numberOfTourItems) ? (currentTourItem.order + 1) : currentTourItem.order) : questionNumber, numberOfTourItems);
 		// SetNumberOfTourItems adds to the field, so it must be zeroed after each use or repeated
 		// refreshes would keep adding.
 		ResetNumberOfTourItems();

@@ -20,9 +20,9 @@ public class PrefabToursScript : MonoBehaviour
 		tourPopulateList.Clear();
 		// The tagged items are found again each tick, so items added or removed since the last
 		// tick are covered.
-		GameObject[] GameObjectList = GameObject.FindGameObjectsWithTag("TourItemHome");
-		foreach (GameObject obj in GameObjectList) {
-			tourPopulateList.Add(obj.GetComponent<TourPopulate>());
+		GameObject[] tourItemObjects = GameObject.FindGameObjectsWithTag("TourItemHome");
+		foreach (GameObject tourItemObject in tourItemObjects) {
+			tourPopulateList.Add(tourItemObject.GetComponent<TourPopulate>());
 		}
 		// Only the first purchased item found counts; with none, every item gets SetColor(false).
 		TourPopulate tourPopulateChecked = null;

@@ -94,10 +94,10 @@ public class SwipeInstantWinScript : MonoBehaviour {
 	{
 		// Distances are compared in world units from the main camera, so the distance threshold
 		// depends on camera setup, not on screen pixels.
-		Vector3 ws = Camera.main.ScreenToWorldPoint (t.position);
+		Vector3 worldPoint = Camera.main.ScreenToWorldPoint (t.position);
 
-		float distanceTouchMoney = Vector3.Distance (ws, slotMoney.gameObject.transform.position);
-		float distanceTouchHandle = Vector3.Distance (ws, slotHandle.transform.position);
+		float distanceTouchMoney = Vector3.Distance (worldPoint, slotMoney.gameObject.transform.position);
+		float distanceTouchHandle = Vector3.Distance (worldPoint, slotHandle.transform.position);
 
 		// Both flags can be true at once when the targets are close together; the swipe direction
 		// then picks between them.

@@ -194,12 +194,12 @@ public class TourPopulate : MonoBehaviour {
         }
     }
 
-    public static UserTour FindUserTour(Tour _tour)
+    public static UserTour FindUserTour(Tour tour)
     {
         // Array.Find returns default(T) when nothing matches, so the id comparison below is what
         // flags a no-match result as invalid.
-        UserTour userTour = Array.Find(NorvoTorCache.instance.UserTourList, item => item.idTour == _tour.id);
-        userTour.isInvalid = (userTour.idTour != _tour.id);
+        UserTour userTour = Array.Find(NorvoTorCache.instance.UserTourList, item => item.idTour == tour.id);
+        userTour.isInvalid = (userTour.idTour != tour.id);
 
         return userTour;
     }
