@@ -287,8 +287,7 @@ public abstract class AbstractPanelQuestion : QuestionSendResponse {
 	string GetTimeSpent () {
 		// Time spent is the full duration minus the remaining part, rounded. With 30 seconds and
 		// the bar at 0.25, the result is "23".
-		string timeSpent = Mathf.Round (timeScript.TimeSecond - (timeScript.timeBar.value * timeScript.TimeSecond)).ToString ();
-		return timeSpent;
+		return Mathf.Round (timeScript.TimeSecond - (timeScript.timeBar.value * timeScript.TimeSecond)).ToString ();
 	}
 
 	#region SKIP

@@ -189,13 +189,11 @@ public class BtLoginScript : MonoBehaviour
 	}
 	public bool IsLogged()
 	{
-		var result = PlayerPrefUtil.Equals("isLogged", "1");
-		return result;
+		return PlayerPrefUtil.Equals("isLogged", "1");
 	}
 	public bool IsFBLogged()
 	{
-		var result = PlayerPrefUtil.Equals("FB_USER_LOGGED", "1");
-		return result;
+		return PlayerPrefUtil.Equals("FB_USER_LOGGED", "1");
 	}
 }
 

@@ -195,7 +195,7 @@ public class CategoryPanelScript : MonoBehaviour
 		
         foreach (PlatformCategory platformCategoryOnList in platformCategories)
         {
-            var gameObjectCopy = NGUITools.AddChild(categoriesGrid.gameObject, btCategory.gameObject) as GameObject;
+            var gameObjectCopy = NGUITools.AddChild(categoriesGrid.gameObject, btCategory.gameObject);
             var btCategoryScript = gameObjectCopy.GetComponent<BtCategoryScript>();
 
             btCategoryScript.platformCategory = platformCategoryOnList;
@@ -217,7 +217,7 @@ public class CategoryPanelScript : MonoBehaviour
         {
             foreach (Platform platform in currentPlatformCategory.platforms)
             {
-                var gameObjectCopy = NGUITools.AddChild(categoriesGrid.gameObject, btPlatform.gameObject) as GameObject;
+                var gameObjectCopy = NGUITools.AddChild(categoriesGrid.gameObject, btPlatform.gameObject);
                 var btPlatformScript = gameObjectCopy.GetComponent<BtPlatformScript>();
 
                 btPlatformScript.platform = platform;
@@ -323,8 +323,7 @@ public class CategoryPanelScript : MonoBehaviour
                 }
                 else
                 {
-                    var category = ServiceInput.GetWordByLanguages(currentPlatformCategory.categoryNames);
-                    lblCategory.text = category;
+                    lblCategory.text = ServiceInput.GetWordByLanguages(currentPlatformCategory.categoryNames);
                 }
             }
             else

@@ -32,9 +32,8 @@ public class PopUpEarnedTDollarsScript : MonoBehaviour, PopUpInterface {
 
 	private void RefreshLblEarnTDollars()
 	{
-		string field = "refillTDollars";
 		// The localized "refillTDollars" text must hold a {0} slot for the credits amount.
-		lblInfoEarnTdollars.text = string.Format(LanguageLoader.instance.GetWordByPageField("pagePopUp", field), userScore.tdollars);
+		lblInfoEarnTdollars.text = string.Format(LanguageLoader.instance.GetWordByPageField("pagePopUp", "refillTDollars"), userScore.tdollars);
 	}
 
 	void Update()

@@ -48,8 +48,7 @@ public class PopupIntroScript : MonoBehaviour, PopUpInterface
 
 	private void SetNumberOfTourItems()
 	{
-		TourItem[] array = tourItems;
-		foreach (TourItem tourItem in array)
+		foreach (TourItem tourItem in tourItems)
 		{
 			// Ads and sponsor-content items are left out of the question count.
 			if (!tourItem.type.Equals("tour_item_type.ads_engine") && !tourItem.type.Equals("tour_item_type.sponsor_content"))

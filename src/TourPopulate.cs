@@ -206,9 +206,7 @@ public class TourPopulate : MonoBehaviour {
 
     public static UserSurveyPack FindUserSurveyPack(SurveyPack surveyPack)
     {
-        UserSurveyPack userSurveyPack = Array.Find(NorvoTorCache.instance.UserSurveyPacks, item => item.idSurveyPack == surveyPack.id);
-
-        return userSurveyPack;
+        return Array.Find(NorvoTorCache.instance.UserSurveyPacks, item => item.idSurveyPack == surveyPack.id);
     }
 
     /// <summary>
