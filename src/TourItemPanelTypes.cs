@@ -60,8 +60,6 @@ public class TourItemPanelTypes : MonoBehaviour
     public GameObject QuestionGameFruit;
     public GameObject QuestionGameFrog;
 
-    private static Dictionary<string, int> ik;
-
     void Start()
     {
         if (_tourItemPanelTypes == null)
