@@ -114,17 +114,17 @@ public abstract class AbstractPanelQuestion : QuestionSendResponse {
 
 		timeScript.GameObjectToNotify = gameObject;
 		
-		TourItemParam tip = Array.Find<TourItemParam> (tourItem.tourItemParamList, (TourItemParam item) => {
+		TourItemParam timeParam = Array.Find<TourItemParam> (tourItem.tourItemParamList, (TourItemParam item) => {
 			return item.tkey == PARAM_KEY_TIME;
 		});
 		// A missing time parameter or a value of "0" means the question has no timer. The clock
 		// and robot are then hidden.
-		if (tip == null || tip.tvalue.Equals (TIME_NULL)) {
+		if (timeParam == null || timeParam.tvalue.Equals (TIME_NULL)) {
 			timeScript.TimeSecond = 0f;
 			RobotTime.SetActive(false);
 			watchGameObject.SetActive(false);
 		} else {
-			timeScript.TimeSecond = float.Parse(tip.tvalue);
+			timeScript.TimeSecond = float.Parse(timeParam.tvalue);
 			RobotTime.SetActive(true);
 			watchGameObject.SetActive(true);
 		}
@@ -287,8 +287,7 @@ public abstract class AbstractPanelQuestion : QuestionSendResponse {
 	string GetTimeSpent () {
 		// Time spent is the full duration minus the remaining part, rounded. With 30 seconds and
 		// the bar at 0.25, the result is "23".
-		string timeSpent = Mathf.Round (timeScript.TimeSecond - (timeScript.timeBar.value * timeScript.TimeSecond)).ToString ();
-		return timeSpent;
+		return Mathf.Round (timeScript.TimeSecond - (timeScript.timeBar.value * timeScript.TimeSecond)).ToString ();
 	}
 
 	#region SKIP

@@ -103,7 +103,7 @@ public class BtLoginScript : MonoBehaviour
 		}
 		else
 		{
-			errorMessageCode = 1000;
+			errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 			errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 			ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode);
 		}
@@ -189,13 +189,11 @@ public class BtLoginScript : MonoBehaviour
 	}
 	public bool IsLogged()
 	{
-		var result = PlayerPrefUtil.Equals("isLogged", "1");
-		return result;
+		return PlayerPrefUtil.Equals("isLogged", "1");
 	}
 	public bool IsFBLogged()
 	{
-		var result = PlayerPrefUtil.Equals("FB_USER_LOGGED", "1");
-		return result;
+		return PlayerPrefUtil.Equals("FB_USER_LOGGED", "1");
 	}
 }
 

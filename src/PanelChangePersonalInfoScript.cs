@@ -48,8 +48,8 @@ public class PanelChangePersonalInfoScript : MonoBehaviour
 
 		ServiceInput.SetValueUIInput (nameUser, user.name);
 		ServiceInput.SetValueUIInput (surname, user.surname);
-		string patter = LanguageLoader.instance.GetWordByPageField("pageRegistration","birthDatePatternCS");
-		string birthDateFormat = ServiceInput.FormatDate (birthdate,patter );
+		string pattern = LanguageLoader.instance.GetWordByPageField("pageRegistration","birthDatePatternCS");
+		string birthDateFormat = ServiceInput.FormatDate (birthdate,pattern );
 		ServiceInput.SetValueUIInput (iBirthDate, birthDateFormat);
 		ServiceInput.SetValueUIInput (city, user.city);
 		ServiceInput.SetValueUIInput (email, user.email);
@@ -181,7 +181,7 @@ public class PanelChangePersonalInfoScript : MonoBehaviour
 
 					});
 				} else {
-					errorMessageCode = 1000;
+					errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
 					errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
 
 					ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);

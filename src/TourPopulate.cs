@@ -194,21 +194,19 @@ public class TourPopulate : MonoBehaviour {
         }
     }
 
-    public static UserTour FindUserTour(Tour _tour)
+    public static UserTour FindUserTour(Tour tour)
     {
         // Array.Find returns default(T) when nothing matches, so the id comparison below is what
         // flags a no-match result as invalid.
-        UserTour userTour = Array.Find(NorvoTorCache.instance.UserTourList, item => item.idTour == _tour.id);
-        userTour.isInvalid = (userTour.idTour != _tour.id);
+        UserTour userTour = Array.Find(NorvoTorCache.instance.UserTourList, item => item.idTour == tour.id);
+        userTour.isInvalid = (userTour.idTour != tour.id);
 
         return userTour;
     }
 
     public static UserSurveyPack FindUserSurveyPack(SurveyPack surveyPack)
     {
-        UserSurveyPack userSurveyPack = Array.Find(NorvoTorCache.instance.UserSurveyPacks, item => item.idSurveyPack == surveyPack.id);
-
-        return userSurveyPack;
+        return Array.Find(NorvoTorCache.instance.UserSurveyPacks, item => item.idSurveyPack == surveyPack.id);
     }
 
     /// <summary>
@@ -471,7 +469,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }   
     }
@@ -596,7 +594,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
     }
@@ -799,7 +797,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
@@ -876,7 +874,7 @@ public class TourPopulate : MonoBehaviour {
         }
         else
         {
-            errorMessageCode = 1000;
+            errorMessageCode = ServicePopUp.NETWORK_ERROR_CODE;
             errorMessageCodeType = ServicePopUp.ErrorMessageType.HttpError;
             ServicePopUp.ShowPopUpError(errorMessageCodeType, errorMessageCode, false);
         }
