@@ -47,6 +47,14 @@ public class RewardTests
 		Assert.Equal(30, game.Server.FindUser("luca").tdollars);
 	}
 
+	/// <summary>Waits until the pop-up is on top, then taps its button.</summary>
+	static void ClickOnPopUp(Commands c, string popup, string button)
+	{
+		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/" + popup), 10), c.Show());
+		c.Wait(1f);
+		c.Click("UI Root/PopUps/" + popup + "/" + button);
+	}
+
 	/// <summary>anna, with 3 lives, begins the starter tour after the item lastTourItemId.</summary>
 	static GameServer.UserAccount BeginStarterTour(GameFixture game, int lastTourItemId)
 	{
@@ -56,9 +64,7 @@ public class RewardTests
 		Commands c = game.Commands;
 		ToTours(game, "anna");
 		c.Click(Tours + "Starter tour");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
-		c.Wait(1f);
-		c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
+		ClickOnPopUp(c, "PopupIntro", "ButtonBegin");
 		return anna;
 	}
 
@@ -114,12 +120,8 @@ public class RewardTests
 		Commands c = game.Commands;
 		ToTours(game, "mario");
 		c.Click(Tours + "Science tour");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupBeginTour"), 10), c.Show());
-		c.Wait(1f);
-		c.Click("UI Root/PopUps/PopupBeginTour/ButtonConfirm");
-		Assert.True(c.WaitUntil(() => c.Show().Contains("# UI Root/PopUps/PopupIntro"), 10), c.Show());
-		c.Wait(1f);
-		c.Click("UI Root/PopUps/PopupIntro/ButtonBegin");
+		ClickOnPopUp(c, "PopupBeginTour", "ButtonConfirm");
+		ClickOnPopUp(c, "PopupIntro", "ButtonBegin");
 		Answer(c, 1, "PopupAnswerWrong");
 		c.Click("UI Root/PopUps/PopupAnswerWrong/ButtonRetry");
 		Answer(c, 1, "PopupAnswerWrong");
